@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public struct ChapterBgInfo
+{
+	public UIAtlas atlas;
+	public string spriteName;
+}

@@ -1,0 +1,10 @@
+namespace TapjoyUnity
+{
+    public class TapjoyCallbacksSample : TapjoyRuntimeCallbacks
+    {
+        public override string GetFyberUserId()
+        {
+            return string.Empty;
+        }
+    }
+}
