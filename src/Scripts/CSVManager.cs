@@ -1207,7 +1207,7 @@ public class CSVManager
 			{
 				int charKey = gacha.itemKey;
 
-				if( UserData.Inst.inven.GetInvenCharStatus( charKey ) != Const.INVEN_CHAR_STATUS_NONE )
+				if( UserData.Inst.inven.GetInvenCharStatus( charKey ) != Const.InvenCharStatus.None )
 				{
 					continue;
 				}

@@ -121,7 +121,7 @@ public class PageChallenge : PageListPage
                 int intervalTime = Help.GetUnixTimeNow() - UserData.Inst.userStuff.challengeRankTime;
                 if (intervalTime > 6 * 3600)
                 {
-                    StartCoroutine(ProtocolManager.Inst.GetFriendChallengeRank());
+                    StartCoroutine(ProtocolManager.Inst.GetFriendChallengeRank(null));
                 }
             }
             else

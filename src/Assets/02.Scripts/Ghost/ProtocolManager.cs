@@ -586,7 +586,7 @@ public class ProtocolManager : MonoBehaviour
                                     UserData.Inst.achievement.CheckAndUpdate(Const.AchievementType.SkillAll);
                                     UserData.Inst.achievement.CheckAndUpdate(Const.AchievementType.SkillAllMaxLevel);
                                     UserData.Inst.userStuff.newPageSkill = true;
-                                    PageSkill page = (PageSkill)LobbyStage.Inst.pageList.pageList[(int)PAGE_MODE.SKILL];
+                                    PageSkill page = (PageSkill)LobbyStage.Inst.pageList.pageList[(int)LobbyStage.Page.Skill];
                                     page.Reload();
                                 }
                                 else
@@ -1774,7 +1774,7 @@ public class ProtocolManager : MonoBehaviour
                                     UserData.Inst.achievement.CheckAndUpdate(Const.AchievementType.SkillAllMaxLevel);
                                     
                                     UserData.Inst.userStuff.newPageSkill = true;
-                                    PageSkill page = (PageSkill)LobbyStage.Inst.pageList.pageList[(int)PAGE_MODE.SKILL];
+                                    PageSkill page = (PageSkill)LobbyStage.Inst.pageList.pageList[(int)LobbyStage.Page.Skill];
                                     page.Reload();
                                 }
                                 else

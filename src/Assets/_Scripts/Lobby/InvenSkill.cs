@@ -32,7 +32,7 @@ public class InvenSkill : MonoBehaviour
         get { return m_goCollider; }
     }
 
-    public void Init(Const.InvenSkillStatus status, CSVSkillInfo csv, PageSkill parent)
+    public void Init(Const.InvenSkillStatus status, CSVSkillInfo csv, PageSkill parent = null)
     {
         m_csv = csv;
         m_parent = parent;

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CharAni : MonoBehaviour
+{
+    public enum AnimationState
+    {
+        Default = 0,
+    }
+
+    public void SetAnimation(AnimationState state, bool loop) { throw new System.NotImplementedException(); }
+}

@@ -1,0 +1,11 @@
+//------------------------------------------------------------------------------
+// GetVersionState : state of the version check
+//------------------------------------------------------------------------------
+public enum GetVersionState
+{
+    None = 0,
+    Waiting,
+    Ok,
+    OkBinaryUpdate,
+    Error,
+}

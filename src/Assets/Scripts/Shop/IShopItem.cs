@@ -1,0 +1,7 @@
+//------------------------------------------------------------------------------
+// IShopItem : what a shop item hands its purchase to
+//------------------------------------------------------------------------------
+public interface IShopItem
+{
+    void OnClickedPurchaseInApp(CSVInAppPurchaseInfo csv);
+}

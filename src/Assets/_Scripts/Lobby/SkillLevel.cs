@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SkillLevel : MonoBehaviour
+{
+    public void InitSkillLevel(int level, int levelMax)
+    {
+        throw new System.NotImplementedException();
+    }
+}

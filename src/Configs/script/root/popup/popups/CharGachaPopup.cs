@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CharGachaPopup : Popup
+{
+	public enum Type
+	{
+		Free,
+		Normal,
+		Legend,
+	}
+}

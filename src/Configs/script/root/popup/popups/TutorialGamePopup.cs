@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class TutorialGamePopup : Popup
+{
+	public enum Status
+	{
+		Normal,
+		Good,
+	}
+}

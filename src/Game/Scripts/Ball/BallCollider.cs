@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BallCollider : MonoBehaviour
+{
+    public UserBall ball;
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// Facebook 친구 (id, 이름)
+/// </summary>
+public class FriendInfo
+{
+    public string id;
+    public string name;
+
+    public FriendInfo(string id, string name)
+    {
+        this.id = id;
+        this.name = name;
+    }
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+//------------------------------------------------------------------------------
+// ColorManager : the game's colour tables, found by name
+//------------------------------------------------------------------------------
+public class ColorManager : MonoBehaviour
+{
+    private static ColorManager m_inst = null;
+
+    public ChallengeIconColor m_challengeIconColor;
+    public ChapterColor[] m_chapterColor;
+    public BoxColor m_boxColor;
+
+    public static ColorManager Inst
+    {
+        get
+        {
+            if (m_inst == null)
+            {
+                GameObject go = GameObject.Find("ColorManager");
+                m_inst = go.GetComponent<ColorManager>();
+            }
+            return m_inst;
+        }
+    }
+
+    public Color GetSkillChallengeColor(Const.ChallengeColor color)
+    {
+        throw new System.NotImplementedException();
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BlockBoxChessKing : BlockBox
+{
+    public void AddChessPawn(BlockBoxChessPawn pawn) { throw new System.NotImplementedException(); }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BlockBoxNormal : BlockBox
+{
+    public void SetFireInfection(int turn) { throw new System.NotImplementedException(); }
+}

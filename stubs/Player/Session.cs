@@ -1,0 +1,171 @@
+// Stand-in for the Unity player: starts the game's first scene, runs its frames and takes the
+// touch screen's commands (wait, tap, touch, show, quit). Tests drive the game through it too.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityStandIn;
+
+namespace PlayerStandIn
+{
+    public static class Session
+    {
+        /// Starts the game as the player does: a fresh engine, the run's data folder, the scene's
+        /// prefab data, then the first scene with its Awake and OnEnable; the first frame runs Start.
+        public static void Start(string dataPath)
+        {
+            Engine.Reset();
+            Prefabs.Clear();
+            Application.SetPersistentDataPath(dataPath);
+            Prefabs.Load(File.ReadAllText(System.IO.Path.Combine(Application.dataPath, MainScene.PrefabDataPath)));
+            Engine.AddScene(MainScene.Build);
+            Engine.LoadScene(0);
+            Engine.Step();
+            Engine.SendApplicationFocus(true);
+        }
+
+        /// The active, enabled components of a type, in hierarchy order.
+        public static List<MonoBehaviour> FindActive(string typeName)
+        {
+            var list = new List<MonoBehaviour>();
+            foreach (GameObject go in Engine.AllSceneObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+                    if (mb.GetType().Name == typeName && mb.enabled) list.Add(mb);
+            }
+            return list;
+        }
+
+        /// "Type" or "Type[i]": the i-th active component of that type.
+        static MonoBehaviour Target(string spec, out string error)
+        {
+            int index = 0;
+            string typeName = spec;
+            int br = spec.IndexOf('[');
+            if (br > 0)
+            {
+                typeName = spec.Substring(0, br);
+                int.TryParse(spec.Substring(br + 1).TrimEnd(']'), out index);
+            }
+            List<MonoBehaviour> found = FindActive(typeName);
+            error = found.Count == 0 ? "no active " + typeName
+                : index >= found.Count ? string.Format("only {0} active {1}", found.Count, typeName) : null;
+            return error == null ? found[index] : null;
+        }
+
+        /// The tap of the button wired to a public method of an active component.
+        public static string Tap(string target, params string[] args)
+        {
+            int dot = target.LastIndexOf('.');
+            if (dot <= 0) return "usage: tap Component.Method [args]";
+            MonoBehaviour mb = Target(target.Substring(0, dot), out string error);
+            if (mb == null) return error;
+            string methodName = target.Substring(dot + 1);
+            MethodInfo m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == args.Length);
+            if (m == null) return string.Format("{0} has no public method {1} with {2} argument(s)", mb.GetType().Name, methodName, args.Length);
+            UIButton button = mb.GetComponent<UIButton>();
+            if (button != null && !button.isEnabled) return "the button is disabled";
+            object[] values;
+            try { values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray(); }
+            catch (Exception e) { return "bad argument: " + e.Message; }
+            try { m.Invoke(mb, values); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            return null;
+        }
+
+        static object Convert(string text, Type t)
+        {
+            if (t == typeof(string)) return text;
+            if (t.IsEnum) return Enum.Parse(t, text, true);
+            if (t == typeof(bool)) return bool.Parse(text);
+            if (t == typeof(float)) return float.Parse(text, CultureInfo.InvariantCulture);
+            if (t == typeof(int)) return int.Parse(text, CultureInfo.InvariantCulture);
+            throw new ArgumentException("cannot pass " + t.Name);
+        }
+
+        /// NGUI's OnPress and OnDrag to an active component, at screen position (x, y).
+        public static string Touch(string target, string phase, float x, float y)
+        {
+            MonoBehaviour mb = Target(target, out string error);
+            if (mb == null) return error;
+            GameObject go = mb.gameObject;
+            var pos = new Vector2(x, y);
+            switch (phase)
+            {
+                case "down":
+                    UICamera.currentTouch = new UICamera.MouseOrTouch { pos = pos, lastPos = pos, current = go, pressed = go };
+                    UICamera.Notify(go, "OnPress", true);
+                    return null;
+                case "drag":
+                    if (UICamera.currentTouch == null) return "no touch is down";
+                    UICamera.MouseOrTouch t = UICamera.currentTouch;
+                    t.lastPos = t.pos;
+                    t.delta = pos - t.pos;
+                    t.totalDelta += t.delta;
+                    t.pos = pos;
+                    t.dragged = go;
+                    UICamera.Notify(go, "OnDrag", t.delta);
+                    return null;
+                case "up":
+                    if (UICamera.currentTouch == null) return "no touch is down";
+                    UICamera.currentTouch.pos = pos;
+                    UICamera.Notify(go, "OnPress", false);
+                    UICamera.currentTouch = null;
+                    return null;
+            }
+            return "usage: touch Component down|drag|up x y";
+        }
+
+        /// The active objects' labels, sprites, buttons and sounds, then the open popups.
+        public static string Show()
+        {
+            var sb = new StringBuilder();
+            var popups = new List<string>();
+            foreach (GameObject go in Engine.AllSceneObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                string path = Path(go.transform);
+                foreach (Component c in go.GetComponents<Component>())
+                {
+                    switch (c)
+                    {
+                        case UILabel l when l.enabled && l.text.Length > 0:
+                            sb.AppendLine(string.Format("{0}  label \"{1}\"", path, l.text.Replace("\n", "\\n")));
+                            break;
+                        case UISprite s when s.enabled && s.spriteName.Length > 0:
+                            sb.AppendLine(string.Format("{0}  sprite {1}{2}", path, s.spriteName, s.fillAmount < 1f ? string.Format(CultureInfo.InvariantCulture, " fill {0:0.##}", s.fillAmount) : string.Empty));
+                            break;
+                        case UITexture tex when tex.enabled && tex.mainTexture != null:
+                            sb.AppendLine(string.Format("{0}  texture {1}x{2}", path, tex.mainTexture.width, tex.mainTexture.height));
+                            break;
+                        case UIButton b:
+                            sb.AppendLine(string.Format("{0}  button {1}", path, b.isEnabled ? "enabled" : "disabled"));
+                            break;
+                        case AudioSource a when a.isPlaying:
+                            sb.AppendLine(string.Format("{0}  playing {1}{2}", path, a.clip.name, a.loop ? " (loop)" : string.Empty));
+                            break;
+                        case MonoBehaviour mb when IsPopup(mb.GetType()):
+                            popups.Add(mb.GetType().Name);
+                            break;
+                    }
+                }
+            }
+            sb.AppendLine("popups: " + (popups.Count == 0 ? "(none)" : string.Join(", ", popups)));
+            return sb.ToString();
+        }
+
+        static bool IsPopup(Type t)
+        {
+            for (Type b = t; b != null; b = b.BaseType) if (b.Name == "Popup") return true;
+            return false;
+        }
+
+        static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+    }
+}
