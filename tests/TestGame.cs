@@ -26,13 +26,20 @@ public static class TestGame
         };
     }
 
+    /// The test server's port: tests point the game's server setting at it, on this machine.
+    public static int Port { get; private set; }
+
     public static GameServer Server
     {
         get
         {
             if (s_server == null)
             {
-                s_server = new GameServer(ServerPort(), null);
+                var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                probe.Start();
+                Port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                s_server = new GameServer(Port, null);
                 s_server.Start();
             }
             return s_server;
@@ -45,17 +52,9 @@ public static class TestGame
         _ = Server;
         dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "ballsblocks-test-" + Guid.NewGuid().ToString("N"));
         Errors.Clear();
-        Session.Start(dataPath);
+        Session.Start(dataPath, "http://127.0.0.1:" + Port + "/");
         return dataPath;
     }
 
     public static void Run(float seconds) { Engine.Run(seconds); }
-
-    static int ServerPort()
-    {
-        string file = Path.Combine(Application.dataPath, "Resources", "Settings", "ServerSettings.txt");
-        foreach (string line in File.ReadAllLines(file))
-            if (line.StartsWith("Dev=")) return new Uri(line.Substring(4).Trim()).Port;
-        throw new InvalidDataException("no Dev server in " + file);
-    }
 }

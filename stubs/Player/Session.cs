@@ -16,14 +16,17 @@ namespace PlayerStandIn
     {
         /// Starts the game as the player does: a fresh engine, the run's data folder, the scene's
         /// prefab data, then the first scene with its Awake and OnEnable; the first frame runs Start.
-        public static void Start(string dataPath)
+        /// A test may point the game's server setting at its own server on this machine.
+        public static void Start(string dataPath, string serverURL = null)
         {
             Engine.Reset();
             Prefabs.Clear();
             Application.SetPersistentDataPath(dataPath);
-            Prefabs.Load(File.ReadAllText(System.IO.Path.Combine(Application.dataPath, MainScene.PrefabDataPath)));
+            foreach (string file in Directory.GetFiles(System.IO.Path.Combine(Application.dataPath, MainScene.PrefabDataPath), "*.txt").OrderBy(f => f, StringComparer.Ordinal))
+                Prefabs.Load(File.ReadAllText(file));
             Engine.AddScene(MainScene.Build);
             Engine.LoadScene(0);
+            if (serverURL != null) NetworkManager.Inst.ServerURL = serverURL;
             Engine.Step();
             Engine.SendApplicationFocus(true);
         }

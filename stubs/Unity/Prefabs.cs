@@ -5,7 +5,8 @@
 //     Type.member[.member...] = value
 // A member is a field or property; on a GameObject it may be a component type (added when missing).
 // Values: numbers, true/false, enum names, text, (x,y,z) vectors and colours, null,
-// [n] for an array or list of n wired elements, or space-separated values for an array or list;
+// [n] for an array or list of n wired elements, or space-separated values for an array or list
+// (for an array of components the values may name component types, each on its own blank child);
 // for a list of callbacks (a tween's onFinished) the values name methods of the rule's component.
 using System;
 using System.Collections;
@@ -232,10 +233,14 @@ namespace UnityStandIn
                 }
                 else
                 {
+                    int i = 0;
                     foreach (string token in Tokens(value))
                     {
                         ConstructorInfo callback = et.GetConstructor(new[] { typeof(MonoBehaviour), typeof(string) });
-                        items.Add(callback != null && root is MonoBehaviour mb ? callback.Invoke(new object[] { mb, token }) : Parse(et, token, root, name, parent));
+                        if (callback != null && root is MonoBehaviour mb) items.Add(callback.Invoke(new object[] { mb, token }));
+                        else if (typeof(Component).IsAssignableFrom(et)) items.Add(MakeBlank(FindType(token) ?? et, name + "[" + i + "]", parent));
+                        else items.Add(Parse(et, token, root, name, parent));
+                        i++;
                     }
                 }
                 if (t.IsArray)

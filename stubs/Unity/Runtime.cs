@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityStandIn;
 
@@ -102,7 +104,9 @@ namespace UnityEngine
             get
             {
                 if (s_dataPath != null) return s_dataPath;
-                foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+                string tree = typeof(Application).Assembly.GetCustomAttributes<System.Reflection.AssemblyMetadataAttribute>()
+                    .FirstOrDefault(a => a.Key == "SourceTree")?.Value ?? AppContext.BaseDirectory;
+                foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory(), tree })
                     for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
                     {
                         string candidate = Path.Combine(d.FullName, "src", "Assets");

@@ -20,6 +20,9 @@ public class FacebookManager : MonoBehaviour
         }
     }
 
+    // signs in, then sets the account and the friends (UserData.LoginFacebook)
+    public void Login() { throw new System.NotImplementedException(); }
+
     public string GetProfileUrl(string facebookId) { throw new System.NotImplementedException(); }
     public void AddEventLog(string eventName) { throw new System.NotImplementedException(); }
 }

@@ -2,12 +2,13 @@ using UnityEngine;
 
 //------------------------------------------------------------------------------
 // MainScene : the first scene, built as Unity loads it: the manager objects under
-// the names their Inst getters find. What their prefabs also carry is in MainScene.txt.
+// the names their Inst getters find. What their prefabs also carry is in the data files
+// of the MainScene folder beside this class.
 //------------------------------------------------------------------------------
 public static class MainScene
 {
-    // the prefab data beside this class, under Application.dataPath
-    public const string PrefabDataPath = "Script/Client/MainScene.txt";
+    // the folder of the prefab data beside this class, under Application.dataPath
+    public const string PrefabDataPath = "Script/Client/MainScene";
 
     public static void Build()
     {

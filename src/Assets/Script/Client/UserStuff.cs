@@ -18,6 +18,8 @@ public class UserStuff
     public int itemSalePopupIgnoreTime { get { throw new System.NotImplementedException(); } set { throw new System.NotImplementedException(); } }
 
     public void AddNotice(string text) { throw new System.NotImplementedException(); }
+    // the next queued notice, or null; PopupManager shows them one after another
+    public string TakeNotice() { throw new System.NotImplementedException(); }
     public void Reset() { throw new System.NotImplementedException(); }
     public void Save() { throw new System.NotImplementedException(); }
     public void Load() { throw new System.NotImplementedException(); }

@@ -31,6 +31,15 @@ public class NetworkManager : MonoBehaviour
         }
     }
 
+    private string m_serverURL;
+
+    // the address of the game server of ServerType, from the setting (Settings/ServerSettings)
+    public string ServerURL
+    {
+        get { return m_serverURL; }
+        set { m_serverURL = value; }
+    }
+
     public GameServerType ServerType
     {
         get { throw new System.NotImplementedException(); }
