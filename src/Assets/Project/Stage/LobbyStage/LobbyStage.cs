@@ -33,6 +33,12 @@ public class LobbyStage : MonoBehaviour
         throw new System.NotImplementedException();
     }
 
+    // reloads every page (after the tables reload, Const.reloadCSV)
+    public void Reload()
+    {
+        throw new System.NotImplementedException();
+    }
+
     public bool IsLoadingComplete()
     {
         throw new System.NotImplementedException();
