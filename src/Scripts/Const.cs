@@ -134,6 +134,11 @@ public class Const : MonoBehaviour
         GetServerReward,
         GetShowAd,
         GetTestCode,
+        GetStageStar,
+        UseSkillPurchase = 251,
+        GetBonusStageReward = 206,
+        UseCharGacha = 252,
+        GetGameCoin = 207,
     }
 
     public enum LogHeart
@@ -142,6 +147,7 @@ public class Const : MonoBehaviour
         GetServerReward,
         GetFriendHeart,
         GetTestCode,
+        UseGameStart = 351,
     }
 
     public enum SkillSlotStatus
@@ -226,7 +232,21 @@ public class Const : MonoBehaviour
     public bool reloadCSV
     {
         get { return m_reloadCSV; }
-        set { throw new System.NotImplementedException(); }
+        set
+        {
+            m_reloadCSV = value;
+            if (m_reloadCSV == false)
+            {
+                return;
+            }
+
+            CSVManager.Inst.Load();
+            if (LobbyStage.Inst != null)
+            {
+                LobbyStage.Inst.Reload();
+            }
+            m_reloadCSV = false;
+        }
     }
 
     public float GetSystemValue(CSVSystemValue.Key key)
@@ -234,23 +254,29 @@ public class Const : MonoBehaviour
         return CSVManager.Inst.GetSystemValue(key);
     }
 
+    // a block with a duration that balls count down (not empty, not a ball item or a coin)
     public bool IsBlockBox(BlockType type)
     {
-        throw new System.NotImplementedException();
+        return type != BlockType.None && type != BlockType.Item && type != BlockType.Coin;
     }
 
+    // a block that counts in a stage's blockCount
     public bool IsEnableBoxCount(CSVBlockInfo csv)
     {
-        throw new System.NotImplementedException();
+        return IsBlockBox((BlockType)csv.blockType);
     }
 
+    // the effect prefab of the type under parent, drawn in front of depthTarget
     public void LoadEffect(EffectType type, GameObject parent, GameObject depthTarget, out EffectParticle effect)
     {
-        throw new System.NotImplementedException();
+        GameObject obj = NGUITools.AddChild(parent, CSVManager.Inst.GetEffectPrefab(type));
+        effect = obj.GetComponent<EffectParticle>();
+        effect.goInitTarget = depthTarget;
+        effect.InitRenderQ();
     }
 
     public void UpdateTimeScale()
     {
-        throw new System.NotImplementedException();
+        Time.timeScale = 1.0f + timeScaleAdd;
     }
 }

@@ -14,6 +14,17 @@ namespace PlayerStandIn
 {
     public static class Session
     {
+        static string s_serverURL;
+
+        // a test's server setting holds for every load of the scene (SceneManager.LoadScene(0) too)
+        static Session()
+        {
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (s_serverURL != null) NetworkManager.Inst.ServerURL = s_serverURL;
+            };
+        }
+
         /// Starts the game as the player does: a fresh engine, the run's data folder, the scene's
         /// prefab data, then the first scene with its Awake and OnEnable; the first frame runs Start.
         /// A test may point the game's server setting at its own server on this machine.
@@ -25,8 +36,8 @@ namespace PlayerStandIn
             foreach (string file in Directory.GetFiles(System.IO.Path.Combine(Application.dataPath, MainScene.PrefabDataPath), "*.txt").OrderBy(f => f, StringComparer.Ordinal))
                 Prefabs.Load(File.ReadAllText(file));
             Engine.AddScene(MainScene.Build);
+            s_serverURL = serverURL;
             Engine.LoadScene(0);
-            if (serverURL != null) NetworkManager.Inst.ServerURL = serverURL;
             Engine.Step();
             Engine.SendApplicationFocus(true);
         }
@@ -44,7 +55,7 @@ namespace PlayerStandIn
             return list;
         }
 
-        /// "Type" or "Type[i]": the i-th active component of that type.
+        /// "Type" or "Type[i]": the i-th active component of that type (a popup: the top one).
         static MonoBehaviour Target(string spec, out string error)
         {
             int index = 0;
@@ -56,6 +67,8 @@ namespace PlayerStandIn
                 int.TryParse(spec.Substring(br + 1).TrimEnd(']'), out index);
             }
             List<MonoBehaviour> found = FindActive(typeName);
+            // stacked popups: the one on top (opened last) takes the tap
+            if (br < 0 && found.Count > 1 && IsPopup(found[0].GetType())) found.Reverse();
             error = found.Count == 0 ? "no active " + typeName
                 : index >= found.Count ? string.Format("only {0} active {1}", found.Count, typeName) : null;
             return error == null ? found[index] : null;

@@ -5,6 +5,7 @@
 //     Type.member[.member...] = value
 // A member is a field or property; on a GameObject it may be a component type (added when missing).
 // Values: numbers, true/false, enum names, text, (x,y,z) vectors and colours, null,
+// self (the rule's own object, or the component of the member's type on it, added when missing),
 // [n] for an array or list of n wired elements, or space-separated values for an array or list
 // (for an array of components the values may name component types, each on its own blank child);
 // for a list of callbacks (a tween's onFinished) the values name methods of the rule's component.
@@ -88,7 +89,7 @@ namespace UnityStandIn
                 else if (typeof(Object).IsAssignableFrom(ft)) { if ((v as Object) == null) f.SetValue(owner, MakeBlank(ft, f.Name, parent)); }
                 else if (ft.IsArray) { if (v == null) f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), 0)); }
                 else if (IsList(ft)) { if (v == null) f.SetValue(owner, Activator.CreateInstance(ft)); }
-                else if (IsSerializableClass(ft) && !ft.IsValueType)
+                else if (IsSerializableClass(ft))
                 {
                     if (v == null) v = Activator.CreateInstance(ft, true);
                     WireFields(v, ft, parent);
@@ -141,24 +142,27 @@ namespace UnityStandIn
 
         static void Apply(Component root, string[] path, string value)
         {
-            object cur = root;
-            Transform parent = root.transform;
-            for (int i = 0; i < path.Length - 1; i++)
+            ApplyAt(root, root, path, 0, value, root.transform);
+        }
+
+        // Sets the value at path[i..] under cur; a struct on the way is changed in its box and written back.
+        static void ApplyAt(Component root, object cur, string[] path, int i, string value, Transform parent)
+        {
+            string seg = path[i];
+            if (i == path.Length - 1)
             {
-                cur = StepInto(cur, path[i], parent);
-                if (cur == null) throw new InvalidOperationException("no " + path[i]);
-                if (cur is Component comp) parent = comp.transform;
-                else if (cur is GameObject go) parent = go.transform;
-            }
-            string last = path[path.Length - 1];
-            if (cur is GameObject target && FindMember(typeof(GameObject), last) == null)
-            {
-                StepInto(cur, last, parent);
+                if (cur is GameObject && FindMember(typeof(GameObject), seg) == null) { StepInto(cur, seg, parent); return; }
+                MemberInfo m = FindMember(cur.GetType(), seg) ?? throw new InvalidOperationException("no member " + seg);
+                SetMember(cur, m, Parse(MemberType(m), value, root, seg, parent));
                 return;
             }
-            MemberInfo m = FindMember(cur.GetType(), last) ?? throw new InvalidOperationException("no member " + last);
-            Type mt = MemberType(m);
-            SetMember(cur, m, Parse(mt, value, root, last, parent));
+            object next = StepInto(cur, seg, parent) ?? throw new InvalidOperationException("no " + seg);
+            Transform p = next is Component comp ? comp.transform : next is GameObject go ? go.transform : parent;
+            ApplyAt(root, next, path, i + 1, value, p);
+            if (!next.GetType().IsValueType) return;
+            int br = seg.IndexOf('[');
+            if (br > 0) ((IList)GetMember(cur, FindMember(cur.GetType(), seg.Substring(0, br))))[int.Parse(seg.Substring(br + 1).TrimEnd(']'))] = next;
+            else SetMember(cur, FindMember(cur.GetType(), seg), next);
         }
 
         static object StepInto(object cur, string seg, Transform parent)
@@ -222,6 +226,11 @@ namespace UnityStandIn
         static object Parse(Type t, string value, Component root, string name, Transform parent)
         {
             if (value == "null") return null;
+            if (value == "self")
+            {
+                if (t == typeof(GameObject)) return root.gameObject;
+                return root.gameObject.GetComponent(t) ?? root.gameObject.AddComponent(t);
+            }
             if (t.IsArray || IsList(t))
             {
                 Type et = ElementType(t);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Advertisements;
 
 //------------------------------------------------------------------------------
 // AdwareManager : rewarded ads, found by name
@@ -25,6 +26,9 @@ public class AdwareManager : MonoBehaviour
 
     private static AdwareManager m_inst = null;
 
+    // the rewarded video placement of Unity Ads
+    private const string RewardedPlacement = "rewardedVideo";
+
     public static AdwareManager Inst
     {
         get
@@ -38,6 +42,36 @@ public class AdwareManager : MonoBehaviour
         }
     }
 
-    public void OnClickedShowAd(int type, AdCallback callback) { throw new System.NotImplementedException(); }
-    public void OnClickedShowAd(AdType type, AdCallback callback) { throw new System.NotImplementedException(); }
+    public void OnClickedShowAd(int type, AdCallback callback)
+    {
+        OnClickedShowAd((AdType)type, callback);
+    }
+
+    public void OnClickedShowAd(AdType type, AdCallback callback)
+    {
+        if (!Advertisement.IsReady(RewardedPlacement))
+        {
+            callback(AdResult.NotReady, "The ad is not ready.");
+            return;
+        }
+
+        ShowOptions options = new ShowOptions();
+        options.resultCallback = (ShowResult result) =>
+        {
+            Debug.Log(string.Format("[AdwareManager] {0} : {1}", type, result));
+            switch (result)
+            {
+                case ShowResult.Finished:
+                    callback(AdResult.RewardOk, string.Empty);
+                    break;
+                case ShowResult.Skipped:
+                    callback(AdResult.Skipped, "The ad was skipped before reaching the end.");
+                    break;
+                default:
+                    callback(AdResult.Failed, "The ad failed to be shown.");
+                    break;
+            }
+        };
+        Advertisement.Show(RewardedPlacement, options);
+    }
 }

@@ -1,4 +1,7 @@
 using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using Facebook.Unity;
 
 //------------------------------------------------------------------------------
 // FacebookManager : Facebook sign-in, friends and events, found by name
@@ -6,6 +9,9 @@ using UnityEngine;
 public class FacebookManager : MonoBehaviour
 {
     private static FacebookManager m_inst = null;
+
+    // the profile picture's address, relative to the game server's (its host serves the pictures)
+    private const string ProfilePath = "profile/{0}.png";
 
     public static FacebookManager Inst
     {
@@ -20,9 +26,90 @@ public class FacebookManager : MonoBehaviour
         }
     }
 
-    // signs in, then sets the account and the friends (UserData.LoginFacebook)
-    public void Login() { throw new System.NotImplementedException(); }
+    void Awake()
+    {
+        if (!FB.IsInitialized)
+        {
+            FB.Init();
+        }
+    }
 
-    public string GetProfileUrl(string facebookId) { throw new System.NotImplementedException(); }
-    public void AddEventLog(string eventName) { throw new System.NotImplementedException(); }
+    // signs in, then sets the account and the friends (UserData.LoginFacebook)
+    public void Login()
+    {
+        FB.LogInWithReadPermissions(new List<string> { "public_profile", "user_friends" }, CallbackLogin);
+    }
+
+    private void CallbackLogin(ILoginResult result)
+    {
+        if (result.Error != null || result.Cancelled)
+        {
+            Debug.LogError("[FacebookManager] Login failed : " + result.Error);
+            return;
+        }
+        FB.API("/me?fields=id,name", HttpMethod.GET, CallbackMe);
+    }
+
+    private void CallbackMe(IGraphResult result)
+    {
+        if (result.Error != null)
+        {
+            Debug.LogError("[FacebookManager] /me failed : " + result.Error);
+            return;
+        }
+        UserData.Inst.account.SetFacebookUniqueID((string)result.ResultDictionary["id"]);
+        UserData.Inst.account.SetFacebookName((string)result.ResultDictionary["name"]);
+        FB.API("/me/friends?fields=id,name", HttpMethod.GET, CallbackFriends);
+    }
+
+    private void CallbackFriends(IGraphResult result)
+    {
+        if (result.Error != null)
+        {
+            Debug.LogError("[FacebookManager] /me/friends failed : " + result.Error);
+        }
+        else
+        {
+            List<FriendInfo> list = new List<FriendInfo>();
+            foreach (object data in (List<object>)result.ResultDictionary["data"])
+            {
+                Dictionary<string, object> friend = (Dictionary<string, object>)data;
+                list.Add(new FriendInfo((string)friend["id"], (string)friend["name"]));
+            }
+            UserData.Inst.friend.SetFacebookFriend(list);
+        }
+        UserData.Inst.Save();
+        StartCoroutine(SaveToServer());
+    }
+
+    // the server learns the Facebook id at the login, then the friends
+    private IEnumerator SaveToServer()
+    {
+        yield return StartCoroutine(ProtocolManager.Inst.Login(null));
+        if (!ProtocolManager.Inst.isLogin)
+        {
+            Debug.LogError("[FacebookManager] Login to the server failed");
+            yield break;
+        }
+        yield return StartCoroutine(ProtocolManager.Inst.SaveUserFriendModified(CallbackSaveFriend));
+        UserData.Inst.Save();
+    }
+
+    private static void CallbackSaveFriend(int ret, ProtocolError error, int errorCode)
+    {
+        if ((ProtocolState)ret != ProtocolState.Ok)
+        {
+            Debug.LogError(string.Format("[FacebookManager] SaveUserFriendModified failed : {0} {1} {2}", ret, error, errorCode));
+        }
+    }
+
+    public string GetProfileUrl(string facebookId)
+    {
+        return NetworkManager.Inst.ServerURL + string.Format(ProfilePath, facebookId);
+    }
+
+    public void AddEventLog(string eventName)
+    {
+        FB.LogAppEvent(eventName);
+    }
 }

@@ -1,21 +1,35 @@
 using UnityEngine;
 
+//------------------------------------------------------------------------------
+// EffectParticle : an effect's particle systems, drawn in front of the widgets of goInitTarget
+//------------------------------------------------------------------------------
 public class EffectParticle : MonoBehaviour
 {
     public GameObject goInitTarget;
 
     public void InitRenderQ()
     {
-        throw new System.NotImplementedException();
+        RenderQueueModifier modifier = GetComponent<RenderQueueModifier>();
+        if (modifier == null)
+        {
+            modifier = gameObject.AddComponent<RenderQueueModifier>();
+        }
+        modifier.target = goInitTarget;
     }
 
     public void Play()
     {
-        throw new System.NotImplementedException();
+        foreach (ParticleSystem particle in GetComponentsInChildren<ParticleSystem>(true))
+        {
+            particle.Play();
+        }
     }
 
     public void Stop()
     {
-        throw new System.NotImplementedException();
+        foreach (ParticleSystem particle in GetComponentsInChildren<ParticleSystem>(true))
+        {
+            particle.Stop();
+        }
     }
 }

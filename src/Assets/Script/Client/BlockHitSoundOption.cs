@@ -6,8 +6,8 @@ public class BlockHitSoundOption
     public SoundManager.SoundHitType checkType = SoundManager.SoundHitType.Ver1_00;
     public float lastPlayTime = -1000f;
     public float checkIgnoreTime = 0.05f;       // hits closer than this are ignored
-    public int checkHitPlayingCount = 3;        // every this many hits playing at once...
-    public int checkVolumnPercent = 10;         // ...lower the volume by this percent
+    public int checkHitPlayingCount = 2;        // every this many hits playing at once...
+    public int checkVolumnPercent = 15;         // ...lower the volume by this percent
     public float checkVolumnMin = 0.3f;         // but not under this
     public float volumn = 1f;
     public int playingCount = 0;

@@ -20,23 +20,36 @@ public class FadeInOutManager : MonoBehaviour
         }
     }
 
+    // the cover over the screen that fades in and out
+    public UISprite m_goFade;
+
+    private const float FadeTime = 0.5f;    // StageManager waits this long after a fade out
+    private const float LobbyTime = 0.7f;   // and this long after the login's fade to the lobby
+
     public void SetFadeOut()
     {
-        throw new System.NotImplementedException();
+        Fade(1f, FadeTime);
     }
 
     public void SetFadeIn()
     {
-        throw new System.NotImplementedException();
+        Fade(0f, FadeTime);
     }
 
     public void SetLobbyOut()
     {
-        throw new System.NotImplementedException();
+        Fade(1f, LobbyTime);
     }
 
     public void SetLobbyIn()
     {
-        throw new System.NotImplementedException();
+        Fade(0f, LobbyTime);
+    }
+
+    void Fade(float alpha, float duration)
+    {
+        TweenAlpha tween = UITweener.Begin<TweenAlpha>(m_goFade.gameObject, duration);
+        tween.from = m_goFade.alpha;
+        tween.to = alpha;
     }
 }

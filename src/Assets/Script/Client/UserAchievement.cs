@@ -238,7 +238,7 @@ public class UserAchievement
             if (achievementInfo[i].achiType == (int)type)
             {
                 // 이미 달성된 업적
-                if (IsAlreadyComplete(i))
+                if (IsAlreadyComplete(achievementInfo[i].key))
                 {
                     continue;
                 }

@@ -17,18 +17,20 @@ public class Version
         }
     }
 
+    // the binary's version, checked against the server's binary versions of the market (GetVersion)
     public int MajorVersion
     {
-        get { throw new System.NotImplementedException(); }
+        get { return 1; }
     }
 
     public int BinaryVersion
     {
-        get { throw new System.NotImplementedException(); }
+        get { return 1; }
     }
 
+    // the version number the server expects with every request (login answers -8 when it differs)
     public int VersionNum
     {
-        get { throw new System.NotImplementedException(); }
+        get { return 1; }
     }
 }

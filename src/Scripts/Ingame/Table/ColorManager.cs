@@ -26,6 +26,6 @@ public class ColorManager : MonoBehaviour
 
     public Color GetSkillChallengeColor(Const.ChallengeColor color)
     {
-        throw new System.NotImplementedException();
+        return m_challengeIconColor.bg[(int)color];
     }
 }

@@ -1,32 +1,542 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 //------------------------------------------------------------------------------
-// GameStage : a game of a stage or of the challenge, created by StageManager from its prefab
+// GameStage : a game of a stage or of the challenge, created by StageManager from its prefab.
+// A turn: the player aims (Press/Drag from GamePlayInput) and releases, the character's balls fly
+// and land; then the rows move down and the next rows come from the tables. A box in the bottom
+// row fails the game (a continue may clear the bottom rows); breaking the stage's blocks clears it.
 //------------------------------------------------------------------------------
 public class GameStage : MonoBehaviour
 {
+    private enum State
+    {
+        None,
+        Load,       // loaded, the first turn starts when the stage shows
+        Aim,
+        Shoot,
+        Turn,       // the rows move
+        Continue,   // the continue popup is open
+        Result,
+    }
+
+    public const int ChallengeStageNum = 9999;
+    // new rows come in under the top row
+    private const int NewRowY = 1;
+    private const int ContinueClearRowCount = 3;
+    private const float ShotInterval = 0.08f;
+    private const float RowMoveTime = 0.3f;
+    private const float ResultTime = 2f;
+
+    // the aim's drag (the test panel tunes them): from DragAngleFixedTime seconds after the press on,
+    // a drag turns the aim by DragAngleMin to DragAngleMax degrees
     public static float DragAngleFixedTime = 0.5f;
     public static float DragAngleMin = 0.5f;
     public static float DragAngleMax = 2f;
 
     public GameObject effectDepth;
     public GameObject m_effectDepthTop;
+    public BlockList m_blockList;
+    public GameCharacter m_goCharacter;
+    public UserBallShotPos m_goBallShotPos;
+    public GamePlayInput m_goInput;         // the touch area of the aim
+    public WallHidden m_goWallBottom;       // the trigger that lets the balls land
+    public TutorialBar m_goTutorialBar;
+    public TutorialGameInput m_goTutorialInput;
+    public EffectUI m_goEffectClear;
+    public EffectUI m_goEffectFail;
+    public UILabel m_goTurn;
+    public UILabel m_goPoint;
+    public UILabel m_goBallCount;
+    public GameObject m_prefabUserBall;
 
     public bool challengeUseSaveTurn = false;
+
+    private State m_state = State.None;
+    private int m_stageNum;
+    private CSVStageTable m_csvStage;
+    private CSVCharInfo m_csvChar;
+    private CSVSkillInfo m_csvSkillInfo;
+    private List<CSVStageTutorialInfo> m_tutorial;
+    private List<Vector2> m_force = new List<Vector2>();
+    private bool m_isPress = false;
+    private float m_pressTime = 0f;
+
+    // the rows to come, in order, and the next one
+    private List<CSVStageFixedTable.StageRow[]> m_rows = new List<CSVStageFixedTable.StageRow[]>();
+    private int m_rowNext;
+
+    private int m_turn;
+    private int m_ballCount;
+    private int m_ballAdd;
+    private int m_ballShot;
+    private int m_ballLanded;
+    private bool m_isShooting = false;
+    private int m_turnBreak;
+    private int m_breakCount;
+    private int m_gamePoint;
+    private int m_gameCoin;
+    private int m_continueCount;
+    private int[] m_skillUsed;              // the uses of each skill slot, for the game log
 
     public static GameStage Inst
     {
         get { return StageManager.Inst.gameStage; }
     }
 
-    public List<Vector2> force { get { throw new System.NotImplementedException(); } }
-    public CSVSkillInfo csvSkillInfo { get { throw new System.NotImplementedException(); } }
-    public BlockList BlockList { get { throw new System.NotImplementedException(); } }
+    // the aim: one direction, none while not aiming
+    public List<Vector2> force { get { return m_force; } }
+    // the skill in use (skill type None when none)
+    public CSVSkillInfo csvSkillInfo { get { return m_csvSkillInfo; } }
+    public BlockList BlockList { get { return m_blockList; } }
 
-    public void LoadStage(int stageNum) { throw new System.NotImplementedException(); }
-    public void Press(bool press, Vector2 pos) { throw new System.NotImplementedException(); }
-    public void Drag(Vector2 pos) { throw new System.NotImplementedException(); }
+    private bool isChallenge { get { return m_stageNum == ChallengeStageNum; } }
+
+    // A game uses a heart. The challenge's rows come from CSVStageChallengeTable (from the saved turn
+    // with challengeUseSaveTurn), a stage's from its CSVStageFixedTable rows or its counts of blocks.
+    public void LoadStage(int stageNum)
+    {
+        if (!CSVManager.Inst.stageTable.TryGetValue(stageNum, out m_csvStage))
+        {
+            Debug.LogError("[GameStage] LoadStage Invalid stageNum : " + stageNum);
+            return;
+        }
+        UserData.Inst.AddHeart(-1, Const.LogHeart.UseGameStart);
+        UserData.Inst.Save();
+
+        m_stageNum = stageNum;
+        m_csvChar = CSVManager.Inst.charInfo[UserData.Inst.charId];
+        m_csvSkillInfo = new CSVSkillInfo();
+        m_tutorial = CSVManager.Inst.GetStageTutorialInfo(stageNum);
+        m_turn = isChallenge && challengeUseSaveTurn ? Mathf.Max(1, UserData.Inst.challenge.saveTurn) : 1;
+        m_ballCount = m_csvStage.ballCnt + m_csvChar.addCount + m_turn - 1;
+        m_ballAdd = m_breakCount = m_gamePoint = m_gameCoin = m_continueCount = 0;
+        m_skillUsed = new int[3];
+        m_force.Clear();
+        m_goTutorialBar.gameObject.SetActive(false);
+        m_goTutorialInput.gameObject.SetActive(false);
+        m_goEffectClear.gameObject.SetActive(false);
+        m_goEffectFail.gameObject.SetActive(false);
+
+        m_rows.Clear();
+        m_rowNext = (m_turn - 1) * m_csvStage.turnRowCnt;
+        if (!isChallenge && m_csvStage.fixedTable == 1)
+        {
+            foreach (KeyValuePair<int, CSVStageFixedTable.StageRow[]> pair in CSVManager.Inst.stageFixedTable[stageNum].rows)
+            {
+                if (pair.Key < m_csvStage.rowCnt)
+                {
+                    m_rows.Add(pair.Value);
+                }
+            }
+        }
+        else if (!isChallenge)
+        {
+            List<CSVStageFixedTable.StageRow> cells = new List<CSVStageFixedTable.StageRow>();
+            foreach (CSVStageTable.BlockSpecial special in m_csvStage.block_special)
+            {
+                AddCells(cells, special.blockKey, special.blockCount, special.blockDuration);
+            }
+            AddRandomRows(m_csvStage.rowCnt, cells, m_csvStage.box, m_csvStage.triangle, m_csvStage.doubleBox,
+                          m_csvStage.doublepointfiveBox, m_csvStage.item, m_csvStage.coin);
+        }
+
+        m_blockList.Clear(0);
+        for (int i = 0; i < m_csvStage.firstRowCnt; ++i)
+        {
+            m_blockList.MoveDown();
+            PlaceRow();
+        }
+
+        m_goBallShotPos.SetNextPos(m_goBallShotPos.ballStartPos);
+        m_goBallShotPos.InitBall(m_csvChar.key);
+        m_goCharacter.Init(m_csvChar, m_goBallShotPos.ballStartPos);
+        m_state = State.Load;
+    }
+
+    void OnEnable()
+    {
+        if (m_state == State.Load)
+        {
+            StartTurn();
+        }
+    }
+
+    // count cells of a BlockInfo key, with a duration (0: its Param01 percent of the row's duration)
+    private void AddCells(List<CSVStageFixedTable.StageRow> cells, int blockKey, int count, int duration)
+    {
+        for (int i = 0; i < count; ++i)
+        {
+            cells.Add(new CSVStageFixedTable.StageRow { blockKey = blockKey, boxDuration = duration });
+        }
+    }
+
+    // rowCnt rows: the given cells, a random BlockInfo row of each kind as many times as its count, and blanks, in random places
+    private void AddRandomRows(int rowCnt, List<CSVStageFixedTable.StageRow> cells, params int[] counts)
+    {
+        Const.BlockType[] types = { Const.BlockType.Box, Const.BlockType.Triangle, Const.BlockType.DoubleBox,
+                                    Const.BlockType.DoublePointFiveBox, Const.BlockType.Item, Const.BlockType.Coin };
+        for (int i = 0; i < types.Length; ++i)
+        {
+            for (int j = 0; j < counts[i]; ++j)
+            {
+                AddCells(cells, CSVManager.Inst.GetBlockInfoRandom(types[i]).key, 1, 0);
+            }
+        }
+        int width = GameDefine.BlockListWidth;
+        AddCells(cells, 0, rowCnt * width - cells.Count, 0);
+        cells.ShuffleList();
+        for (int r = 0; r < rowCnt; ++r)
+        {
+            m_rows.Add(cells.GetRange(r * width, width).ToArray());
+        }
+    }
+
+    // the rows of the challenge's next part; after its last part the last comes again
+    private void AddChallengeRows()
+    {
+        CSVStageChallengeTable part = null;
+        int rowCount = 0;
+        foreach (CSVStageChallengeTable row in CSVManager.Inst.stageChallengeTable)
+        {
+            part = row;
+            if (rowCount + row.rowCnt > m_rows.Count)
+            {
+                break;
+            }
+            rowCount += row.rowCnt;
+        }
+        List<CSVStageFixedTable.StageRow> cells = new List<CSVStageFixedTable.StageRow>();
+        foreach (CSVStageChallengeTable.BlockSpecial special in part.block_special)
+        {
+            AddCells(cells, special.blockKey, special.blockCount, 0);
+        }
+        AddRandomRows(part.rowCnt, cells, part.box, part.triangle, part.doubleBox, part.doublepointfiveBox, part.item, part.coin);
+    }
+
+    // the next row under the top row; a box's duration is its cell's, or its Param01 percent of the
+    // stage's durationNum (in the challenge durationNum grows by one a row)
+    private void PlaceRow()
+    {
+        while (isChallenge && m_rowNext >= m_rows.Count)
+        {
+            AddChallengeRows();
+        }
+        if (m_rowNext >= m_rows.Count)
+        {
+            return;
+        }
+        int rowDuration = m_csvStage.durationNum + (isChallenge ? m_rowNext : 0);
+        CSVStageFixedTable.StageRow[] row = m_rows[m_rowNext++];
+        for (int x = 0; x < row.Length; ++x)
+        {
+            CSVBlockInfo csv;
+            if (!CSVManager.Inst.blockInfo.TryGetValue(row[x].blockKey, out csv) || csv.blockType == (int)Const.BlockType.None)
+            {
+                continue;
+            }
+            int duration = row[x].boxDuration > 0 ? row[x].boxDuration : rowDuration * csv.param[(int)CSVBlockInfo.Param.Param01].Data / 100;
+            m_blockList.ChangeBlock(x, NewRowY, csv, duration, duration);
+        }
+    }
+
+    private void StartTurn()
+    {
+        m_state = State.Aim;
+        m_ballCount += m_ballAdd;
+        m_ballAdd = 0;
+        m_goTurn.text = m_turn.ToString();
+        m_goPoint.text = m_gamePoint.ToString();
+        m_goBallCount.text = string.Format("x{0}", m_ballCount);
+
+        CSVStageTutorialInfo tutorial = m_tutorial.Find(info => info.gameTurn == m_turn);
+        m_goTutorialBar.gameObject.SetActive(tutorial != null);
+        m_goTutorialInput.gameObject.SetActive(tutorial != null);
+        if (tutorial != null)
+        {
+            m_goTutorialBar.transform.localPosition = m_goBallShotPos.ballNextPos;
+            m_goTutorialBar.InitAngle(tutorial.angle, tutorial.length);
+            UpdateTutorialStep();
+        }
+    }
+
+    //--------------------------------------------------------------------------
+    // Aim and shoot
+    //--------------------------------------------------------------------------
+    public void Press(bool press, Vector2 pos)
+    {
+        if (m_state != State.Aim)
+        {
+            return;
+        }
+        if (press)
+        {
+            m_isPress = true;
+            m_pressTime = Time.time;
+            m_force.Clear();
+            Aim(pos);
+        }
+        else if (m_isPress)
+        {
+            m_isPress = false;
+            if (m_force.Count > 0)
+            {
+                Shoot();
+            }
+            else
+            {
+                UpdateTutorialStep();
+            }
+        }
+    }
+
+    public void Drag(Vector2 pos)
+    {
+        if (m_state == State.Aim && m_isPress)
+        {
+            Aim(pos);
+        }
+    }
+
+    // aims from the shot position at pos, no flatter than UserBall.AngleMin; pos under the shot
+    // position takes the aim back
+    private void Aim(Vector2 pos)
+    {
+        Vector2 dir = pos - m_goBallShotPos.ballNextPos;
+        if (dir.y <= 0f)
+        {
+            m_force.Clear();
+            UpdateTutorialStep();
+            return;
+        }
+        float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
+        if (m_force.Count > 0 && Time.time - m_pressTime >= DragAngleFixedTime)
+        {
+            float prev = Mathf.Atan2(m_force[0].y, m_force[0].x) * Mathf.Rad2Deg;
+            if (angle != prev)
+            {
+                angle = prev + Mathf.Sign(angle - prev) * Mathf.Clamp(Mathf.Abs(angle - prev), DragAngleMin, DragAngleMax);
+            }
+        }
+        angle = Mathf.Clamp(angle, UserBall.AngleMin, 180f - UserBall.AngleMin) * Mathf.Deg2Rad;
+        m_force.Clear();
+        m_force.Add(new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)));
+        UpdateTutorialStep();
+    }
+
+    // the tutorial's step: touch down, drag toward the bar, or release on it
+    private void UpdateTutorialStep()
+    {
+        if (!m_goTutorialInput.gameObject.activeSelf)
+        {
+            return;
+        }
+        TutorialGameInput.Step step = TutorialGameInput.Step.TouchDown;
+        if (m_isPress && m_force.Count == 1)
+        {
+            float diff = m_goTutorialBar.GetAngleDiff(m_force[0]);
+            step = Mathf.Abs(diff) <= Const.Inst.GetSystemValue(CSVSystemValue.Key.TutorialBarAngleRange) ? TutorialGameInput.Step.TouchOut
+                 : diff > 0f ? TutorialGameInput.Step.DragRight : TutorialGameInput.Step.DragLeft;
+        }
+        m_goTutorialInput.SetStep(step);
+    }
+
+    private void Shoot()
+    {
+        m_state = State.Shoot;
+        m_goTutorialBar.gameObject.SetActive(false);
+        m_goTutorialInput.gameObject.SetActive(false);
+        m_turnBreak = m_ballShot = m_ballLanded = 0;
+        m_goBallShotPos.ShotBall();
+        StartCoroutine(ShootBalls(m_goBallShotPos.ballNextPos, new List<Vector2>(m_force)));
+        m_force.Clear();
+    }
+
+    private IEnumerator ShootBalls(Vector2 pos, List<Vector2> dirs)
+    {
+        m_isShooting = true;
+        for (int i = 0; i < m_ballCount; ++i)
+        {
+            foreach (Vector2 dir in dirs)
+            {
+                GameObject go = NGUITools.AddChild(gameObject, m_prefabUserBall);
+                go.GetComponent<UserBall>().Init(m_csvChar, pos, dir);
+                ++m_ballShot;
+            }
+            m_goBallCount.text = string.Format("x{0}", m_ballCount - i - 1);
+            yield return new WaitForSeconds(ShotInterval);
+        }
+        m_isShooting = false;
+        Time.timeScale += UserBall.TimeScaleAddAtShowPreBall;
+        CheckTurnEnd();
+    }
+
+    // the first ball down sets the next shot position
+    public void OnBallLanded(Vector2 pos)
+    {
+        if (m_ballLanded++ == 0)
+        {
+            m_goBallShotPos.SetNextPos(pos);
+            m_goCharacter.MovePosition(pos);
+        }
+        CheckTurnEnd();
+    }
+
+    // a block taken: a box counts in the turn's points, an item adds its balls from the next turn, a coin its coins
+    public void OnBlockBreak(BlockInfo info)
+    {
+        switch ((Const.BlockType)info.csv.blockType)
+        {
+            case Const.BlockType.Item:
+                m_ballAdd += info.csv.param[(int)CSVBlockInfo.Param.Param01].Data;
+                break;
+            case Const.BlockType.Coin:
+                m_gameCoin += info.csv.param[(int)CSVBlockInfo.Param.Param01].Data;
+                break;
+            default:
+                ++m_turnBreak;
+                ++m_breakCount;
+                break;
+        }
+    }
+
+    //--------------------------------------------------------------------------
+    // The turn's end
+    //--------------------------------------------------------------------------
+    private void CheckTurnEnd()
+    {
+        if (m_state == State.Shoot && !m_isShooting && m_ballLanded == m_ballShot)
+        {
+            m_state = State.Turn;
+            StartCoroutine(EndTurn());
+        }
+    }
+
+    // each box broken in the turn scores the CSVGamePointMultiTable percent of the turn's count (100 under the table)
+    private int GetMultiplePercent(int breakCount)
+    {
+        int percent = 100;
+        foreach (CSVGamePointMultiTable multi in CSVManager.Inst.gamePointMultiTable)
+        {
+            if (breakCount >= multi.boxDestroyMin)
+            {
+                percent = multi.multiplePercent;
+            }
+        }
+        return percent;
+    }
+
+    private IEnumerator EndTurn()
+    {
+        Const.Inst.UpdateTimeScale();
+        int bottom = GameDefine.BlockListHeight - 1;
+        foreach (BlockInfo info in m_blockList.GetBlockBoxEnableList(0, GameDefine.BlockListWidth - 1, 0, bottom))
+        {
+            ((BlockBox)info.block).NextTurn();
+        }
+        m_gamePoint += m_turnBreak * GetMultiplePercent(m_turnBreak);
+        m_goPoint.text = m_gamePoint.ToString();
+
+        if (!isChallenge && m_rowNext >= m_rows.Count
+            && !m_blockList.GetBlockBoxEnableList(0, GameDefine.BlockListWidth - 1, 0, bottom).Exists(info => Const.Inst.IsEnableBoxCount(info.csv)))
+        {
+            StartCoroutine(ShowResult(true));
+            yield break;
+        }
+
+        for (int i = 0; i < m_csvStage.turnRowCnt && m_blockList.GetBlockBoxEnableList(0, GameDefine.BlockListWidth - 1, bottom, bottom).Count == 0; ++i)
+        {
+            m_blockList.MoveDown();
+            PlaceRow();
+        }
+        yield return new WaitForSeconds(RowMoveTime);
+
+        if (m_blockList.GetBlockBoxEnableList(0, GameDefine.BlockListWidth - 1, bottom, bottom).Count > 0)
+        {
+            m_state = State.Continue;
+            PopupManager.Inst.AddPopup(new InGameContinueParam(PopupManager.PopupType.InGameContinue, m_continueCount + 1, OnCallbackContinue));
+            yield break;
+        }
+        ++m_turn;
+        StartTurn();
+    }
+
+    // the continue popup's OK (paid) clears the bottom rows and plays on; anything else ends the game
+    public void OnCallbackContinue(int ret)
+    {
+        if (ret != 0)
+        {
+            StartCoroutine(ShowResult(false));
+            return;
+        }
+        ++m_continueCount;
+        m_blockList.Clear(GameDefine.BlockListHeight - ContinueClearRowCount);
+        ++m_turn;
+        StartTurn();
+    }
+
+    //--------------------------------------------------------------------------
+    // The result
+    //--------------------------------------------------------------------------
+    private IEnumerator ShowResult(bool clear)
+    {
+        m_state = State.Result;
+        EffectUI effect = clear ? m_goEffectClear : m_goEffectFail;
+        effect.gameObject.SetActive(true);
+        effect.Play();
+        SaveResult(clear);
+        yield return new WaitForSeconds(Mathf.Max(ResultTime, effect.GetPlayingTime()));
+        StageManager.Inst.ChangeStage(StageManager.StageType.Lobby);
+    }
+
+    // A cleared stage keeps its point (stars and coins), the challenge its record (the turn reached)
+    // and the turn to continue from; the coins taken, the game log and the achievements; all saved.
+    private void SaveResult(bool clear)
+    {
+        UserData userData = UserData.Inst;
+        int clearStageNum = userData.clearStageNum;
+        int[] skillKeys = new int[3];
+        for (int i = 0; i < skillKeys.Length; ++i)
+        {
+            CSVSkillInfo skill = userData.GetSkillSlot(i);
+            skillKeys[i] = skill == null ? 0 : skill.key;
+        }
+
+        if (isChallenge)
+        {
+            userData.challenge.record = Mathf.Max(userData.challenge.record, m_turn);
+            userData.challenge.saveTurn = m_turn;
+            userData.challenge.charId = userData.charId;
+            for (int i = 0; i < skillKeys.Length; ++i)
+            {
+                userData.challenge.SetSkill(i, skillKeys[i]);
+            }
+            userData.achievement.CheckAndUpdate(Const.AchievementType.ChallengeTurn, m_turn);
+        }
+        else if (clear)
+        {
+            userData.UpdateGamePoint(m_stageNum, m_gamePoint);
+            userData.achievement.CheckAndUpdate(Const.AchievementType.StageClear);
+            userData.achievement.CheckAndUpdate(Const.AchievementType.Stage3StarClear);
+            userData.achievement.CheckAndUpdate(Const.AchievementType.Stage3StarAll);
+        }
+        if (m_gameCoin > 0)
+        {
+            userData.AddCoin(m_gameCoin, Const.LogCoin.GetGameCoin);
+        }
+        userData.achievement.CheckAndUpdate(Const.AchievementType.BlockDestroy, m_breakCount);
+        userData.achievement.CheckAndUpdate(Const.AchievementType.Coin);
+        userData.log.AddGameLog(Help.GetUnixTimeNow(), (int)(isChallenge ? Const.StageType.STAGE_TYPE_CHALLENGE : Const.StageType.STAGE_TYPE_NORMAL),
+                                m_stageNum, m_gamePoint, clear ? 1 : 0, userData.charId,
+                                skillKeys[0], skillKeys[1], skillKeys[2], m_skillUsed[0], m_skillUsed[1], m_skillUsed[2]);
+
+        LobbyStage.Inst.showStageMove = userData.clearStageNum > clearStageNum;
+        LobbyStage.Inst.showRatingPopup = clear;
+        userData.Save();
+        userData.SaveToServer();
+    }
+
     public bool CanUseSkill(int index) { throw new System.NotImplementedException(); }
     public void UseSkill(int index, int key) { throw new System.NotImplementedException(); }
 }

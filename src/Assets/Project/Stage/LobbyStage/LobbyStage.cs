@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 //------------------------------------------------------------------------------
 // LobbyStage : the lobby's pages, created by StageManager from its prefab
@@ -17,30 +18,115 @@ public class LobbyStage : MonoBehaviour
 
     public const Page InitPage = Page.Chapter;
 
+    // the friends' stage numbers are asked again after this (as the challenge ranking)
+    private const int FriendStageNumInterval = 6 * 3600;
+
     public PageList pageList;
+
+    // the top bar's hearts, and the marks of what is new on the skill and character pages
+    public LobbyHeart m_goHeart;
+    public GameObject m_goNewSkill;
+    public GameObject m_goNewChar;
 
     public bool showStageMove = false;
     public bool showStageInfo = false;
     public bool showRatingPopup = false;
+
+    private Page m_page = InitPage;
 
     public static LobbyStage Inst
     {
         get { return StageManager.Inst.lobbyStage; }
     }
 
+    void Awake()
+    {
+        Reload();
+    }
+
+    void OnEnable()
+    {
+        StartCoroutine("RequestLobbyData");
+    }
+
+    void LateUpdate()
+    {
+        m_goHeart.SetHeartUI(UserData.Inst.GetHeartCount(), false);
+        m_goNewSkill.SetActive(UserData.Inst.userStuff.newPageSkill);
+        m_goNewChar.SetActive(UserData.Inst.userStuff.newPageChar);
+    }
+
+    // the lobby-time requests, run by ProtocolManager; none while StageManager creates the lobby inactive
+    IEnumerator RequestLobbyData()
+    {
+        yield return null;
+
+        ProtocolManager protocol = ProtocolManager.Inst;
+        protocol.StartCoroutine(protocol.GetUserReward(null));
+        if (UserData.Inst.isFacebookId)
+        {
+            protocol.StartCoroutine(protocol.GetFriendHeart(null));
+            if (Help.GetUnixTimeNow() - UserData.Inst.userStuff.friendStageNumTime > FriendStageNumInterval)
+            {
+                protocol.StartCoroutine(protocol.GetFriendStageNum(null));
+            }
+        }
+    }
+
+    PageListPage GetPage(Page page)
+    {
+        if (page == Page.Chapter && pageList.pageChapterDev.gameObject.activeSelf)
+        {
+            return pageList.pageChapterDev;
+        }
+        return pageList.pageList[(int)page];
+    }
+
+    // shows the page: it is itself, the others not; the page list moves it into view
     public void SetPage(Page page)
     {
-        throw new System.NotImplementedException();
+        m_page = page;
+        for (int i = 0; i < (int)Page.Max; ++i)
+        {
+            GetPage((Page)i).SetPageMyself(i == (int)page);
+        }
+        pageList.transform.localPosition = -GetPage(page).transform.localPosition;
+
+        if (page == Page.Skill)
+        {
+            UserData.Inst.userStuff.newPageSkill = false;
+            UserData.Inst.userStuff.Save();
+        }
+        else if (page == Page.Char)
+        {
+            UserData.Inst.userStuff.newPageChar = false;
+            UserData.Inst.userStuff.Save();
+        }
     }
 
     // reloads every page (after the tables reload, Const.reloadCSV)
     public void Reload()
     {
-        throw new System.NotImplementedException();
+        bool dev = Const.Inst.showPageSelectDev;
+        pageList.pageList[(int)Page.Chapter].gameObject.SetActive(!dev);
+        pageList.pageChapterDev.gameObject.SetActive(dev);
+
+        for (int i = 0; i < (int)Page.Max; ++i)
+        {
+            GetPage((Page)i).Reload();
+        }
+        SetPage(m_page);
     }
 
     public bool IsLoadingComplete()
     {
-        throw new System.NotImplementedException();
+        for (int i = 0; i < (int)Page.Max; ++i)
+        {
+            if (!GetPage((Page)i).IsLoadingComplete())
+            {
+                return false;
+            }
+        }
+        return true;
     }
 }

@@ -5,18 +5,18 @@ using UnityEngine;
 //------------------------------------------------------------------------------
 public class PageListPage : MonoBehaviour
 {
+    // reloads the page from the tables and the user data
     public virtual void Reload()
     {
-        throw new System.NotImplementedException();
     }
 
+    // the page becomes the shown one (true) or another page does (false)
     public virtual void SetPageMyself(bool myself)
     {
-        throw new System.NotImplementedException();
     }
 
     public virtual bool IsLoadingComplete()
     {
-        throw new System.NotImplementedException();
+        return true;
     }
 }

@@ -23,7 +23,8 @@ public class CSVCharInfo
     public int size;
     public int rotation;
     public int addCount;
-    public int addPointPercent;
+    SecInt m_addPointPercent = new SecInt(0);
+    public int addPointPercent { get { return m_addPointPercent.Data; } set { m_addPointPercent.Data = value; } }
     public int specialSkill;
     public int charAtlasIdx;
     public string charSpriteName;

@@ -18,7 +18,8 @@ public class CSVSkillInfo
     public int key;
     public string name;
     public int skillType;
-    public int openStageNum;
+    SecInt m_openStageNum = new SecInt(0);
+    public int openStageNum { get { return m_openStageNum.Data; } set { m_openStageNum.Data = value; } }
     public int shopOrder;
     public int challengeColor;
     public int challengeStep;

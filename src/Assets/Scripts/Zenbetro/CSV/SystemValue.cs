@@ -28,6 +28,13 @@ public class CSVSystemValue
         InviteRewardCoin_02 = 603,
         InviteFriendCount_03 = 604,
         InviteRewardCoin_03 = 605,
+        TimeHeartCharge = 11,                  // seconds to charge one heart back
+        TimeActionLogSend = 12,                // seconds between the action log uploads
+        TimeCoinAdCharge = 101,                // seconds between the coin ads
+        TimeCharGachaFreeCharge = 204,         // seconds between the free gachas
+        TimeGameContinueSaleAdCharge = 301,    // seconds between the continue sale ads
+        CharGachaPoint = 205,                  // legend gacha points a free or coin gacha gives
+        BonusStageRewardCoin = 700,            // coins of a bonus stage's reward
     }
 
     public int key;

@@ -8,29 +8,41 @@ public class Popup : MonoBehaviour
 	public delegate void Callback(int ret);
 
 	protected bool m_isAndroidBackButtonClose = true;
-	protected int m_return = 0;
+	protected int m_return = -1;		// none until an answer, OK answers 0
+
+	private PopupParam m_param;
+
+	public PopupManager.PopupType type { get { return m_param.type; } }
 
 	public virtual void Awake()
 	{
 	}
 
+	// the popup's panel above those under it
 	public virtual void Init(int panelDepth, PopupParam param)
 	{
-		throw new System.NotImplementedException();
+		m_param = param;
+		GetComponent<UIPanel>().depth = panelDepth;
 	}
 
 	public virtual void OnClickedOk()
 	{
-		throw new System.NotImplementedException();
+		m_return = 0;
+		ClosePopup();
 	}
 
 	public virtual void OnClickedEmptySpace()
 	{
-		throw new System.NotImplementedException();
+		ClosePopup();
 	}
 
 	public virtual void ClosePopup()
 	{
-		throw new System.NotImplementedException();
+		PopupManager.Inst.RemovePopup(this);
+
+		if (m_param.callback != null)
+		{
+			m_param.callback(m_return);
+		}
 	}
 }

@@ -1,0 +1,320 @@
+using System.Collections.Generic;
+using System.Linq;
+using PlayerStandIn;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+public class PopupTests
+{
+    // the start, run until the lobby shows with no popup open
+    static string StartLobby(string dataPath = null)
+    {
+        dataPath = TestGame.Start(dataPath);
+        Assert.True(Engine.RunUntil(() => StageManager.Inst.lobbyStage != null && StageManager.Inst.currStage == StageManager.StageType.Lobby
+            && LobbyStage.Inst.IsLoadingComplete() && PopupManager.Inst.isPopupEmpty, 30f));
+        TestGame.Run(1f);
+        return dataPath;
+    }
+
+    static void Tap(string target, params string[] args)
+    {
+        Assert.Null(Session.Tap(target, args));
+        TestGame.Run(0.1f);
+    }
+
+    static void Open(PopupParam param)
+    {
+        PopupManager.Inst.AddPopup(param);
+        TestGame.Run(0.1f);
+    }
+
+    // the open popups, first opened first
+    static string[] Opened()
+    {
+        return PopupManager.Inst.GetComponentsInChildren<Popup>().Select(p => p.GetType().Name).ToArray();
+    }
+
+    static T Top<T>() where T : Popup
+    {
+        return PopupManager.Inst.GetComponentsInChildren<T>().Last();
+    }
+
+    static string[] Labels(Component c)
+    {
+        return c.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+    }
+
+    static int Depth(Popup p) { return p.GetComponent<UIPanel>().depth; }
+
+    [Fact]
+    public void PopupsStackOnDeeperPanelsCloseByTypeOrAllAndQueuedNoticesFollowOneAfterAnother()
+    {
+        StartLobby();
+        var answers = new List<int>();
+        UserData.Inst.userStuff.AddNotice("first");
+        UserData.Inst.userStuff.AddNotice("second");
+
+        Tap("PageChapter.OnClickedOption");
+        OptionPopup option = Top<OptionPopup>();
+        Assert.True(option.transform.localScale.x < 1f);    // its open tween plays
+        Tap("OptionPopup.OnClickedLanguage");
+        PopupManager.Inst.AddNoticeSimple(Notice.Type.YesNo, 14, answers.Add);
+        TestGame.Run(1f);
+        Assert.Equal(Vector3.one, option.transform.localScale);
+        Assert.Equal(new[] { "OptionPopup", "LanguagePopup", "Notice" }, Opened());    // no queued notice while one is open
+        Assert.True(Depth(option) < Depth(Top<LanguagePopup>()) && Depth(Top<LanguagePopup>()) + 1 < Depth(Top<Notice>()));
+
+        PopupManager.Inst.ClosePopup(PopupManager.PopupType.Option);
+        Assert.Equal(new[] { "LanguagePopup", "Notice" }, Opened());
+        PopupManager.Inst.ClosePopupAll();
+        Assert.True(PopupManager.Inst.isPopupEmpty);
+        Assert.Empty(answers);
+
+        TestGame.Run(0.1f);
+        Assert.Contains("first", Labels(Top<Notice>()));
+        Tap("Notice.OnClickedOk");
+        Assert.Contains("second", Labels(Top<Notice>()));
+        Tap("Notice.OnClickedOk");
+        TestGame.Run(0.1f);
+        Assert.True(PopupManager.Inst.isPopupEmpty);
+    }
+
+    [Fact]
+    public void NoticesAnswerTheirButtonsAndEmptySpaceByTypeAndShowKeysTextsAndProtocolErrors()
+    {
+        StartLobby();
+        var answers = new List<int>();
+        (Notice.Type, string)[] taps =
+        {
+            (Notice.Type.Ok, "OnClickedOk"), (Notice.Type.OkCancel, "OnClickedCancel"), (Notice.Type.YesNo, "OnClickedYes"),
+            (Notice.Type.YesNo, "OnClickedNo"), (Notice.Type.OkClose, "OnClickedClose"), (Notice.Type.Ok, "OnClickedEmptySpace"),
+            (Notice.Type.OkCancel, "OnClickedEmptySpace"), (Notice.Type.YesNo, "OnClickedEmptySpace"), (Notice.Type.OkClose, "OnClickedEmptySpace"),
+        };
+        foreach (var (type, tap) in taps)
+        {
+            PopupManager.Inst.AddNoticeSimpleText(type, "?", answers.Add);
+            Tap("Notice." + tap);
+        }
+        Assert.Equal(new[] { 0, 1, 2, 3, 4, 0, 1, 3, 4 }, answers);
+        Assert.True(PopupManager.Inst.isPopupEmpty);
+
+        Tap("LobbyStage.SetPage", "Shop");
+        Tap("PageShop.OnClickedPurchaseChar");      // no coins for the gacha
+        Assert.Contains("Not enough coins.", Labels(Top<Notice>()));
+        Tap("Notice.OnClickedOk");
+
+        PopupManager.Inst.AddProtocolErroNotice(9, (int)ProtocolError.Err_Network, 0, answers.Add);
+        PopupManager.Inst.AddShowAdErrorNotice("The ad was skipped.");
+        TestGame.Run(0.1f);
+        Assert.Contains("The ad was skipped.", Labels(Top<Notice>()));
+        Tap("Notice[1].OnClickedOk");
+        Assert.Contains("A network error occurred. (9-104-0)", Labels(Top<Notice>()));
+        Tap("Notice.OnClickedOk");
+        Assert.Equal(0, answers.Last());
+        Assert.True(PopupManager.Inst.isPopupEmpty);
+    }
+
+    [Fact]
+    public void LoadingStaysWhileNestedWaitsRun()
+    {
+        StartLobby();
+        PopupManager.Inst.AddLoading();
+        ProtocolManager.Inst.StartCoroutine(ProtocolManager.Inst.WaitProtocol(null));     // a wait of its own inside
+        TestGame.Run(0.1f);
+        Assert.Equal(new[] { "Loading" }, Opened());
+        TestGame.Run(1f);                                   // the inner wait is over
+        Assert.Equal(new[] { "Loading" }, Opened());
+        PopupManager.Inst.CloseLoading();
+        Assert.True(PopupManager.Inst.isPopupEmpty);
+        PopupManager.Inst.CloseLoading();                   // nothing left to close
+        PopupManager.Inst.AddLoading();
+        Assert.Equal(new[] { "Loading" }, Opened());
+    }
+
+    [Fact]
+    public void TheBonusStageRewardGivesItsCoinsOnceAndIsRecordedAndSaved()
+    {
+        string path = StartLobby();
+        UserData.Inst.clearStageNum = 10;
+        TestGame.Run(0.1f);
+        int coin = UserData.Inst.coin;
+        int index = Session.FindActive("BonusStage").FindIndex(b => b.GetComponent<BonusStage>().m_button.isEnabled);
+        Tap("BonusStage[" + index + "].OnClicked");
+
+        Assert.Equal(new[] { "BonusStageRewardPopup" }, Opened());
+        Assert.Contains("50", Labels(Top<BonusStageRewardPopup>()));
+        Assert.Equal(coin + 50, UserData.Inst.coin);
+        Assert.Equal(Const.BonusStageStatus.Rewarded, UserData.Inst.GetBonusStageStatus(1, 0));
+        Tap("BonusStageRewardPopup.OnClickedOk");
+        Assert.False(Session.FindActive("BonusStage")[index].GetComponent<BonusStage>().m_button.isEnabled);
+
+        StartLobby(path);
+        Assert.Equal(Const.BonusStageStatus.Rewarded, UserData.Inst.GetBonusStageStatus(1, 0));
+        Assert.Equal(coin + 50, UserData.Inst.coin);
+    }
+
+    [Fact]
+    public void TheGachaAddsACharacterAndSpendsItsPriceFreeCoinsOrLegendPoints()
+    {
+        StartLobby();
+        UserDynamic dynamic = UserData.Inst.dynamic;
+        Tap("LobbyStage.SetPage", "Shop");
+        int chars = UserData.Inst.inven.charData.Count;
+
+        UserData.Inst.AddCoin(500, Const.LogCoin.GetTestCode);
+        int coin = UserData.Inst.coin;
+        Tap("PageShop.OnClickedPurchaseChar");
+        Assert.Equal(coin - 500, UserData.Inst.coin);
+        Assert.Equal(chars + 1, UserData.Inst.inven.charData.Count);
+        Assert.Equal(10, dynamic.gachaPoint);
+        int key = UserData.Inst.inven.charData.Last().charId;
+        Assert.Contains(ExLocalization.Instance.GetString(CSVManager.Inst.charInfo[key].nameKey.ToString()), Labels(Top<CharGachaPopup>()));
+        Tap("CharGachaPopup.OnClickedOk");
+
+        Tap("PageShop.OnClickedPurchaseCharFree");
+        Assert.Equal(chars + 2, UserData.Inst.inven.charData.Count);
+        Assert.True(UserData.Inst.GetChargeLeftTime(UserDynamic.ChargeTimeType.CharGachaFree) > 0);
+        Assert.Contains(Assets.SimpleAndroidNotifications.NotificationManager.scheduled, s => s.id == 2);
+        Tap("CharGachaPopup.OnClickedOk");
+
+        dynamic.gachaPoint = 100;
+        Tap("PageShop.OnClickedPurchaseCharLegend");
+        Assert.Equal(0, dynamic.gachaPoint);
+        Assert.Equal(chars + 3, UserData.Inst.inven.charData.Count);
+        Assert.Contains(UserData.Inst.inven.charData.Last().charId, new[] { 12, 13, 20 });
+        Assert.Equal(coin - 500, UserData.Inst.coin);
+        Assert.True(UserData.Inst.userStuff.newPageChar);
+    }
+
+    [Fact]
+    public void TheOptionSwitchesSoundAndItsLanguagePopupSwitchesTheLanguage()
+    {
+        StartLobby();
+        Tap("PageTop.OnClickedOption");
+        OptionPopup option = Top<OptionPopup>();
+        Assert.True(option.m_goBgmOn.activeSelf && option.m_goSfxOn.activeSelf);
+        Assert.Contains("(loop)", Session.Show());          // the lobby's music
+        Tap("OptionPopup.OnClickedBgm");
+        Tap("OptionPopup.OnClickedSfx");
+        Assert.False(UserData.Inst.userStuff.bgmOn || UserData.Inst.userStuff.sfxOn);
+        Assert.True(option.m_goBgmOff.activeSelf && option.m_goSfxOff.activeSelf);
+        Assert.DoesNotContain("(loop)", Session.Show());
+
+        Tap("OptionPopup.OnClickedLanguage");
+        Tap("SelectLanguage[1].OnClicked");
+        Assert.Equal(ExLocalization.Language.Korean, ExLocalization.Instance.CurrentLanguage);
+        Assert.Equal(new[] { "OptionPopup" }, Opened());
+        Tap("OptionPopup.OnClickedLanguage");
+        Tap("SelectLanguage[0].OnClicked");
+        Assert.Equal(ExLocalization.Language.English, ExLocalization.Instance.CurrentLanguage);
+    }
+
+    [Fact]
+    public void TheItemSalePopupShowsTheSalesAndItsCheckBoxClosesItForAWhile()
+    {
+        StartLobby();
+        Open(new PopupParam(PopupManager.PopupType.ItemSale));
+        string[] labels = Labels(Top<ItemSalePopup>());
+        Assert.Contains("50", labels);
+        Assert.Contains("2.99", labels);
+        Tap("ItemSalePopup.OnClickedCheckBox");
+        Assert.True(PopupManager.Inst.isPopupEmpty);
+        Assert.True(Help.GetUnixTimeNow() - UserData.Inst.userStuff.itemSalePopupIgnoreTime < 5);
+    }
+
+    [Fact]
+    public void TheNewSkillAndNewSlotPopupsTurnLockedIntoOwnedAndOpen()
+    {
+        StartLobby();
+        Open(new NewInvenSkillParam(PopupManager.PopupType.NewInvenSkill, (int)Const.SkillType.MultiShot));
+        InvenSkill icon = Top<NewInvenSkillPopup>().m_goIcon;
+        Assert.True(icon.m_goLocked.activeSelf);
+        TestGame.Run(0.5f);
+        Assert.True(icon.m_goPurchased.activeSelf && !icon.m_goLocked.activeSelf);
+        Tap("NewInvenSkillPopup.OnClickedOk");
+
+        Open(new PopupParam(PopupManager.PopupType.NewSkillSlot));
+        SkillSlot slot = Top<NewSkillSlotPopup>().m_goSkillSlot;
+        Assert.True(slot.m_goLocked.activeSelf);
+        TestGame.Run(0.5f);
+        Assert.True(slot.m_goOpen.activeSelf && !slot.m_goLocked.activeSelf);
+    }
+
+    [Fact]
+    public void TheContinuePopupSendsToTheCashShopOrPaysSavesAndAnswersOk()
+    {
+        StartLobby();
+        var answers = new List<int>();
+        Open(new InGameContinueParam(PopupManager.PopupType.InGameContinue, 1, answers.Add));
+        Assert.Contains("10", Labels(Top<InGameContinuePopup>()));
+        Tap("InGameContinuePopup.OnClickedContinue");
+        Assert.Equal(new[] { "InGameContinuePopup", "Popup" }, Opened());     // the cash shop
+        Tap("Popup.OnClickedOk");
+
+        UserData.Inst.AddCash(12, Const.LogCash.GetTestCode);
+        Tap("InGameContinuePopup.OnClickedContinue");
+        Assert.Contains("Continue for 10 cash?", Labels(Top<Notice>()));
+        Tap("Notice.OnClickedYes");
+        Assert.Equal(2, UserData.Inst.cash);
+        Assert.Equal(new[] { "InGameContinuePopup", "Loading" }, Opened());
+        Assert.True(Engine.RunUntil(() => PopupManager.Inst.isPopupEmpty, 5f));
+        Assert.Equal(new[] { 0 }, answers);
+    }
+
+    [Fact]
+    public void FriendPopupsLinkFacebookListFriendsForHeartRequestsAndShowChallengeRanks()
+    {
+        StartLobby();
+        Tap("PageChapter.OnClickedHeartFriend");
+        Assert.Equal(PopupManager.PopupType.HeartFriendEmpty, Top<Popup>().type);
+        Tap("Popup.OnClickedOk");
+        Tap("LobbyStage.SetPage", "Challenge");
+        Tap("PageChallenge.OnClickedFriendRanking");
+        Assert.Equal(PopupManager.PopupType.FacebookLinkNotice, Top<Popup>().type);
+        Tap("Popup.OnClickedOk");                   // signs in
+        Assert.True(Engine.RunUntil(() => UserData.Inst.isFacebookId && UserData.Inst.friend.friendList.Values.Count(f => f.IsValidNid()) == 2
+            && PopupManager.Inst.isPopupEmpty, 10f));
+
+        Tap("PageChapter.OnClickedHeartFriend");
+        string[] names = Labels(Top<HeartRequestPopup>());
+        Assert.Contains("Alice", names);
+        Assert.Contains("Bob", names);
+        Assert.DoesNotContain("Carol", names);
+        Tap("HeartRequestPopup.OnClickedRequest");
+        Assert.True(Engine.RunUntil(() => PopupManager.Inst.isPopupEmpty, 5f));
+        Assert.True(Help.GetUnixTimeNow() - UserData.Inst.userStuff.heartRequestTime < 5);
+
+        ProtocolManager.Inst.StartCoroutine(ProtocolManager.Inst.GetFriendChallengeRank(null));   // as the challenge page asks
+        Assert.True(Engine.RunUntil(() => UserData.Inst.friend.challengeRank.Count > 0, 5f));
+        Tap("PageChallenge.OnClickedFriendRanking");
+        FriendRanking[] rows = Top<ChallengeRankingPopup>().GetComponentsInChildren<FriendRanking>();
+        Assert.Equal(UserData.Inst.friend.challengeRank.Count, rows.Length);
+        Assert.Contains(UserData.Inst.friend.challengeRank[0].name, Labels(rows[0]));
+        Assert.True(rows[0].m_goRanking[0].activeSelf);
+    }
+
+    [Fact]
+    public void TutorialStageInfoAndChallengeStartPopupsShowTheirValuesAndHandOnToTheGame()
+    {
+        StartLobby();
+        var answers = new List<int>();
+        Open(new TutorialGameParam(PopupManager.PopupType.TutorialGame, 136, TutorialGamePopup.Status.Good, answers.Add));
+        Assert.Contains(ExLocalization.Instance.GetString("136"), Labels(Top<TutorialGamePopup>()));
+        Assert.True(Top<TutorialGamePopup>().m_goGood.activeSelf && !Top<TutorialGamePopup>().m_goNormal.activeSelf);
+        Tap("TutorialGamePopup.OnClickedOk");
+        Assert.Equal(new[] { 0 }, answers);
+
+        Open(new StageInfoParam(PopupManager.PopupType.StageInfo, 1, 1234, 2));
+        StageInfoPopup info = Top<StageInfoPopup>();
+        Assert.Contains("1234", Labels(info));
+        Assert.Equal(new[] { true, true, false }, info.m_goStar.Select(s => s.m_iconStar[(int)IconStar.Status.Enable].activeSelf));
+        Tap("StageInfoPopup.OnClickedPlay");
+        Assert.True(Engine.RunUntil(() => StageManager.Inst.currStage == StageManager.StageType.Game, 3f));
+
+        Open(new PopupParam(PopupManager.PopupType.ChallengeStart));
+        Tap("ChallengeStartPopup.OnClickedYes");
+        Assert.True(GameStage.Inst.challengeUseSaveTurn);
+        Assert.True(PopupManager.Inst.isPopupEmpty);
+    }
+}
