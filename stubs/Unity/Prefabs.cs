@@ -6,6 +6,7 @@
 // A member is a field or property; on a GameObject it may be a component type (added when missing).
 // Values: numbers, true/false, enum names, text, (x,y,z) vectors and colours, null,
 // self (the rule's own object, or the component of the member's type on it, added when missing),
+// @member[.member...] (the same for the object at that path from the rule's component),
 // [n] for an array or list of n wired elements, or space-separated values for an array or list
 // (for an array of components the values may name component types, each on its own blank child);
 // for a list of callbacks (a tween's onFinished) the values name methods of the rule's component.
@@ -226,10 +227,14 @@ namespace UnityStandIn
         static object Parse(Type t, string value, Component root, string name, Transform parent)
         {
             if (value == "null") return null;
-            if (value == "self")
+            if (value == "self" || value.StartsWith("@"))
             {
-                if (t == typeof(GameObject)) return root.gameObject;
-                return root.gameObject.GetComponent(t) ?? root.gameObject.AddComponent(t);
+                object target = root;
+                if (value != "self")
+                    foreach (string seg in value.Substring(1).Split('.')) target = StepInto(target, seg, parent);
+                GameObject go = target as GameObject ?? ((Component)target).gameObject;
+                if (t == typeof(GameObject)) return go;
+                return go.GetComponent(t) ?? go.AddComponent(t);
             }
             if (t.IsArray || IsList(t))
             {

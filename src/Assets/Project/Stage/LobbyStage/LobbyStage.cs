@@ -47,6 +47,41 @@ public class LobbyStage : MonoBehaviour
     void OnEnable()
     {
         StartCoroutine("RequestLobbyData");
+        if (StageManager.Inst.currStage == StageManager.StageType.Lobby)
+        {
+            ShowLobbyPopups();
+        }
+    }
+
+    // what the stage just cleared unlocked (new skills, a new skill slot), and the item sale after the sign-in
+    void ShowLobbyPopups()
+    {
+        int clearStageNum = UserData.Inst.clearStageNum;
+        if (showStageMove)
+        {
+            foreach (CSVSkillInfo csv in CSVManager.Inst.skillInfo.Values)
+            {
+                if (csv.level == 1 && csv.openStageNum == clearStageNum)
+                {
+                    PopupManager.Inst.AddPopup(new NewInvenSkillParam(PopupManager.PopupType.NewInvenSkill, csv.skillType));
+                }
+            }
+            for (int i = 0; i < 3; ++i)
+            {
+                if ((int)Const.Inst.GetSystemValue(CSVSystemValue.Key.ActiveSkillSlotUnlock_T01 + i) == clearStageNum)
+                {
+                    PopupManager.Inst.AddPopup(new PopupParam(PopupManager.PopupType.NewSkillSlot));
+                }
+            }
+        }
+
+        // after the sign-in, from its clear stage; the sale popup's check box hides it for a day
+        if (StageManager.Inst.prevStage == StageManager.StageType.Login
+            && clearStageNum >= (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.ItemSalePopupStageNum)
+            && Help.GetUnixTimeNow() - UserData.Inst.userStuff.itemSalePopupIgnoreTime > 24 * 3600)
+        {
+            PopupManager.Inst.AddPopup(new PopupParam(PopupManager.PopupType.ItemSale));
+        }
     }
 
     void LateUpdate()

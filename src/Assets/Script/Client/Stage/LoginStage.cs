@@ -41,6 +41,7 @@ public class LoginStage : MonoBehaviour
     // StageManager.ChangeStage(Login): at the start, and when the data is reloaded from the server
     void OnEnable()
     {
+        SoundManager.Inst.PlaySfxLogo();
         ProtocolManager.Inst.Reset();
         CSVManager.Inst.Load();
         UserData.Inst.Load();

@@ -35,6 +35,7 @@ public class CSVSystemValue
         TimeGameContinueSaleAdCharge = 301,    // seconds between the continue sale ads
         CharGachaPoint = 205,                  // legend gacha points a free or coin gacha gives
         BonusStageRewardCoin = 700,            // coins of a bonus stage's reward
+        ItemSalePopupStageNum = 701,           // the lobby offers the item sale from this clear stage
     }
 
     public int key;
