@@ -84,6 +84,9 @@ public class Const : MonoBehaviour
         FireBallDefault,
         DraonFireDefault,
         DraonFireAttack,
+        BoxIconDefault,
+        BoxIconStartAttack,
+        BoxIconDestroyBefore,
     }
 
     // not owned: the inventory answers NoPurchased, which callers also name None and Invalid

@@ -28,6 +28,9 @@ public class GameStage : MonoBehaviour
     private const float ShotInterval = 0.08f;
     private const float RowMoveTime = 0.3f;
     private const float ResultTime = 2f;
+    private const float SkillUseTime = 0.3f;
+    private const float MultiShotAngle = 5f;    // between MultiShot's directions
+    private const float UFOHeight = 150f;       // over the board's top row
 
     // the aim's drag (the test panel tunes them): from DragAngleFixedTime seconds after the press on,
     // a drag turns the aim by DragAngleMin to DragAngleMax degrees
@@ -50,6 +53,8 @@ public class GameStage : MonoBehaviour
     public UILabel m_goPoint;
     public UILabel m_goBallCount;
     public GameObject m_prefabUserBall;
+    public SkillButton[] m_goSkillButton;   // the skill slots' buttons, each with its SkillUseTween
+    public UFO m_goUFO;
 
     public bool challengeUseSaveTurn = false;
 
@@ -79,6 +84,7 @@ public class GameStage : MonoBehaviour
     private int m_gameCoin;
     private int m_continueCount;
     private int[] m_skillUsed;              // the uses of each skill slot, for the game log
+    private List<MonoBehaviour> m_effects = new List<MonoBehaviour>();  // the blocks' missiles and fires
 
     public static GameStage Inst
     {
@@ -152,6 +158,13 @@ public class GameStage : MonoBehaviour
         m_goBallShotPos.SetNextPos(m_goBallShotPos.ballStartPos);
         m_goBallShotPos.InitBall(m_csvChar.key);
         m_goCharacter.Init(m_csvChar, m_goBallShotPos.ballStartPos);
+        m_goUFO.gameObject.SetActive(false);
+        for (int i = 0; i < m_goSkillButton.Length; ++i)
+        {
+            CSVSkillInfo csv;
+            Const.SkillSlotStatus status = UserData.Inst.GetSkillSlotStatus(i, (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.ActiveSkillSlotUnlock_T01 + i), out csv);
+            m_goSkillButton[i].InitSkill(i, status, status == Const.SkillSlotStatus.Equipped ? csv : null);
+        }
         m_state = State.Load;
     }
 
@@ -241,9 +254,25 @@ public class GameStage : MonoBehaviour
         }
     }
 
+    // A skill holds for the turn it is used in. In the challenge the used skills charge a step a turn.
     private void StartTurn()
     {
+        bool charge = isChallenge && m_state != State.Load;
         m_state = State.Aim;
+        m_csvSkillInfo = new CSVSkillInfo();
+        m_goBallShotPos.ResetForce();
+        foreach (SkillButton button in m_goSkillButton)
+        {
+            if (charge && button.csv != null)
+            {
+                button.SetNextSkillStep(1);
+            }
+            if (button.isLocked)
+            {
+                button.SetLockEnable(false);
+            }
+            button.SetWaiting(false);
+        }
         m_ballCount += m_ballAdd;
         m_ballAdd = 0;
         m_goTurn.text = m_turn.ToString();
@@ -307,6 +336,7 @@ public class GameStage : MonoBehaviour
         if (dir.y <= 0f)
         {
             m_force.Clear();
+            m_goBallShotPos.SetGuideBallForce(m_force);
             UpdateTutorialStep();
             return;
         }
@@ -319,9 +349,15 @@ public class GameStage : MonoBehaviour
                 angle = prev + Mathf.Sign(angle - prev) * Mathf.Clamp(Mathf.Abs(angle - prev), DragAngleMin, DragAngleMax);
             }
         }
-        angle = Mathf.Clamp(angle, UserBall.AngleMin, 180f - UserBall.AngleMin) * Mathf.Deg2Rad;
         m_force.Clear();
-        m_force.Add(new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)));
+        int count = m_csvSkillInfo.skillType == (int)Const.SkillType.MultiShot ? 1 + m_csvSkillInfo.param[(int)CSVSkillInfo.Param.Param01].Data : 1;
+        for (int i = 0; i < count; ++i)
+        {
+            // the aim first, then MultiShot's more directions to either side in turn
+            float a = Mathf.Clamp(angle + (i + 1) / 2 * (i % 2 == 1 ? MultiShotAngle : -MultiShotAngle), UserBall.AngleMin, 180f - UserBall.AngleMin) * Mathf.Deg2Rad;
+            m_force.Add(new Vector2(Mathf.Cos(a), Mathf.Sin(a)));
+        }
+        m_goBallShotPos.SetGuideBallForce(m_force);
         UpdateTutorialStep();
     }
 
@@ -347,6 +383,10 @@ public class GameStage : MonoBehaviour
         m_state = State.Shoot;
         m_goTutorialBar.gameObject.SetActive(false);
         m_goTutorialInput.gameObject.SetActive(false);
+        foreach (SkillButton button in m_goSkillButton)
+        {
+            button.SetWaiting(true);
+        }
         m_turnBreak = m_ballShot = m_ballLanded = 0;
         m_goBallShotPos.ShotBall();
         StartCoroutine(ShootBalls(m_goBallShotPos.ballNextPos, new List<Vector2>(m_force)));
@@ -434,6 +474,10 @@ public class GameStage : MonoBehaviour
         foreach (BlockInfo info in m_blockList.GetBlockBoxEnableList(0, GameDefine.BlockListWidth - 1, 0, bottom))
         {
             ((BlockBox)info.block).NextTurn();
+        }
+        while (m_goUFO.isPlaying || m_effects.Exists(effect => effect.gameObject.activeSelf))
+        {
+            yield return null;
         }
         m_gamePoint += m_turnBreak * GetMultiplePercent(m_turnBreak);
         m_goPoint.text = m_gamePoint.ToString();
@@ -537,6 +581,75 @@ public class GameStage : MonoBehaviour
         userData.SaveToServer();
     }
 
-    public bool CanUseSkill(int index) { throw new System.NotImplementedException(); }
-    public void UseSkill(int index, int key) { throw new System.NotImplementedException(); }
+    //--------------------------------------------------------------------------
+    // Skills and the blocks' effects
+    //--------------------------------------------------------------------------
+    // an equipped skill while aiming (the buttons wait while the balls fly), one a turn (the others lock)
+    public bool CanUseSkill(int index)
+    {
+        SkillButton button = m_goSkillButton[index];
+        return m_state == State.Aim && button.csv != null && !button.isLocked;
+    }
+
+    // MultiShot and the rocket act on the aim; the UFO flies in at once
+    public void UseSkill(int index, int key)
+    {
+        m_csvSkillInfo = CSVManager.Inst.skillInfo[key];
+        ++m_skillUsed[index];
+        for (int i = 0; i < m_goSkillButton.Length; ++i)
+        {
+            if (i != index)
+            {
+                m_goSkillButton[i].SetLockEnable(true);
+            }
+        }
+        m_goSkillButton[index].SetUsed(true);
+        m_goSkillButton[index].GetComponent<SkillUseTween>().PlaySelect(SkillUseTime);
+        if (m_csvSkillInfo.skillType == (int)Const.SkillType.UFO)
+        {
+            StartUFO();
+        }
+    }
+
+    // The UFO beams Param01 columns two apart around the centre where they hold the most boxes
+    // and cuts their boxes by Param02 percent of their first durations.
+    private void StartUFO()
+    {
+        int count = m_csvSkillInfo.param[(int)CSVSkillInfo.Param.Param01].Data;
+        List<int> lines = null;
+        int centre = 0, most = -1;
+        for (int c = count - 1; c <= GameDefine.BlockListWidth - count; ++c)
+        {
+            List<int> columns = new List<int>();
+            int boxes = 0;
+            for (int x = c - count + 1; x <= c + count - 1; x += 2)
+            {
+                columns.Add(x);
+                boxes += m_blockList.GetBlockBoxEnableList(x, x, 0, GameDefine.BlockListHeight - 1).Count;
+            }
+            if (boxes > most)
+            {
+                most = boxes;
+                centre = c;
+                lines = columns;
+            }
+        }
+        m_goUFO.gameObject.SetActive(true);
+        m_goUFO.Init((Vector2)m_blockList.transform.localPosition + new Vector2(GameDefine.BlockWidth * centre, UFOHeight), lines,
+                     m_csvSkillInfo.param[(int)CSVSkillInfo.Param.Param02].Data);
+    }
+
+    // a free effect of the kind under the board (a new one from the prefab when all are busy);
+    // the rows wait for the effects at the turn's end
+    public T GetEffect<T>(GameObject prefab) where T : MonoBehaviour
+    {
+        MonoBehaviour effect = m_effects.Find(e => e is T && !e.gameObject.activeSelf);
+        if (effect == null)
+        {
+            effect = NGUITools.AddChild(m_blockList.gameObject, prefab).GetComponent<T>();
+            m_effects.Add(effect);
+        }
+        effect.gameObject.SetActive(true);
+        return (T)effect;
+    }
 }

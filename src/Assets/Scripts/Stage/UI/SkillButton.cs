@@ -59,7 +59,7 @@ public class SkillButton : MonoBehaviour
 		//----------------------------------------------------------
 		// 빈칸
 		if( csv == null ) {
-			csv = null;
+			m_csv = null;
 			SetUsed( true );
 		}
 		//----------------------------------------------------------
