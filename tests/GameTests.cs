@@ -9,15 +9,6 @@ public class GameTests
     // the field: columns' centres 77 + 154 x, rows' centres 1309 - 154 y, the shooter at (539, 0)
     const float ShotX = 539f;
 
-    // the start, run until the lobby shows
-    static void StartLobby()
-    {
-        TestGame.Start();
-        Assert.True(Engine.RunUntil(() => StageManager.Inst.currStage == StageManager.StageType.Lobby && LobbyStage.Inst.IsLoadingComplete()
-            && PopupManager.Inst.isPopupEmpty, 30f));
-        TestGame.Run(1f);
-    }
-
     // the stage's game with its rows replaced: one string of 7 cells a row, the first on the board
     // ("." empty, "B<duration>" a box)
     static GameStage Play(int stageNum, int ballCnt, params string[] rows)
@@ -28,7 +19,7 @@ public class GameTests
 
     static void Setup(int stageNum, int ballCnt, params string[] rows)
     {
-        StartLobby();
+        TestGame.StartLobby();
         CSVStageTable csv = CSVManager.Inst.stageTable[stageNum];
         csv.fixedTable = 1;
         csv.rowCnt = rows.Length;
@@ -214,7 +205,8 @@ public class GameTests
     [Fact]
     public void PlayOnTheChallengePageStartsTheChallengeWhoseEndSavesTheRecordAndTheTurnToContinueFrom()
     {
-        StartLobby();
+        TestGame.StartLobby();
+        UserData.Inst.clearStageNum = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.ChallengeEnableStageNum);
         Tap("LobbyStage.SetPage", "Challenge");
         Tap("PageChallenge.OnClickedPlay");
         GameStage game = GameStage.Inst;

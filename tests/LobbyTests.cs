@@ -7,24 +7,14 @@ using P = LobbyStage.Page;
 
 public class LobbyTests
 {
-    // the start, run until the lobby shows (StageManager waits for LobbyStage.IsLoadingComplete)
-    static string StartLobby(string dataPath = null)
-    {
-        dataPath = TestGame.Start(dataPath);
-        Assert.True(Engine.RunUntil(() => StageManager.Inst.lobbyStage != null
-            && StageManager.Inst.currStage == StageManager.StageType.Lobby && LobbyStage.Inst.IsLoadingComplete(), 30f));
-        TestGame.Run(1f);
-        return dataPath;
-    }
-
     // a second start after the test panel's cheats cleared the first ten stages
     static void StartWithTenStagesCleared()
     {
-        string path = StartLobby();
+        string path = TestGame.StartLobby();
         Panel.OnClickedClearStageNumPlus10();
         Panel.OnClickedReload();
         TestGame.Run(0.5f);
-        StartLobby(path);
+        TestGame.StartLobby(path);
     }
 
     static T Page<T>(P page) where T : PageListPage { return (T)LobbyStage.Inst.pageList.pageList[(int)page]; }
@@ -50,7 +40,7 @@ public class LobbyTests
     [Fact]
     public void TheStageMapShowsEveryStageWithItsStatusAndStarsAndScrollsToTheLastStage()
     {
-        StartLobby();
+        TestGame.StartLobby();
         Assert.Equal(Vector3.zero, LobbyStage.Inst.pageList.transform.localPosition);
         Chapter[] chapters = Page<PageChapter>(P.Chapter).GetComponentsInChildren<Chapter>(true);
         Assert.Equal(CSVManager.Inst.chapterInfo.Count, chapters.Length);
@@ -100,7 +90,7 @@ public class LobbyTests
     [Fact]
     public void WatchingAnAdOnTheChapterPageGivesCoinsAndStartsTheChargeTimer()
     {
-        StartLobby();
+        TestGame.StartLobby();
         PageChapter page = Page<PageChapter>(P.Chapter);
         int coins = UserData.Inst.coin, reward = Value(CSVSystemValue.Key.RewardCoinCountByAd);
         Assert.True(Shows(page.m_showAdEnable) && !Shows(page.m_showAdDisable));
@@ -115,7 +105,7 @@ public class LobbyTests
     [Fact]
     public void TheChallengePageStaysLockedUntilEnoughStagesAndItsPlayStartsTheChallenge()
     {
-        StartLobby();
+        TestGame.StartLobby();
         SetPage(P.Challenge);
         PageChallenge page = Page<PageChallenge>(P.Challenge);
         Assert.Equal(new Vector3(-1080, 0, 0), LobbyStage.Inst.pageList.transform.localPosition);
@@ -135,7 +125,7 @@ public class LobbyTests
     [Fact]
     public void TheSkillPageBuysLevelsEquipsAndUnequipsASkill()
     {
-        StartLobby();
+        TestGame.StartLobby();
         Panel.OnClickedCoinCharge();
         Panel.OnClickedClearStageNumPlus10();
         Panel.OnClickedReload();
@@ -178,7 +168,7 @@ public class LobbyTests
     [Fact]
     public void TheCharacterPageSelectsACharacterAndEquipsItWhenOwned()
     {
-        StartLobby();
+        TestGame.StartLobby();
         UserData.Inst.userStuff.newPageChar = true;
         TestGame.Run(0.05f);
         Assert.True(Shows(LobbyStage.Inst.m_goNewChar));
@@ -217,7 +207,7 @@ public class LobbyTests
     [Fact]
     public void TheShopPageListsTheInAppCoinsInOrderAndATapBuysThroughItsParent()
     {
-        StartLobby();
+        TestGame.StartLobby();
         SetPage(P.Shop);
         PageShop page = Page<PageShop>(P.Shop);
         CSVInAppPurchaseInfo[] rows = CSVManager.Inst.inAppPurchaseInfo.Values.Where(c => c.itemCategory == 1 && c.showShop).OrderBy(c => c.shopOrder).ToArray();
@@ -236,7 +226,7 @@ public class LobbyTests
     [Fact]
     public void TheTopBarAndTheCurrencyWidgetsShowTheUsersValues()
     {
-        StartLobby();
+        TestGame.StartLobby();
         PageTop top = LobbyStage.Inst.GetComponent<PageTop>();
         LobbyHeart heart = LobbyStage.Inst.m_goHeart;
         int hearts = UserData.Inst.GetHeartCount();
@@ -259,7 +249,7 @@ public class LobbyTests
     [Fact]
     public void TheDevStageListReplacesTheMapPagesThroughTheStagesAndPlaysOne()
     {
-        StartLobby();
+        TestGame.StartLobby();
         PageChapterDev dev = LobbyStage.Inst.pageList.pageChapterDev;
         GameObject map = Page<PageChapter>(P.Chapter).gameObject;
         for (int i = 0; i < 3; i++)
@@ -288,7 +278,7 @@ public class LobbyTests
     [Fact]
     public void TheTestPanelWorksOnlyOffTheReleaseAndReviewServers()
     {
-        StartLobby();
+        TestGame.StartLobby();
         SetPage(P.Challenge);
         GameObject panel = Page<PageChallenge>(P.Challenge).m_goTest;
         Assert.False(Shows(panel));
@@ -330,7 +320,7 @@ public class LobbyTests
         UserData.Inst.LoginFacebook();
         TestGame.Run(2f);
         int now = Help.GetUnixTimeNow();
-        StartLobby(path);
+        TestGame.StartLobby(path);
         Application.logMessageReceived -= log;
         Assert.Contains("[Protocol] GetFriendHeart", asked);
         Assert.InRange(UserData.Inst.userStuff.friendStageNumTime, now, now + 60);
@@ -339,7 +329,7 @@ public class LobbyTests
         UserData.Inst.userStuff.friendStageNumTime = now - 60;
         UserData.Inst.userStuff.Save();
         TestGame.Run(0.1f);
-        StartLobby(path);
+        TestGame.StartLobby(path);
         Assert.Equal(now - 60, UserData.Inst.userStuff.friendStageNumTime);
         Assert.Empty(TestGame.Errors);
     }
@@ -347,7 +337,7 @@ public class LobbyTests
     [Fact]
     public void TheUIHelpersLayOutTheirPartsByTheirRules()
     {
-        StartLobby();
+        TestGame.StartLobby();
         ShopItem item = Page<PageShop>(P.Shop).GetComponentsInChildren<ShopItem>()[0];
 
         // the struck-through count: the line as wide as the text, none without text

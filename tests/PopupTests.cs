@@ -7,16 +7,6 @@ using Xunit;
 
 public class PopupTests
 {
-    // the start, run until the lobby shows with no popup open
-    static string StartLobby(string dataPath = null)
-    {
-        dataPath = TestGame.Start(dataPath);
-        Assert.True(Engine.RunUntil(() => StageManager.Inst.lobbyStage != null && StageManager.Inst.currStage == StageManager.StageType.Lobby
-            && LobbyStage.Inst.IsLoadingComplete() && PopupManager.Inst.isPopupEmpty, 30f));
-        TestGame.Run(1f);
-        return dataPath;
-    }
-
     static void Tap(string target, params string[] args)
     {
         Assert.Null(Session.Tap(target, args));
@@ -50,7 +40,7 @@ public class PopupTests
     [Fact]
     public void PopupsStackOnDeeperPanelsCloseByTypeOrAllAndQueuedNoticesFollowOneAfterAnother()
     {
-        StartLobby();
+        TestGame.StartLobby();
         var answers = new List<int>();
         UserData.Inst.userStuff.AddNotice("first");
         UserData.Inst.userStuff.AddNotice("second");
@@ -83,7 +73,7 @@ public class PopupTests
     [Fact]
     public void NoticesAnswerTheirButtonsAndEmptySpaceByTypeAndShowKeysTextsAndProtocolErrors()
     {
-        StartLobby();
+        TestGame.StartLobby();
         var answers = new List<int>();
         (Notice.Type, string)[] taps =
         {
@@ -118,7 +108,7 @@ public class PopupTests
     [Fact]
     public void LoadingStaysWhileNestedWaitsRun()
     {
-        StartLobby();
+        TestGame.StartLobby();
         PopupManager.Inst.AddLoading();
         ProtocolManager.Inst.StartCoroutine(ProtocolManager.Inst.WaitProtocol(null));     // a wait of its own inside
         TestGame.Run(0.1f);
@@ -135,7 +125,7 @@ public class PopupTests
     [Fact]
     public void TheBonusStageRewardGivesItsCoinsOnceAndIsRecordedAndSaved()
     {
-        string path = StartLobby();
+        string path = TestGame.StartLobby();
         UserData.Inst.clearStageNum = 10;
         TestGame.Run(0.1f);
         int coin = UserData.Inst.coin;
@@ -149,7 +139,7 @@ public class PopupTests
         Tap("BonusStageRewardPopup.OnClickedOk");
         Assert.False(Session.FindActive("BonusStage")[index].GetComponent<BonusStage>().m_button.isEnabled);
 
-        StartLobby(path);
+        TestGame.StartLobby(path);
         Assert.Equal(Const.BonusStageStatus.Rewarded, UserData.Inst.GetBonusStageStatus(1, 0));
         Assert.Equal(coin + 50, UserData.Inst.coin);
     }
@@ -157,7 +147,7 @@ public class PopupTests
     [Fact]
     public void TheGachaAddsACharacterAndSpendsItsPriceFreeCoinsOrLegendPoints()
     {
-        StartLobby();
+        TestGame.StartLobby();
         UserDynamic dynamic = UserData.Inst.dynamic;
         Tap("LobbyStage.SetPage", "Shop");
         int chars = UserData.Inst.inven.charData.Count;
@@ -179,6 +169,7 @@ public class PopupTests
         Tap("CharGachaPopup.OnClickedOk");
 
         dynamic.gachaPoint = 100;
+        TestGame.Run(2f);      // the gauge fills, the legend button is enabled
         Tap("PageShop.OnClickedPurchaseCharLegend");
         Assert.Equal(0, dynamic.gachaPoint);
         Assert.Equal(chars + 3, UserData.Inst.inven.charData.Count);
@@ -190,7 +181,7 @@ public class PopupTests
     [Fact]
     public void TheOptionSwitchesSoundAndItsLanguagePopupSwitchesTheLanguage()
     {
-        StartLobby();
+        TestGame.StartLobby();
         Tap("PageTop.OnClickedOption");
         OptionPopup option = Top<OptionPopup>();
         Assert.True(option.m_goBgmOn.activeSelf && option.m_goSfxOn.activeSelf);
@@ -213,7 +204,7 @@ public class PopupTests
     [Fact]
     public void TheItemSalePopupShowsTheSalesAndItsCheckBoxClosesItForAWhile()
     {
-        StartLobby();
+        TestGame.StartLobby();
         Open(new PopupParam(PopupManager.PopupType.ItemSale));
         string[] labels = Labels(Top<ItemSalePopup>());
         Assert.Contains("50", labels);
@@ -226,7 +217,7 @@ public class PopupTests
     [Fact]
     public void TheNewSkillAndNewSlotPopupsTurnLockedIntoOwnedAndOpen()
     {
-        StartLobby();
+        TestGame.StartLobby();
         Open(new NewInvenSkillParam(PopupManager.PopupType.NewInvenSkill, (int)Const.SkillType.MultiShot));
         InvenSkill icon = Top<NewInvenSkillPopup>().m_goIcon;
         Assert.True(icon.m_goLocked.activeSelf);
@@ -244,7 +235,7 @@ public class PopupTests
     [Fact]
     public void TheContinuePopupSendsToTheCashShopOrPaysSavesAndAnswersOk()
     {
-        StartLobby();
+        TestGame.StartLobby();
         var answers = new List<int>();
         Open(new InGameContinueParam(PopupManager.PopupType.InGameContinue, 1, answers.Add));
         Assert.Contains("10", Labels(Top<InGameContinuePopup>()));
@@ -265,7 +256,7 @@ public class PopupTests
     [Fact]
     public void FriendPopupsLinkFacebookListFriendsForHeartRequestsAndShowChallengeRanks()
     {
-        StartLobby();
+        TestGame.StartLobby();
         Tap("PageChapter.OnClickedHeartFriend");
         Assert.Equal(PopupManager.PopupType.HeartFriendEmpty, Top<Popup>().type);
         Tap("Popup.OnClickedOk");
@@ -297,7 +288,7 @@ public class PopupTests
     [Fact]
     public void TutorialStageInfoAndChallengeStartPopupsShowTheirValuesAndHandOnToTheGame()
     {
-        StartLobby();
+        TestGame.StartLobby();
         var answers = new List<int>();
         Open(new TutorialGameParam(PopupManager.PopupType.TutorialGame, 136, TutorialGamePopup.Status.Good, answers.Add));
         Assert.Contains(ExLocalization.Instance.GetString("136"), Labels(Top<TutorialGamePopup>()));

@@ -10,14 +10,6 @@ using Xunit;
 
 public class ServicesTests
 {
-    static void StartLobby()
-    {
-        TestGame.Start();
-        Assert.True(Engine.RunUntil(() => StageManager.Inst.lobbyStage != null && StageManager.Inst.currStage == StageManager.StageType.Lobby
-            && LobbyStage.Inst.IsLoadingComplete() && PopupManager.Inst.isPopupEmpty, 30f));
-        TestGame.Run(1f);
-    }
-
     static void Tap(string target, params string[] args)
     {
         Assert.Null(Session.Tap(target, args));
@@ -44,7 +36,7 @@ public class ServicesTests
     [Fact]
     public void APurchaseIsUnpaidUnlessTheTestPaysThenItIsVerifiedConsumedGrantedAndLoggedOnce()
     {
-        StartLobby();
+        TestGame.StartLobby();
         Application.systemLanguage = SystemLanguage.Korean;
         Assert.Equal(IABManager.CurrencyCode.USD, IABManager.Inst.currencyCode);    // the product query's currency
         Application.systemLanguage = SystemLanguage.English;
@@ -86,7 +78,7 @@ public class ServicesTests
     [Fact]
     public void AnAdGivesItsCoinsAndStartsItsTimerAndTheFreeGachaAdShortensItsTimerAndSchedulesTheNotification()
     {
-        StartLobby();
+        TestGame.StartLobby();
         int coin = UserData.Inst.coin;
         Tap("LobbyStage.SetPage", "Challenge");
         Tap("PageChallenge.OnClickedShowAd");
@@ -111,7 +103,7 @@ public class ServicesTests
     [Fact]
     public void FacebookLoginSetsTheAccountFillsTheFriendsSendsThemToTheServerAndShowsTheProfile()
     {
-        StartLobby();
+        TestGame.StartLobby();
         UserData.Inst.LoginFacebook();
         TestGame.Run(2f);
         Assert.Equal("10000000000000001", UserData.Inst.facebookUniqueID);
@@ -137,7 +129,7 @@ public class ServicesTests
     public void AtTheStartThePlatformSignsInPushRegistersAndTapjoyAsksItsCallbacksAndTheDevPageShowsThePlatformScreens()
     {
         int sessions = UnityDependency.sessions;
-        List<string> logs = Printed(StartLobby);
+        List<string> logs = Printed(() => TestGame.StartLobby());
         Assert.Contains("[Social] Authenticate ok", logs);
         Assert.StartsWith("APA91b-standin-", GCMManager.Instance.RegId);
         Assert.Equal(sessions + 1, UnityDependency.sessions);

@@ -10,9 +10,7 @@ public class SkillTests
     // equipped in the slots; the blocks are placed in the tests
     static GameStage Play(int stageNum, params int[] skills)
     {
-        TestGame.Start();
-        Assert.True(Engine.RunUntil(() => StageManager.Inst.currStage == StageManager.StageType.Lobby && LobbyStage.Inst.IsLoadingComplete()
-            && PopupManager.Inst.isPopupEmpty, 30f));
+        TestGame.StartLobby();
         UserData.Inst.TestChangeClearStageNum(20);
         for (int i = 0; i < skills.Length; ++i) UserData.Inst.SetSkillSlot(i, CSVManager.Inst.skillInfo[skills[i]]);
         if (stageNum != GameStage.ChallengeStageNum)

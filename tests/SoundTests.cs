@@ -11,9 +11,7 @@ public class SoundTests
     // the start, run until the sign-in has loaded the tables and the user's settings and shows the lobby
     static SoundManager Start()
     {
-        TestGame.Start();
-        Assert.True(Engine.RunUntil(() => StageManager.Inst.currStage == StageManager.StageType.Lobby && LobbyStage.Inst.IsLoadingComplete(), 30f));
-        TestGame.Run(1f);
+        TestGame.StartLobby();
         return SoundManager.Inst;
     }
 

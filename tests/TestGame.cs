@@ -56,5 +56,15 @@ public static class TestGame
         return dataPath;
     }
 
+    /// The start, run until the lobby shows its pages with no popup open and no request waiting.
+    public static string StartLobby(string dataPath = null)
+    {
+        dataPath = Start(dataPath);
+        Assert.True(Engine.RunUntil(() => StageManager.Inst.currStage == StageManager.StageType.Lobby && LobbyStage.Inst.IsLoadingComplete()
+            && PopupManager.Inst.isPopupEmpty && !ProtocolManager.Inst.isWaiting, 30f), string.Join("\n", Errors));
+        Run(1f);
+        return dataPath;
+    }
+
     public static void Run(float seconds) { Engine.Run(seconds); }
 }

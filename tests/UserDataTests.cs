@@ -239,7 +239,6 @@ public class UserDataTests
         ud.timestamp = timestamp - 1;
         ud.SaveToServer();
         Assert.True(Engine.RunUntil(() => UserData.Inst != ud, 5f));
-        NetworkManager.Inst.ServerURL = "http://127.0.0.1:" + TestGame.Port + "/";   // the new scene reads the setting again
         Assert.True(Engine.RunUntil(() => StageManager.Inst.currStage == StageManager.StageType.Lobby && !ProtocolManager.Inst.isWaiting, 30f));
         Assert.Equal((coin, timestamp, 10), (UserData.Inst.coin, UserData.Inst.timestamp, UserData.Inst.GetStageData(1).gamePoint));
     }

@@ -85,6 +85,11 @@ namespace PlayerStandIn
             MethodInfo m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == args.Length);
             if (m == null) return string.Format("{0} has no public method {1} with {2} argument(s)", mb.GetType().Name, methodName, args.Length);
+            // the buttons wired to the method (prefab data): one of them must show and be enabled
+            List<UIButton> wired = Engine.AllSceneObjects().SelectMany(go => go.GetComponents<UIButton>())
+                .Where(b => b.onClick.Any(d => d.target == mb && d.methodName == methodName)).ToList();
+            if (wired.Count > 0 && !wired.Any(b => b.gameObject.activeInHierarchy && b.isEnabled))
+                return "the button of " + methodName + " is hidden or disabled";
             UIButton button = mb.GetComponent<UIButton>();
             if (button != null && !button.isEnabled) return "the button is disabled";
             object[] values;
