@@ -276,6 +276,27 @@ public class PopupTests
         Assert.True(Engine.RunUntil(() => PopupManager.Inst.isPopupEmpty, 5f));
         Assert.True(Help.GetUnixTimeNow() - UserData.Inst.userStuff.heartRequestTime < 5);
 
+        // three friends: the rewards for one and for three friends, once each; five are not there yet
+        int coin = UserData.Inst.coin;
+        Tap("PageChapter.OnClickedInviteFriend");
+        for (int i = 0; i < 3; ++i) Tap("FriendInvitePopup.OnClickedReward", i.ToString());
+        Assert.Contains("3/3", Labels(Top<FriendInvitePopup>()));
+        Tap("Notice.OnClickedOk");
+        Tap("Notice.OnClickedOk");
+        Tap("FriendInvitePopup.OnClickedReward", "0");
+        Tap("FriendInvitePopup.OnClickedOk");
+        Assert.Equal(coin + 100 + 300, UserData.Inst.coin);
+        Assert.Equal(new[] { true, true, false }, UserData.Inst.friendInvite.inviteReward.Select(r => r.Data));
+        Assert.True(PopupManager.Inst.isPopupEmpty);
+
+        // a stage's popup asks for its friends' points, best first
+        Open(new StageInfoParam(PopupManager.PopupType.StageInfo, 1, 0, 0));
+        Assert.True(Engine.RunUntil(() => Top<StageInfoPopup>().GetComponentsInChildren<FriendRanking>().Length == 2, 5f));
+        FriendRanking[] stageRows = Top<StageInfoPopup>().GetComponentsInChildren<FriendRanking>();
+        Assert.Contains("Alice", Labels(stageRows[0]));
+        Assert.Contains("1000", Labels(stageRows[1]));
+        Tap("StageInfoPopup.OnClickedOk");
+
         ProtocolManager.Inst.StartCoroutine(ProtocolManager.Inst.GetFriendChallengeRank(null));   // as the challenge page asks
         Assert.True(Engine.RunUntil(() => UserData.Inst.friend.challengeRank.Count > 0, 5f));
         Tap("PageChallenge.OnClickedFriendRanking");

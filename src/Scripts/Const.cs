@@ -142,6 +142,7 @@ public class Const : MonoBehaviour
         GetBonusStageReward = 206,
         UseCharGacha = 252,
         GetGameCoin = 207,
+        GetInviteReward = 208,
     }
 
     public enum LogHeart

@@ -20,7 +20,6 @@ public class UIScrollView : MonoBehaviour
     public float scrollWheelFactor = 0.25f;
     [NonSerialized] public OnDragNotification onDragStarted;
     [NonSerialized] public OnDragNotification onDragFinished;
-    [NonSerialized] public OnDragNotification onStoppedMoving;
 
     /// The offset that the last restriction found: how far the content was out of the panel.
     [NonSerialized] public Vector3 lastConstraint;
@@ -32,7 +31,6 @@ public class UIScrollView : MonoBehaviour
     Vector2 mOriginClip;
 
     public UIPanel panel { get { return GetComponent<UIPanel>() ?? gameObject.AddComponent<UIPanel>(); } }
-    public bool isDragging { get { return mPressed && mDragStarted; } }
 
     void Awake() { RememberOrigin(); }
     void RememberOrigin()
@@ -278,14 +276,9 @@ public class UICamera : MonoBehaviour
         public GameObject current;
         public GameObject pressed;
         public GameObject dragged;
-        public float clickTime;
-        public bool dragStarted;
     }
 
     public static MouseOrTouch currentTouch;
-    public static int currentTouchID = -1;
-    public static GameObject hoveredObject;
-    public static GameObject selectedObject;
 
     static Camera s_camera;
     public static Camera currentCamera

@@ -16,7 +16,6 @@ public abstract class UITweener : MonoBehaviour
     public float delay;
     public float duration = 1f;
     public bool ignoreTimeScale = true;
-    public int tweenGroup;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     bool mStarted;
@@ -39,7 +38,6 @@ public abstract class UITweener : MonoBehaviour
             return mAmountPerDelta;
         }
     }
-    public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
     public bool isPlaying { get { return enabled && gameObject.activeInHierarchy; } }
 
     void Start() { Update(); }
@@ -96,7 +94,6 @@ public abstract class UITweener : MonoBehaviour
         Update();
     }
     public void PlayForward() { Play(true); }
-    public void PlayReverse() { Play(false); }
 
     public void ResetToBeginning()
     {
@@ -105,8 +102,6 @@ public abstract class UITweener : MonoBehaviour
         Sample(mFactor, false);
     }
 
-    public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-    public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 
     protected abstract void OnUpdate(float factor, bool isFinished);
 

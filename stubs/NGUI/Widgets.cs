@@ -52,8 +52,6 @@ public class UIWidget : MonoBehaviour
     public Color color { get { return mColor; } set { mColor = value; } }
     public float alpha { get { return mColor.a; } set { mColor.a = value; } }
     public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
-    public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
-    public bool isVisible { get { return isActiveAndEnabled && mColor.a > 0.001f; } }
     public virtual Texture mainTexture { get; set; }
 
     /// The widget's rectangle around its pivot: (left, bottom, right, top).
@@ -82,7 +80,6 @@ public class UIWidget : MonoBehaviour
 
     public void SetDimensions(int w, int h) { width = w; height = h; }
     public virtual void MakePixelPerfect() { }
-    public void MarkAsChanged() { }
 }
 
 public class UILabel : UIWidget
@@ -92,7 +89,6 @@ public class UILabel : UIWidget
     [SerializeField] int mSpacingX;
 
     public string text { get { return mText; } set { mText = value ?? string.Empty; } }
-    public int fontSize { get { return mFontSize; } set { mFontSize = value; } }
 
     /// The size the text takes: each character half the font size wide, one font size per line.
     public Vector2 printedSize
@@ -119,8 +115,6 @@ public class UISpriteData
     public string name = "Sprite";
     public int x, y;
     public int width, height;
-    public int borderLeft, borderRight, borderTop, borderBottom;
-    public int paddingLeft, paddingRight, paddingTop, paddingBottom;
 }
 
 /// A blank atlas: the project ships no art, so every sprite name gives a sprite of one size.
@@ -129,7 +123,6 @@ public class UIAtlas : MonoBehaviour
     public const int DefaultSpriteSize = 64;
     [NonSerialized] readonly Dictionary<string, UISpriteData> m_sprites = new Dictionary<string, UISpriteData>();
 
-    public List<UISpriteData> spriteList { get { return new List<UISpriteData>(m_sprites.Values); } }
 
     public UISpriteData GetSprite(string name)
     {
@@ -189,13 +182,12 @@ public class UIPanel : MonoBehaviour
     [SerializeField] int mDepth;
     [SerializeField] float mAlpha = 1f;
     [SerializeField] Vector2 mClipOffset;
-    [SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 1080f, 1920f);
+    [SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 1080f, 1920f);     // centre x, centre y, width, height
 
     public int depth { get { return mDepth; } set { mDepth = value; } }
     public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
     public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
-    /// Clip region: centre x, centre y, width, height.
-    public Vector4 baseClipRegion { get { return mClipRange; } set { mClipRange = value; } }
+    /// The clip region's size.
     public float width { get { return mClipRange.z; } }
     public float height { get { return mClipRange.w; } }
     public Vector4 finalClipRegion

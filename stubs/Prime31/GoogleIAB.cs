@@ -34,7 +34,6 @@ namespace Prime31
         public string title;
         public string price;
         public string type = "inapp";
-        public string description;
         public string productId;
         public string priceCurrencyCode;
         public long priceAmountMicros;

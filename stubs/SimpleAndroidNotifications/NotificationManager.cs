@@ -26,7 +26,5 @@ namespace Assets.SimpleAndroidNotifications
             Debug.Log(string.Format("[Notification] #{0} in {1}s: {2} - {3}", id, (int)delay.TotalSeconds, title, message));
             return id;
         }
-
-        public static void Cancel(int id) { scheduled.RemoveAll(s => s.id == id); }
     }
 }

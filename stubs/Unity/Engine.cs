@@ -178,7 +178,7 @@ namespace UnityStandIn
 
         internal static void Call(Behaviour b, string name)
         {
-            if (!(b is MonoBehaviour mb)) { CallBuiltIn(b, name); return; }
+            if (!(b is MonoBehaviour mb)) return;
             MethodInfo m = FindMethod(b.GetType(), name, 0);
             if (m == null) return;
             try
@@ -187,15 +187,6 @@ namespace UnityStandIn
                 if (r is IEnumerator routine && mb.isActiveAndEnabled) mb.StartCoroutine(routine);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-        }
-
-        static void CallBuiltIn(Behaviour b, string name)
-        {
-            if (b is IEngineCallbacks cb)
-            {
-                if (name == "Update") cb.EngineUpdate();
-                else if (name == "OnEnable") cb.EngineEnable();
-            }
         }
 
         /// Calls a method by name (with no argument or the one given); false when there is none.
@@ -223,7 +214,6 @@ namespace UnityStandIn
         }
 
         public static void SendApplicationFocus(bool focus) { Broadcast("OnApplicationFocus", focus); }
-        public static void SendApplicationPause(bool pause) { Broadcast("OnApplicationPause", pause); }
 
         // ------------------------------------------------------------------ coroutines
         internal static void AddCoroutine(Coroutine c) { s_coroutines.Add(c); }
@@ -460,10 +450,4 @@ namespace UnityStandIn
         }
     }
 
-    /// Built-in behaviours of the stand-ins that need the loop without reflection.
-    internal interface IEngineCallbacks
-    {
-        void EngineUpdate();
-        void EngineEnable();
-    }
 }

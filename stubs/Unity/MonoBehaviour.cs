@@ -79,7 +79,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutineNamed(routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -111,7 +110,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_methodName == methodName); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.m_routine == routine); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { StartCoroutine(InvokeLater(methodName, time)); }
         IEnumerator InvokeLater(string methodName, float time)
@@ -119,8 +117,6 @@ namespace UnityEngine
             yield return new WaitForSeconds(time);
             Engine.Invoke(this, methodName, null);
         }
-        public void CancelInvoke() { Engine.StopCoroutines(this, c => c.m_routine.GetType().Name.Contains("InvokeLater")); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -17,10 +17,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
@@ -47,11 +43,7 @@ namespace UnityEngine
         public static void Log(object message) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
         public static void LogException(Exception e) { Write(LogType.Exception, e); }
-        public static bool isDebugBuild { get { return true; } }
 
         static void Write(LogType type, object message)
         {
@@ -126,7 +118,6 @@ namespace UnityEngine
                 return s_persistentDataPath;
             }
         }
-        public static string temporaryCachePath { get { return persistentDataPath; } }
 
         public static void SetPersistentDataPath(string path)
         {
@@ -154,7 +145,6 @@ namespace UnityEngine
     {
         public static int width { get { return 1080; } }
         public static int height { get { return 1920; } }
-        public static float dpi { get { return 420f; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
@@ -171,7 +161,6 @@ namespace UnityEngine
             }
         }
         public static string deviceModel { get { return "StandIn Android Device"; } }
-        public static string operatingSystem { get { return "Android OS 6.0 (stand-in)"; } }
     }
 
     public static class PlayerPrefs
@@ -212,7 +201,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, value ?? string.Empty); }
         static void Set(string key, string value) { Values[key] = value; s_dirty = true; }
 
@@ -229,8 +217,6 @@ namespace UnityEngine
         public static string GetString(string key) { return GetString(key, string.Empty); }
         public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Values.Remove(key)) s_dirty = true; }
-        public static void DeleteAll() { Values.Clear(); s_dirty = true; }
         public static void Save() { s_dirty = true; Flush(); }
 
         internal static void Flush()
@@ -282,7 +268,6 @@ namespace UnityEngine
             this.height = height;
             this.format = format;
         }
-        public byte[] encoded { get; private set; }
 
         /// Reads the size of a PNG or JPEG image; the pixels are not decoded (nothing is drawn).
         public bool LoadImage(byte[] data)
@@ -292,7 +277,6 @@ namespace UnityEngine
             {
                 width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
                 height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-                encoded = data;
                 return true;
             }
             if (data[0] == 0xFF && data[1] == 0xD8)
@@ -306,15 +290,13 @@ namespace UnityEngine
                     {
                         height = (data[i + 5] << 8) | data[i + 6];
                         width = (data[i + 7] << 8) | data[i + 8];
-                        encoded = data;
-                        return true;
+                                return true;
                     }
                     i += 2 + len;
                 }
             }
             return false;
         }
-        public byte[] EncodeToPNG() { return encoded; }
     }
 
     public static class Resources
@@ -377,8 +359,6 @@ namespace UnityEngine
         public float volume { get { return m_volume; } set { m_volume = Mathf.Clamp01(value); } }
         public bool loop { get { return m_loop; } set { m_loop = value; } }
         public bool mute { get { return m_mute; } set { m_mute = value; } }
-        public float pitch { get; set; } = 1f;
-        public bool playOnAwake { get; set; }
 
         /// A source plays while its clip's length runs (or forever when it loops); audio time is unscaled.
         public bool isPlaying
@@ -401,7 +381,6 @@ namespace UnityEngine
         }
         public void Stop() { m_playing = false; m_pausedAt = -1f; }
         public void Pause() { if (isPlaying) m_pausedAt = Time.unscaledTime; }
-        public void UnPause() { if (m_pausedAt >= 0f) Play(); }
         public void PlayOneShot(AudioClip c) { m_clip = c; Play(); }
         public void PlayOneShot(AudioClip c, float volumeScale) { PlayOneShot(c); }
     }
@@ -409,27 +388,21 @@ namespace UnityEngine
     // ---------------------------------------------------------------------- rendering and physics
     public sealed class Camera : Behaviour
     {
-        public static Camera main { get { return UnityEngine.Object.FindObjectOfType<Camera>(); } }
         /// The stand-in's screen and world share one space: a point keeps its coordinates.
         public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
-        public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
-        public float orthographicSize { get; set; } = 1f;
     }
 
     public sealed class ParticleSystem : Component
     {
         bool m_playing;
         public float startRotation { get; set; }
-        public Color startColor { get; set; } = Color.white;
         public bool isPlaying { get { return m_playing; } }
-        public bool isStopped { get { return !m_playing; } }
         public void Play() { m_playing = true; }
         public void Play(bool withChildren) { Play(); }
         public void Stop() { m_playing = false; }
         public void Stop(bool withChildren) { Stop(); }
         public void Pause() { m_playing = false; }
         public void Clear() { }
-        public void Simulate(float t) { }
     }
 
     public class Renderer : Component
@@ -448,9 +421,7 @@ namespace UnityEngine
     public sealed class BoxCollider : Collider
     {
         [SerializeField] Vector3 m_size = Vector3.one;
-        [SerializeField] Vector3 m_center;
         public Vector3 size { get { return m_size; } set { m_size = value; } }
-        public Vector3 center { get { return m_center; } set { m_center = value; } }
     }
 
     /// 2D colliders that the game's code moves; the loop sends OnTriggerEnter2D when two start to overlap.

@@ -256,7 +256,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get { return m_index; } }
         public string name { get { return "Scene" + m_index; } }
         public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
-        public bool isLoaded { get { return m_index >= 0; } }
         public bool IsValid() { return m_index >= 0; }
     }
 
@@ -268,7 +267,6 @@ namespace UnityEngine.SceneManagement
         static int s_last = -1;
 
         public static int sceneCount { get { return Engine.activeScene >= 0 ? 1 : 0; } }
-        public static int sceneCountInBuildSettings { get { return Engine.sceneCount; } }
         public static Scene GetActiveScene() { return new Scene(Engine.activeScene); }
         public static Scene GetSceneAt(int index) { return new Scene(index == 0 ? Engine.activeScene : -1); }
         /// Loads at the end of the frame, as Unity does.

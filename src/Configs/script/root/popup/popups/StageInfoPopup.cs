@@ -1,7 +1,9 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 //===========================
-// StageInfoPopup : a stage's number, best point and stars; Play starts it
+// StageInfoPopup : a stage's number, best point and stars, and with Facebook the friends' points there
+// (asked of the server when the ranks kept are older than an hour); Play starts it
 //===========================
 public class StageInfoPopup : Popup
 {
@@ -11,6 +13,8 @@ public class StageInfoPopup : Popup
 	public UILabel m_goStageNum;
 	public UILabel m_goPoint;
 	public IconStar[] m_goStar;
+	public UIGrid m_grid;
+	public GameObject m_prefabRanking;		// FriendRanking
 
 	private int m_stageNum;
 
@@ -29,6 +33,43 @@ public class StageInfoPopup : Popup
 		{
 			m_goStar[i].SetStatus(i < _param.star ? IconStar.Status.Enable : IconStar.Status.Disable);
 		}
+
+		if (UserData.Inst.isFacebookId)
+		{
+			if (UserData.Inst.friend.ContainStageRank(m_stageNum))
+			{
+				ShowRanking();
+			}
+			else
+			{
+				StartCoroutine(ProtocolManager.Inst.GetFriendStageRank(m_stageNum, OnCallbackStageRank));
+			}
+		}
+	}
+
+	private void OnCallbackStageRank(int ret, ProtocolError error, int errorCode)
+	{
+		if (ret == (int)ProtocolState.Ok)
+		{
+			ShowRanking();
+		}
+	}
+
+	// the best first; the player's own point comes with no friend's id
+	private void ShowRanking()
+	{
+		List<FriendStageRank> ranks = new List<FriendStageRank>(UserData.Inst.friend.GetStageRank(m_stageNum));
+		ranks.Sort(FriendStageRank.SortDescByGamePoint);
+		UserAccount account = UserData.Inst.account;
+		for (int i = 0; i < ranks.Count; ++i)
+		{
+			FacebookFriendInfo info = UserData.Inst.friend.GetFriend(ranks[i].id);
+			bool myself = info == null;
+			FriendRanking row = NGUITools.AddChild(m_grid.gameObject, m_prefabRanking).GetComponent<FriendRanking>();
+			row.Init(i + 1, new StageRankData(myself, ranks[i].gamePoint, myself ? account.userName : info.name, account.iconName,
+				myself ? account.profile : UserData.Inst.friend.GetProfileTexture(ranks[i].id)));
+		}
+		m_grid.Reposition();
 	}
 
 	///////////////////////////////////
