@@ -8,8 +8,6 @@ public class ColorManager : MonoBehaviour
     private static ColorManager m_inst = null;
 
     public ChallengeIconColor m_challengeIconColor;
-    public ChapterColor[] m_chapterColor;
-    public BoxColor m_boxColor;
 
     public static ColorManager Inst
     {
