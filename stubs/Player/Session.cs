@@ -143,10 +143,13 @@ namespace PlayerStandIn
             return "usage: touch Component down|drag|up x y";
         }
 
-        /// The active objects' labels, sprites, buttons and sounds, then the open popups.
+        /// The stage on screen, the active objects' labels, sprites, buttons and sounds, then the open popups.
         public static string Show()
         {
             var sb = new StringBuilder();
+            var stages = new List<string>();
+            foreach (Transform t in StageManager.Inst.transform) if (t.gameObject.activeSelf) stages.Add(t.name);
+            sb.AppendLine("stage: " + string.Join(", ", stages));
             var popups = new List<string>();
             foreach (GameObject go in Engine.AllSceneObjects())
             {
