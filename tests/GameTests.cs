@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using PlayerStandIn;
 using UnityEngine;
@@ -28,6 +29,7 @@ public class GameTests
         csv.turnRowCnt = 1;
         var fixedTable = new CSVStageFixedTable { stageNum = stageNum };
         for (int r = 0; r < rows.Length; ++r) fixedTable.rows.Add(r, Row(rows[r]));
+        fixedTable.blockCount = rows.Sum(r => r.Split(' ').Count(t => t[0] == 'B'));
         CSVManager.Inst.stageFixedTable[stageNum] = fixedTable;
         CSVManager.Inst.stageTutorialInfo.Clear();
     }
@@ -195,9 +197,10 @@ public class GameTests
         Assert.True(LobbyStage.Inst.showStageMove);       // PageChapter shows the move to the next stage
         TestGame.Run(4f);
         Assert.Equal(StageManager.StageType.Lobby, StageManager.Inst.currStage);
-        Assert.Equal(100, UserData.Inst.GetStageData(2).gamePoint);
+        StageData data = UserData.Inst.GetStageData(2);
+        Assert.Equal((100, 2), (data.gamePoint, data.starCount));  // one box of one at the base multiplier: half the maximum, two stars
         Assert.Equal(2, UserData.Inst.clearStageNum);
-        Assert.Equal(coin + 1, UserData.Inst.coin);
+        Assert.Equal(coin + 1 + CSVManager.Inst.stageTable[2].star[0].coin + CSVManager.Inst.stageTable[2].star[1].coin, UserData.Inst.coin);
         Assert.Equal(1, SecurityPlayerPrefs.GetInt("Log_GameCount", 0));
         Assert.Empty(TestGame.Errors);
     }

@@ -325,6 +325,14 @@ public class LobbyTests
         Assert.Contains("[Protocol] GetFriendHeart", asked);
         Assert.InRange(UserData.Inst.userStuff.friendStageNumTime, now, now + 60);
 
+        // Alice asked for a heart: the lobby offers to send her one, which answers her request
+        Assert.True(Engine.RunUntil(() => Session.FindActive("Notice").Count > 0, 5f));
+        Assert.Contains("Alice asked you for a heart", Session.Show());
+        Tap("Notice.OnClickedYes");
+        ProtocolManager.Inst.StartCoroutine(ProtocolManager.Inst.GetFriendHeart(null));
+        Assert.True(Engine.RunUntil(() => !ProtocolManager.Inst.isWaiting, 5f));
+        Assert.Empty(UserData.Inst.heartRequest);
+
         // within its interval the friends' stage numbers are not asked again
         UserData.Inst.userStuff.friendStageNumTime = now - 60;
         UserData.Inst.userStuff.Save();

@@ -147,31 +147,23 @@ public class ServerTests
     [Fact]
     public void AVersionTheServerRefusesStopsAtANoticeUntilTheServerTakesItAgain()
     {
-        try
-        {
-            // a binary older than the server's oldest
-            TestGame.Server.binaryMin = 2;
-            TestGame.Start();
-            AssertNotice("Please update", StageManager.StageType.Login);
-            TestGame.Server.binaryMin = 1;
-            Assert.Null(Session.Tap("Notice.OnClickedOk"));
-            ToLobby();
+        // a binary older than the server's oldest
+        TestGame.Start();
+        TestGame.Server.binaryMin = 2;
+        AssertNotice("Please update", StageManager.StageType.Login);
+        TestGame.Server.binaryMin = 1;
+        Assert.Null(Session.Tap("Notice.OnClickedOk"));
+        ToLobby();
 
-            // a version number the server no longer takes: the save's -8 reloads, and the login stops
-            TestGame.Server.versionNum = 2;
-            UserData.Inst.challenge.record = 3;
-            SaveToServerAndReload();
-            AssertNotice("Please update", StageManager.StageType.Login);
-            TestGame.Server.versionNum = 1;
-            Assert.Null(Session.Tap("Notice.OnClickedOk"));
-            ToLobby();
-            Assert.Equal(0, UserData.Inst.challenge.record);
-        }
-        finally
-        {
-            TestGame.Server.binaryMin = 1;
-            TestGame.Server.versionNum = 1;
-        }
+        // a version number the server no longer takes: the save's -8 reloads, and the login stops
+        TestGame.Server.versionNum = 2;
+        UserData.Inst.challenge.record = 3;
+        SaveToServerAndReload();
+        AssertNotice("Please update", StageManager.StageType.Login);
+        TestGame.Server.versionNum = 1;
+        Assert.Null(Session.Tap("Notice.OnClickedOk"));
+        ToLobby();
+        Assert.Equal(0, UserData.Inst.challenge.record);
     }
 
     [Fact]
@@ -223,7 +215,7 @@ public class ServerTests
         Assert.Contains(me, UserData.Inst.heartRequest);
         Ok(cb => ProtocolManager.Inst.SendHeart(new List<int> { me }, cb));
 
-        TestGame.Start();
+        StartOnDevice("standin-player-2");
         ToLobby();
         UserData.Inst.LoginFacebook();
         Assert.True(Engine.RunUntil(() => UserData.Inst.account.memberNo == me && !ProtocolManager.Inst.isWaiting, 10f));

@@ -10,11 +10,10 @@ using Xunit;
 // The engine stand-in is one process-wide scene: tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// Starts the game as the README's start command does, in a fresh data folder, with the
-/// game-server stand-in on the port of the game's setting; records the errors the game logs.
+/// Starts the game as the README's start command does, in a fresh data folder with a fresh
+/// game-server stand-in on this machine; records the errors the game logs.
 public static class TestGame
 {
-    static GameServer s_server;
     public static readonly List<string> Errors = new List<string>();
 
     static TestGame()
@@ -26,30 +25,24 @@ public static class TestGame
         };
     }
 
-    /// The test server's port: tests point the game's server setting at it, on this machine.
+    /// The test server and its port: tests point the game's server setting at it.
+    public static GameServer Server { get; private set; }
     public static int Port { get; private set; }
 
-    public static GameServer Server
-    {
-        get
-        {
-            if (s_server == null)
-            {
-                var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-                probe.Start();
-                Port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                s_server = new GameServer(Port, null);
-                s_server.Start();
-            }
-            return s_server;
-        }
-    }
-
-    /// A new start in a new data folder (or the given one, for a second start).
+    /// A new start in a new data folder with a new server (or in the given folder with the same server,
+    /// for a next start or another device of the same members).
     public static string Start(string dataPath = null)
     {
-        _ = Server;
+        if (dataPath == null || Server == null)
+        {
+            Server?.Dispose();
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Server = new GameServer(Port, null);
+            Server.Start();
+        }
         dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "ballsblocks-test-" + Guid.NewGuid().ToString("N"));
         Errors.Clear();
         Session.Start(dataPath, "http://127.0.0.1:" + Port + "/");

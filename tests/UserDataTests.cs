@@ -213,7 +213,7 @@ public class UserDataTests
         Assert.Equal((42, "Alice", true), (ud.challenge.record, ud.friend.GetFriend("10000000000000002").name, ud.friendInvite.inviteReward[1].Data));
         Assert.Equal((false, false, 99), (ud.userStuff.bgmOn, ud.IsEnableRatingPopup(), ud.timestamp));
         Assert.True(ud.isModifiedNormal && ud.stage.isModified);
-        Assert.Equal(logCount, ActionLog().Count);
+        Assert.Equal(logCount + 1, ActionLog().Count);      // and the new start's connect log
         Assert.Equal(1, SecurityPlayerPrefs.GetInt("Log_PurchaseCount", 0));
         ud.AddCoin(1, Const.LogCoin.GetTestCode);
         Assert.Single(Social.reportedAchievements);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 로컬 User 친구 정보 한명
+/// One Facebook friend of the local user
 /// </summary>
 public class FacebookFriendInfo
 {
@@ -11,27 +11,27 @@ public class FacebookFriendInfo
     public string id = string.Empty;
 
     /// <summary>
-    /// 이름
+    /// Name
     /// </summary>
     public string name = string.Empty;
 
     /// <summary>
-    /// 게임 서버의 member no (0 : 게임 미가입)
+    /// The friend's member number on the game server (0: not a member)
     /// </summary>
     public SecInt nid = new SecInt(0);
 
     /// <summary>
-    /// 진행중인 스테이지
+    /// The stage the friend is playing
     /// </summary>
     public int stageNum;
 
     /// <summary>
-    /// 프로필 이미지 저장 시간
+    /// When the profile picture was saved
     /// </summary>
     public int profileSaveTime;
 
     /// <summary>
-    /// 서버 저장이 필요한 상태인가?
+    /// Does it need saving to the server?
     /// </summary>
     public bool isModified;
 

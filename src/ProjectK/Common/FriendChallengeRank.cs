@@ -1,5 +1,5 @@
 /// <summary>
-/// 친구 챌린지 기록
+/// A friend's challenge record
 /// </summary>
 public class FriendChallengeRank
 {

@@ -1,5 +1,5 @@
 /// <summary>
-/// Facebook 친구 (id, 이름)
+/// A Facebook friend (id, name)
 /// </summary>
 public class FriendInfo
 {

@@ -1,5 +1,5 @@
 /// <summary>
-/// 스테이지별 친구 점수
+/// A friend's point on a stage
 /// </summary>
 public class FriendStageRank
 {

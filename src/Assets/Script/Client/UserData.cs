@@ -42,6 +42,9 @@ public class UserData : MonoBehaviour
     private List<int> m_heartRequest = new List<int>();
     private List<int> m_heartReceive = new List<int>();
     private int m_timestamp = 0;
+    private bool m_isLoaded = false;
+    // a focus change before the local data is loaded (the start's), logged once it is
+    private int m_focusBeforeLoad = -1;
 
     public static UserData Inst
     {
@@ -275,7 +278,7 @@ public class UserData : MonoBehaviour
     // and the stage counts as cleared.
     // star[j].gamePointPercent is a percent of the stage's maximum point: a broken box scores the
     // CSVGamePointMultiTable.multiplePercent of its turn (100 at the base), so the maximum is every block of the
-    // stage (blockCount) broken at the table's highest multiplier.
+    // stage (blockCount, of its fixed board when it has one) broken at the table's highest multiplier.
     public void UpdateGamePoint(int stageNum, int gamePoint)
     {
         CSVStageTable csv;
@@ -290,7 +293,9 @@ public class UserData : MonoBehaviour
         {
             multiplePercent = Mathf.Max(multiplePercent, multi.multiplePercent);
         }
-        int maxPoint = csv.blockCount * multiplePercent;
+        CSVStageFixedTable fixedTable;
+        int blockCount = csv.fixedTable == 1 && CSVManager.Inst.stageFixedTable.TryGetValue(stageNum, out fixedTable) ? fixedTable.blockCount : csv.blockCount;
+        int maxPoint = blockCount * multiplePercent;
 
         StageData data = m_stage.GetStageData(stageNum);
         int bestPoint = data == null ? 0 : data.gamePoint;
@@ -438,6 +443,12 @@ public class UserData : MonoBehaviour
         m_purchaseLog.Load();
         m_userStuff.Load();
         m_timestamp = SecurityPlayerPrefs.GetInt("Timestamp", 0);
+        m_isLoaded = true;
+        if (m_focusBeforeLoad >= 0)
+        {
+            m_log.AddActionLog(Help.GetUnixTimeNow(), LogConnect, m_focusBeforeLoad);
+            m_focusBeforeLoad = -1;
+        }
     }
 
     // ============================================================================================================
@@ -499,10 +510,15 @@ public class UserData : MonoBehaviour
         StartCoroutine(ProtocolManager.Inst.SavePurchaseLog(null));
     }
 
-    // the focus comes or goes: a connect log (saved with the data: at the start the focus comes before the local
-    // data is loaded); the logs go to the server once their interval has passed
+    // the focus comes or goes: a connect log (saved with the data); the logs go to the server once their
+    // interval has passed
     public void ConnectLog(bool hasFocus)
     {
+        if (!m_isLoaded)
+        {
+            m_focusBeforeLoad = hasFocus ? 1 : 0;
+            return;
+        }
         int now = Help.GetUnixTimeNow();
         m_log.AddActionLog(now, LogConnect, hasFocus ? 1 : 0);
 

@@ -43,14 +43,6 @@ public class UserStage
         data.isModified = isModified;
     }
 
-    public void SetModifiedFalse()
-    {
-        foreach (StageData data in m_stageData.Values)
-        {
-            data.isModified = false;
-        }
-    }
-
     public void Reset()
     {
         m_stageData.Clear();

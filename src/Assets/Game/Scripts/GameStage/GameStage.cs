@@ -148,13 +148,6 @@ public class GameStage : MonoBehaviour
                           m_csvStage.doublepointfiveBox, m_csvStage.item, m_csvStage.coin);
         }
 
-        m_blockList.Clear(0);
-        for (int i = 0; i < m_csvStage.firstRowCnt; ++i)
-        {
-            m_blockList.MoveDown();
-            PlaceRow();
-        }
-
         m_goBallShotPos.SetNextPos(m_goBallShotPos.ballStartPos);
         m_goBallShotPos.InitBall(m_csvChar.key);
         m_goCharacter.Init(m_csvChar, m_goBallShotPos.ballStartPos);
@@ -168,10 +161,17 @@ public class GameStage : MonoBehaviour
         m_state = State.Load;
     }
 
+    // the first rows are placed when the stage shows, so that their blocks wake on the board
     void OnEnable()
     {
         if (m_state == State.Load)
         {
+            m_blockList.Clear(0);
+            for (int i = 0; i < m_csvStage.firstRowCnt; ++i)
+            {
+                m_blockList.MoveDown();
+                PlaceRow();
+            }
             StartTurn();
         }
     }
@@ -309,7 +309,8 @@ public class GameStage : MonoBehaviour
         else if (m_isPress)
         {
             m_isPress = false;
-            if (m_force.Count > 0)
+            // a tutorial turn shoots only along its bar
+            if (m_force.Count > 0 && (!m_goTutorialBar.gameObject.activeSelf || m_goTutorialBar.isEnable))
             {
                 Shoot();
             }
@@ -479,11 +480,17 @@ public class GameStage : MonoBehaviour
         {
             yield return null;
         }
-        m_gamePoint += m_turnBreak * GetMultiplePercent(m_turnBreak);
+        // the character's point bonus on top
+        m_gamePoint += m_turnBreak * GetMultiplePercent(m_turnBreak) * (100 + m_csvChar.addPointPercent) / 100;
         m_goPoint.text = m_gamePoint.ToString();
 
-        if (!isChallenge && m_rowNext >= m_rows.Count
-            && !m_blockList.GetBlockBoxEnableList(0, GameDefine.BlockListWidth - 1, 0, bottom).Exists(info => Const.Inst.IsEnableBoxCount(info.csv)))
+        // a turn that breaks every box left is perfect
+        bool boardEmpty = m_blockList.GetBlockBoxEnableList(0, GameDefine.BlockListWidth - 1, 0, bottom).Count == 0;
+        if (boardEmpty && m_turnBreak > 0)
+        {
+            UserData.Inst.achievement.CheckAndUpdate(Const.AchievementType.PerfectAction);
+        }
+        if (!isChallenge && m_rowNext >= m_rows.Count && boardEmpty)
         {
             StartCoroutine(ShowResult(true));
             yield break;
@@ -570,7 +577,6 @@ public class GameStage : MonoBehaviour
             userData.AddCoin(m_gameCoin, Const.LogCoin.GetGameCoin);
         }
         userData.achievement.CheckAndUpdate(Const.AchievementType.BlockDestroy, m_breakCount);
-        userData.achievement.CheckAndUpdate(Const.AchievementType.Coin);
         userData.log.AddGameLog(Help.GetUnixTimeNow(), (int)(isChallenge ? Const.StageType.STAGE_TYPE_CHALLENGE : Const.StageType.STAGE_TYPE_NORMAL),
                                 m_stageNum, m_gamePoint, clear ? 1 : 0, userData.charId,
                                 skillKeys[0], skillKeys[1], skillKeys[2], m_skillUsed[0], m_skillUsed[1], m_skillUsed[2]);

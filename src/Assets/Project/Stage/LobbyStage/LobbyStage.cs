@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 //------------------------------------------------------------------------------
 // LobbyStage : the lobby's pages, created by StageManager from its prefab
@@ -20,6 +21,8 @@ public class LobbyStage : MonoBehaviour
 
     // the friends' stage numbers are asked again after this (as the challenge ranking)
     private const int FriendStageNumInterval = 6 * 3600;
+    // the question to send hearts to the friends who asked
+    private const string TextKeyHeartSend = "198";
 
     public PageList pageList;
 
@@ -100,11 +103,35 @@ public class LobbyStage : MonoBehaviour
         protocol.StartCoroutine(protocol.GetUserReward(null));
         if (UserData.Inst.isFacebookId)
         {
-            protocol.StartCoroutine(protocol.GetFriendHeart(null));
+            protocol.StartCoroutine(protocol.GetFriendHeart(OnCallbackFriendHeart));
             if (Help.GetUnixTimeNow() - UserData.Inst.userStuff.friendStageNumTime > FriendStageNumInterval)
             {
                 protocol.StartCoroutine(protocol.GetFriendStageNum(null));
             }
+        }
+    }
+
+    // the friends who asked for a heart: the player may send them one each
+    private static void OnCallbackFriendHeart(int ret, ProtocolError error, int errorCode)
+    {
+        List<string> names = new List<string>();
+        foreach (int nid in UserData.Inst.heartRequest)
+        {
+            FacebookFriendInfo info = UserData.Inst.friend.GetFriend(nid);
+            names.Add(info == null ? nid.ToString() : info.name);
+        }
+        if (ret == (int)ProtocolState.Ok && names.Count > 0)
+        {
+            string text = string.Format(ExLocalization.Instance.GetString(TextKeyHeartSend), string.Join(", ", names.ToArray()));
+            PopupManager.Inst.AddNoticeSimpleText(Notice.Type.YesNo, text, OnCallbackHeartSend, false);
+        }
+    }
+
+    private static void OnCallbackHeartSend(int ret)
+    {
+        if (ret == (int)Notice.ReturnNotice.Yes)
+        {
+            ProtocolManager.Inst.StartCoroutine(ProtocolManager.Inst.SendHeart(new List<int>(UserData.Inst.heartRequest), null));
         }
     }
 

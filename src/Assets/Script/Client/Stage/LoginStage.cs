@@ -39,8 +39,13 @@ public class LoginStage : MonoBehaviour
     public int serverTimeStamp { get { return m_serverTimeStamp; } set { m_serverTimeStamp = value; } }
 
     // StageManager.ChangeStage(Login): at the start, and when the data is reloaded from the server
+    // (not while StageManager creates it)
     void OnEnable()
     {
+        if (Inst != this)
+        {
+            return;
+        }
         SoundManager.Inst.PlaySfxLogo();
         ProtocolManager.Inst.Reset();
         CSVManager.Inst.Load();

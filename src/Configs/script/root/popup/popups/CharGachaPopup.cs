@@ -49,6 +49,7 @@ public class CharGachaPopup : Popup
 			UserData.Inst.userStuff.newPageChar = true;
 		}
 		UserData.Inst.Save();
+		UserData.Inst.SaveToServer();
 
 		m_goCharIcon.spriteName = string.Format("{0}{1}", csv.charSpriteName, "_00");
 		m_goCharName.SetKey(csv.nameKey.ToString());

@@ -42,14 +42,14 @@ public class StageInfoPopup : Popup
 			}
 			else
 			{
-				StartCoroutine(ProtocolManager.Inst.GetFriendStageRank(m_stageNum, OnCallbackStageRank));
+				ProtocolManager.Inst.StartCoroutine(ProtocolManager.Inst.GetFriendStageRank(m_stageNum, OnCallbackStageRank));
 			}
 		}
 	}
 
 	private void OnCallbackStageRank(int ret, ProtocolError error, int errorCode)
 	{
-		if (ret == (int)ProtocolState.Ok)
+		if (this != null && ret == (int)ProtocolState.Ok)
 		{
 			ShowRanking();
 		}

@@ -47,7 +47,7 @@ public class BlockList : MonoBehaviour
     public void SetBlockDiscountPercent(int x, int y, int percent, bool showEffect = true)
     {
         BlockBox box = m_blocks[x, y] == null ? null : m_blocks[x, y].block as BlockBox;
-        if (box != null)
+        if (box != null && percent > 0)
         {
             Discount(box, Mathf.CeilToInt(box.initDuration * percent / 100f), showEffect);
         }
