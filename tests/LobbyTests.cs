@@ -191,10 +191,10 @@ public class LobbyTests
 
         // its ball bounces in with its TweenController
         TweenScale bounce = (TweenScale)other.m_goBallTween[0].tweenOpenAnim.tweenList.Single();
-        Assert.True(bounce.isPlaying);
+        Assert.True(bounce.enabled);
         Assert.Equal(0.3f, other.m_goBallTween[0].GetPlayingTimeOpenAnim());
         TestGame.Run(0.4f);
-        Assert.True(!bounce.isPlaying && bounce.transform.localScale == Vector3.one);
+        Assert.True(!bounce.enabled && bounce.transform.localScale == Vector3.one);
         Assert.Empty(TestGame.Errors);
     }
 

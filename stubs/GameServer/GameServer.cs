@@ -93,7 +93,14 @@ namespace GameServerStandIn
                 {
                     string body;
                     using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
-                    lock (m_data) answer = Encoding.UTF8.GetBytes(Answer(page, Form(body)));
+                    string xml;
+                    try { lock (m_data) xml = Answer(page, Form(body)); }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine("[GameServer] " + page + " : " + e);
+                        xml = "<response><code>-1</code></response>";
+                    }
+                    answer = Encoding.UTF8.GetBytes(xml);
                     ctx.Response.ContentType = "text/xml; charset=utf-8";
                 }
                 ctx.Response.OutputStream.Write(answer, 0, answer.Length);

@@ -207,13 +207,6 @@ public class UIGrid : MonoBehaviour
 
 public static class NGUITools
 {
-    public static GameObject AddChild(GameObject parent)
-    {
-        var go = new GameObject("GameObject");
-        if (parent != null) Attach(go, parent);
-        return go;
-    }
-
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {
         GameObject go = UnityEngine.Object.Instantiate(prefab);
@@ -244,8 +237,6 @@ public static class NGUITools
     }
 
     public static bool GetActive(Behaviour mb) { return mb != null && mb.enabled && mb.gameObject.activeInHierarchy; }
-    public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
-    public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
 
     /// Saves bytes to a file in the persistent data folder; null bytes delete it.
     public static bool Save(string fileName, byte[] bytes)
@@ -288,7 +279,6 @@ public class UICamera : MonoBehaviour
             if (s_camera == null) s_camera = UnityStandIn.Prefabs.NewPlaceholder("UICamera").GetComponent<Camera>();
             return s_camera;
         }
-        set { s_camera = value; }
     }
 
     public static void Notify(GameObject go, string funcName, object obj)

@@ -6,13 +6,6 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
-    public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
-
-    public static UITweener current;
-
-    public Method method = Method.Linear;
-    public Style style = Style.Once;
     public float delay;
     public float duration = 1f;
     public bool ignoreTimeScale = true;
@@ -38,7 +31,6 @@ public abstract class UITweener : MonoBehaviour
             return mAmountPerDelta;
         }
     }
-    public bool isPlaying { get { return enabled && gameObject.activeInHierarchy; } }
 
     void Start() { Update(); }
 
@@ -54,52 +46,28 @@ public abstract class UITweener : MonoBehaviour
         if (time < mStartTime) return;
 
         mFactor += amountPerDelta * delta;
-        if (style == Style.Loop)
-        {
-            if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
-        }
-        else if (style == Style.PingPong)
-        {
-            if (mFactor > 1f) { mFactor = 1f - (mFactor - Mathf.Floor(mFactor)); mAmountPerDelta = -mAmountPerDelta; }
-            else if (mFactor < 0f) { mFactor = -mFactor; mFactor -= Mathf.Floor(mFactor); mAmountPerDelta = -mAmountPerDelta; }
-        }
-
-        if (style == Style.Once && (duration == 0f || mFactor > 1f || mFactor < 0f))
+        if (duration == 0f || mFactor > 1f || mFactor < 0f)
         {
             mFactor = Mathf.Clamp01(mFactor);
-            Sample(mFactor, true);
+            OnUpdate(mFactor, true);
             enabled = false;
-            UITweener before = current;
-            current = this;
             EventDelegate.Execute(onFinished);
-            current = before;
         }
-        else Sample(mFactor, false);
+        else OnUpdate(mFactor, false);
     }
 
-    public void Sample(float factor, bool isFinished)
-    {
-        float val = Mathf.Clamp01(factor);
-        if (method == Method.EaseIn) val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val));
-        else if (method == Method.EaseOut) val = Mathf.Sin(0.5f * Mathf.PI * val);
-        else if (method == Method.EaseInOut) val = val - Mathf.Sin(val * 2f * Mathf.PI) / (2f * Mathf.PI);
-        OnUpdate(val, isFinished);
-    }
-
-    public void Play(bool forward)
+    public void PlayForward()
     {
         mAmountPerDelta = Mathf.Abs(amountPerDelta);
-        if (!forward) mAmountPerDelta = -mAmountPerDelta;
         enabled = true;
         Update();
     }
-    public void PlayForward() { Play(true); }
 
     public void ResetToBeginning()
     {
         mStarted = false;
         mFactor = amountPerDelta < 0f ? 1f : 0f;
-        Sample(mFactor, false);
+        OnUpdate(mFactor, false);
     }
 
 
@@ -112,7 +80,6 @@ public abstract class UITweener : MonoBehaviour
         comp.duration = duration;
         comp.mFactor = 0f;
         comp.mAmountPerDelta = Mathf.Abs(comp.amountPerDelta);
-        comp.style = Style.Once;
         comp.enabled = true;
         return comp;
     }
@@ -122,22 +89,8 @@ public class TweenPosition : UITweener
 {
     public Vector3 from;
     public Vector3 to;
-    public bool worldSpace;
 
-    public Vector3 value
-    {
-        get { return worldSpace ? transform.position : transform.localPosition; }
-        set { if (worldSpace) transform.position = value; else transform.localPosition = value; }
-    }
-    protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
-
-    public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-    {
-        TweenPosition comp = Begin<TweenPosition>(go, duration);
-        comp.from = comp.value;
-        comp.to = pos;
-        return comp;
-    }
+    protected override void OnUpdate(float factor, bool isFinished) { transform.localPosition = from * (1f - factor) + to * factor; }
 }
 
 public class TweenScale : UITweener

@@ -9,21 +9,14 @@ using UnityEngine;
 [Serializable]
 public class EventDelegate
 {
-    public delegate void Callback();
-
     public MonoBehaviour target;
     public string methodName;
-    [NonSerialized] Callback m_callback;
 
-    public EventDelegate() { }
-    public EventDelegate(Callback call) { m_callback = call; }
+    EventDelegate() { }
     public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
-
-    public bool isValid { get { return m_callback != null || (target != null && !string.IsNullOrEmpty(methodName)); } }
 
     public void Execute()
     {
-        if (m_callback != null) { m_callback(); return; }
         if (target != null && !string.IsNullOrEmpty(methodName)) UnityStandIn.Engine.Invoke(target, methodName, null);
     }
 
@@ -32,8 +25,6 @@ public class EventDelegate
         if (list == null) return;
         foreach (EventDelegate d in list.ToArray()) d?.Execute();
     }
-    public static void Set(List<EventDelegate> list, Callback callback) { list.Clear(); list.Add(new EventDelegate(callback)); }
-    public static void Add(List<EventDelegate> list, Callback callback) { list.Add(new EventDelegate(callback)); }
 }
 
 public class UIWidget : MonoBehaviour
@@ -113,7 +104,6 @@ public class UILabel : UIWidget
 public class UISpriteData
 {
     public string name = "Sprite";
-    public int x, y;
     public int width, height;
 }
 
@@ -135,16 +125,12 @@ public class UIAtlas : MonoBehaviour
 
 public class UISprite : UIWidget
 {
-    public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
-
     [SerializeField] string mSpriteName = string.Empty;
     [SerializeField] float mFillAmount = 1f;
     [SerializeField] UIAtlas mAtlas;
-    [SerializeField] Type mType = Type.Simple;
 
     public string spriteName { get { return mSpriteName; } set { mSpriteName = value ?? string.Empty; } }
     public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
-    public Type type { get { return mType; } set { mType = value; } }
 
     static UIAtlas s_blankAtlas;
 
@@ -157,7 +143,6 @@ public class UISprite : UIWidget
             if (s_blankAtlas == null) s_blankAtlas = UnityStandIn.Prefabs.NewPlaceholder("BlankAtlas").GetComponent<UIAtlas>();
             return s_blankAtlas;
         }
-        set { mAtlas = value; }
     }
     public UISpriteData GetAtlasSprite() { return atlas.GetSprite(mSpriteName); }
     public override void MakePixelPerfect()
@@ -187,8 +172,7 @@ public class UIPanel : MonoBehaviour
     public int depth { get { return mDepth; } set { mDepth = value; } }
     public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
     public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
-    /// The clip region's size.
-    public float width { get { return mClipRange.z; } }
+    /// The clip region's height.
     public float height { get { return mClipRange.w; } }
     public Vector4 finalClipRegion
     {

@@ -18,7 +18,7 @@ namespace PlayerStandIn
     {
         public static int Main(string[] args)
         {
-            string dataPath = args.Length > 0 ? args[0] : System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ballsblocks-player");
+            string dataPath = args.Length > 0 ? args[0] : Application.persistentDataPath;
             Directory.CreateDirectory(dataPath);
             using (var server = new GameServer(ServerPort(), System.IO.Path.Combine(dataPath, "server-store.xml")))
             {
@@ -64,13 +64,17 @@ namespace PlayerStandIn
             catch (Exception e) { return e.Message; }
         }
 
-        /// The port of the game's server setting, which points at this machine.
+        /// The port of the server of the game's server setting, which points at this machine.
         static int ServerPort()
         {
             string file = System.IO.Path.Combine(Application.dataPath, "Resources", "Settings", "ServerSettings.txt");
+            var settings = new System.Collections.Generic.Dictionary<string, string>();
             foreach (string line in File.ReadAllLines(file))
-                if (line.StartsWith("Dev=")) return new Uri(line.Substring(4).Trim()).Port;
-            throw new InvalidDataException("no Dev server in " + file);
+            {
+                int eq = line.IndexOf('=');
+                if (!line.StartsWith("#") && eq > 0) settings[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+            }
+            return new Uri(settings[settings["ServerType"]]).Port;
         }
     }
 }

@@ -50,17 +50,6 @@ namespace UnityStandIn
 
         internal static GameObject Find(string name)
         {
-            if (name.Contains("/"))
-            {
-                string[] parts = name.Trim('/').Split(new[] { '/' }, 2);
-                foreach (Transform root in s_roots)
-                {
-                    if (root.name != parts[0] || !root.gameObject.activeInHierarchy) continue;
-                    Transform t = parts.Length > 1 ? root.Find(parts[1]) : root;
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
             foreach (GameObject go in AllSceneObjects())
                 if (go.name == name && go.activeInHierarchy) return go;
             return null;
@@ -348,7 +337,7 @@ namespace UnityStandIn
         }
 
         // ------------------------------------------------------------------ frames
-        /// Runs one frame: triggers, Start, Update, coroutines, LateUpdate, end of frame.
+        /// Runs one frame: triggers, Start, Update, coroutines, LateUpdate, then the destroys of the frame.
         public static void Step()
         {
             Time.Advance(FrameTime);
@@ -369,12 +358,6 @@ namespace UnityStandIn
             }
             foreach (Behaviour b in s_behaviours.ToArray())
                 if (b.m_started && b.isActiveAndEnabled) Call(b, "LateUpdate");
-            foreach (Coroutine c in s_coroutines.ToArray())
-            {
-                if (c.m_done || !(c.m_waitFor is WaitForEndOfFrame) || c.m_owner.m_destroyed) continue;
-                c.m_waitFor = null;
-                c.Advance();
-            }
             foreach (Object o in s_pendingDestroy.ToArray()) Destroy(o, true);
             s_pendingDestroy.Clear();
             if (s_pendingSceneLoad >= 0)
@@ -404,10 +387,12 @@ namespace UnityStandIn
             return condition();
         }
 
-        /// Ends the run: OnApplicationQuit, then the preferences are written.
+        /// Ends the run as the device does when the player leaves the app: pause, focus lost, then the
+        /// preferences are written.
         public static void Quit()
         {
-            Broadcast("OnApplicationQuit", null);
+            Broadcast("OnApplicationPause", true);
+            Broadcast("OnApplicationFocus", false);
             PlayerPrefs.Flush();
         }
 

@@ -14,29 +14,9 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting { get { return !m_predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting { get { return m_predicate(); } }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -58,7 +38,6 @@ namespace UnityEngine
                 case WaitForSeconds _: return Time.time >= m_waitUntilTime;
                 case Coroutine c: return c.m_done;
                 case CustomYieldInstruction y: return !y.keepWaiting;
-                case WaitForEndOfFrame _: return false;
                 default: return true;
             }
         }
@@ -72,7 +51,7 @@ namespace UnityEngine
             m_waitFor = m_routine.Current;
             m_yieldFrame = Time.frameCount;
             if (m_waitFor is WaitForSeconds w) m_waitUntilTime = Time.time + w.m_seconds;
-            else if (m_waitFor is IEnumerator nested && !(m_waitFor is CustomYieldInstruction))
+            else if (m_waitFor is IEnumerator nested)
                 m_waitFor = m_owner.StartCoroutine(nested) ?? (object)null;
         }
     }
@@ -108,15 +87,7 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_methodName == methodName); }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.m_routine == routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 
-        public void Invoke(string methodName, float time) { StartCoroutine(InvokeLater(methodName, time)); }
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Engine.Invoke(this, methodName, null);
-        }
 
     }
 }

@@ -59,8 +59,6 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { WindowsEditor, OSXEditor, Android, IPhonePlayer, LinuxPlayer }
-
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
@@ -83,11 +81,8 @@ namespace UnityEngine
 
         /// The player runs the project from its source tree, as the editor's play mode does.
         public static bool isEditor { get { return true; } }
-        public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;
-        public static string version { get { return "1.0"; } }
         public static string bundleIdentifier { get { return "com.project.ballsblocks"; } }
 
         /// src/Assets of the source tree, found upward from the program's folder.
@@ -126,13 +121,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
 
-        public static readonly List<string> openedUrls = new List<string>();
-        public static void OpenURL(string url)
-        {
-            openedUrls.Add(url);
-            Debug.Log("[OpenURL] " + url);
-        }
-        public static void Quit() { Engine.Quit(); }
+        public static void OpenURL(string url) { Debug.Log("[OpenURL] " + url); }
     }
 
     public static class SleepTimeout
@@ -143,8 +132,6 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get { return 1080; } }
-        public static int height { get { return 1920; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
@@ -204,12 +191,10 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Set(key, value ?? string.Empty); }
         static void Set(string key, string value) { Values[key] = value; s_dirty = true; }
 
-        public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue)
         {
             return Values.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue;
         }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue)
         {
             return Values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
@@ -234,7 +219,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] m_bytes;
-        public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? string.Empty); }
         internal TextAsset(string name, byte[] bytes) { this.name = name; m_bytes = bytes; }
         public string text { get { return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); } }
         public byte[] bytes { get { return m_bytes; } }
@@ -256,20 +240,17 @@ namespace UnityEngine
         public virtual int height { get; set; }
     }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGBA32 = 4 }
 
     public sealed class Texture2D : Texture
     {
-        public TextureFormat format { get; private set; }
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
             this.width = width;
             this.height = height;
-            this.format = format;
         }
 
-        /// Reads the size of a PNG or JPEG image; the pixels are not decoded (nothing is drawn).
+        /// Reads the size of a PNG image; the pixels are not decoded (nothing is drawn).
         public bool LoadImage(byte[] data)
         {
             if (data == null || data.Length < 24) return false;
@@ -278,22 +259,6 @@ namespace UnityEngine
                 width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
                 height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
                 return true;
-            }
-            if (data[0] == 0xFF && data[1] == 0xD8)
-            {
-                for (int i = 2; i + 9 < data.Length;)
-                {
-                    if (data[i] != 0xFF) return false;
-                    byte marker = data[i + 1];
-                    int len = (data[i + 2] << 8) | data[i + 3];
-                    if (marker >= 0xC0 && marker <= 0xC3)
-                    {
-                        height = (data[i + 5] << 8) | data[i + 6];
-                        width = (data[i + 7] << 8) | data[i + 8];
-                                return true;
-                    }
-                    i += 2 + len;
-                }
             }
             return false;
         }
@@ -338,11 +303,7 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     // ---------------------------------------------------------------------- audio
     public sealed class AudioSource : Behaviour
@@ -370,7 +331,6 @@ namespace UnityEngine
                 return Time.unscaledTime - m_startTime < m_clip.length;
             }
         }
-        public float time { get { return m_playing ? (m_pausedAt >= 0f ? m_pausedAt : Time.unscaledTime) - m_startTime : 0f; } }
 
         public void Play()
         {
@@ -381,8 +341,6 @@ namespace UnityEngine
         }
         public void Stop() { m_playing = false; m_pausedAt = -1f; }
         public void Pause() { if (isPlaying) m_pausedAt = Time.unscaledTime; }
-        public void PlayOneShot(AudioClip c) { m_clip = c; Play(); }
-        public void PlayOneShot(AudioClip c, float volumeScale) { PlayOneShot(c); }
     }
 
     // ---------------------------------------------------------------------- rendering and physics
@@ -398,30 +356,20 @@ namespace UnityEngine
         public float startRotation { get; set; }
         public bool isPlaying { get { return m_playing; } }
         public void Play() { m_playing = true; }
-        public void Play(bool withChildren) { Play(); }
         public void Stop() { m_playing = false; }
-        public void Stop(bool withChildren) { Stop(); }
-        public void Pause() { m_playing = false; }
-        public void Clear() { }
     }
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
     }
 
     public class Collider : Component
     {
-        [SerializeField] bool m_enabled = true;
-        public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-        public bool isTrigger { get; set; }
     }
 
     public sealed class BoxCollider : Collider
     {
-        [SerializeField] Vector3 m_size = Vector3.one;
-        public Vector3 size { get { return m_size; } set { m_size = value; } }
     }
 
     /// 2D colliders that the game's code moves; the loop sends OnTriggerEnter2D when two start to overlap.
@@ -479,12 +427,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
     [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
 }

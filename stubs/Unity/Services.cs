@@ -42,10 +42,8 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
             if (postData != null)
             {
@@ -60,20 +58,16 @@ namespace UnityEngine
             s_pending.Add(this);
         }
 
-        public string url { get; private set; }
-        public bool isDone { get { return m_done; } }
-        public float progress { get { return m_done ? 1f : 0f; } }
         public string error { get { return m_error; } }
         public byte[] bytes { get { return m_bytes; } }
         public string text { get { return Encoding.UTF8.GetString(m_bytes); } }
-        public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
         public Texture2D texture
         {
             get
             {
                 if (m_texture == null)
                 {
-                    m_texture = new Texture2D(2, 2);
+                    m_texture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
                     m_texture.LoadImage(m_bytes);
                 }
                 return m_texture;
@@ -91,7 +85,6 @@ namespace UnityEngine
                 {
                     HttpResponseMessage response = m_task.Result;
                     m_bytes = response.Content.ReadAsByteArrayAsync().Result;
-                    foreach (var h in response.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
                     if (!response.IsSuccessStatusCode)
                         m_error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
@@ -157,7 +150,7 @@ namespace UnityEngine
     // ---------------------------------------------------------------------- Android bridge
     /// The device's Java side: the activity answers GetRegistrationId by sending
     /// SetRegistrationId to the GCMManager object, as the push service would.
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         protected readonly string m_className;
         public AndroidJavaObject(string className, params object[] args) { m_className = className; }
@@ -168,21 +161,12 @@ namespace UnityEngine
             if (m_className == "com.unity3d.player.UnityPlayerActivity" && methodName == "GetRegistrationId")
                 UnitySendMessage("GCMManager", "SetRegistrationId", "APA91b-standin-" + SystemInfo.deviceUniqueIdentifier);
         }
-        public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return default(T); }
-        public T Get<T>(string fieldName) { return default(T); }
-        public void CallStatic(string methodName, params object[] args)
-        {
-            if (methodName == "UnitySendMessage" && args.Length == 3) UnitySendMessage((string)args[0], (string)args[1], (string)args[2]);
-        }
-        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
         public T GetStatic<T>(string fieldName)
         {
             if (m_className == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity" && typeof(T) == typeof(AndroidJavaObject))
                 return (T)(object)new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity");
             return default(T);
         }
-        public void Dispose() { }
-
         static void UnitySendMessage(string objectName, string methodName, string message)
         {
             GameObject go = GameObject.Find(objectName);
@@ -204,8 +188,6 @@ namespace UnityEngine
         sealed class LocalUser : ILocalUser
         {
             public bool authenticated { get; private set; }
-            public string userName { get { return authenticated ? "StandIn Player" : string.Empty; } }
-            public string id { get { return authenticated ? "standin-player" : string.Empty; } }
             public void Authenticate(Action<bool> callback)
             {
                 authenticated = true;
@@ -224,11 +206,6 @@ namespace UnityEngine
             Debug.Log(string.Format(CultureInfo.InvariantCulture, "[Social] ReportProgress {0} {1}", achievementID, progress));
             callback?.Invoke(s_user.authenticated);
         }
-        public static void ReportScore(long score, string board, Action<bool> callback)
-        {
-            Debug.Log(string.Format("[Social] ReportScore {0} {1}", board, score));
-            callback?.Invoke(s_user.authenticated);
-        }
         public static void ShowAchievementsUI() { Debug.Log("[Social] ShowAchievementsUI"); }
         public static void ShowLeaderboardUI() { Debug.Log("[Social] ShowLeaderboardUI"); }
     }
@@ -239,9 +216,7 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
-        bool authenticated { get; }
-        string userName { get; }
-        string id { get; }
+
     }
 }
 
@@ -271,7 +246,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneAt(int index) { return new Scene(index == 0 ? Engine.activeScene : -1); }
         /// Loads at the end of the frame, as Unity does.
         public static void LoadScene(int sceneBuildIndex) { Engine.RequestSceneLoad(sceneBuildIndex); }
-        public static void LoadScene(string sceneName) { LoadScene(0); }
 
         internal static void RaiseSceneLoaded(int index)
         {
