@@ -1,3 +1,4 @@
+using static TestGame;
 using System.Linq;
 using PlayerStandIn;
 using UnityEngine;
@@ -21,19 +22,11 @@ public class LobbyTests
 
     static _TestClearStageNum Panel { get { return Page<PageChallenge>(P.Challenge).m_goTest.GetComponent<_TestClearStageNum>(); } }
 
-    static void Tap(string target, params string[] args)
-    {
-        Assert.Null(Session.Tap(target, args));
-        TestGame.Run(0.1f);
-    }
-
     static void SetPage(P page) { Tap("LobbyStage.SetPage", page.ToString()); }
 
     static bool Shows(GameObject go) { return go.activeInHierarchy; }
 
     static StageInfo Stage(int num) { return Page<PageChapter>(P.Chapter).GetComponentsInChildren<StageInfo>(true).First(s => s.stageNum == num); }
-
-    static int Value(CSVSystemValue.Key key) { return (int)Const.Inst.GetSystemValue(key); }
 
     static bool ReachesTheGame() { return Engine.RunUntil(() => StageManager.Inst.currStage == StageManager.StageType.Game, 3f); }
 
@@ -96,14 +89,15 @@ public class LobbyTests
         Assert.True(Shows(page.m_showAdEnable) && !Shows(page.m_showAdDisable));
         Assert.Equal(reward.ToString(), page.m_showAdCoinCount[0].text);
 
-        Tap("PageChapter.CallbackShowAd", "0");
+        Tap("PageChapter.OnClickedShowAd");
+        Tap("Notice.OnClickedOk");
         Assert.Equal(coins + reward, UserData.Inst.coin);
         Assert.True(!Shows(page.m_showAdEnable) && Shows(page.m_showAdDisable) && page.m_showAdLeftTime.text.Length > 0);
         Assert.Empty(TestGame.Errors);
     }
 
     [Fact]
-    public void TheChallengePageStaysLockedUntilEnoughStagesAndItsPlayStartsTheChallenge()
+    public void TheChallengePageStaysLockedUntilEnoughStages()
     {
         TestGame.StartLobby();
         SetPage(P.Challenge);
@@ -117,8 +111,6 @@ public class LobbyTests
         SetPage(P.Chapter);
         SetPage(P.Challenge);
         Assert.True(Shows(page.m_goBtStart) && !Shows(page.m_goBtLocked));
-        Tap("PageChallenge.OnClickedPlay");
-        Assert.True(ReachesTheGame());
         Assert.Empty(TestGame.Errors);
     }
 

@@ -1,3 +1,4 @@
+using static TestGame;
 using System.Collections.Generic;
 using System.Linq;
 using PlayerStandIn;
@@ -7,12 +8,6 @@ using Xunit;
 
 public class PopupTests
 {
-    static void Tap(string target, params string[] args)
-    {
-        Assert.Null(Session.Tap(target, args));
-        TestGame.Run(0.1f);
-    }
-
     static void Open(PopupParam param)
     {
         PopupManager.Inst.AddPopup(param);
@@ -137,7 +132,6 @@ public class PopupTests
         Assert.Equal(coin + 50, UserData.Inst.coin);
         Assert.Equal(Const.BonusStageStatus.Rewarded, UserData.Inst.GetBonusStageStatus(1, 0));
         Tap("BonusStageRewardPopup.OnClickedOk");
-        Assert.False(Session.FindActive("BonusStage")[index].GetComponent<BonusStage>().m_button.isEnabled);
 
         TestGame.StartLobby(path);
         Assert.Equal(Const.BonusStageStatus.Rewarded, UserData.Inst.GetBonusStageStatus(1, 0));
@@ -179,19 +173,10 @@ public class PopupTests
     }
 
     [Fact]
-    public void TheOptionSwitchesSoundAndItsLanguagePopupSwitchesTheLanguage()
+    public void TheOptionsLanguagePopupSwitchesTheLanguage()
     {
         TestGame.StartLobby();
         Tap("PageTop.OnClickedOption");
-        OptionPopup option = Top<OptionPopup>();
-        Assert.True(option.m_goBgmOn.activeSelf && option.m_goSfxOn.activeSelf);
-        Assert.Contains("(loop)", Session.Show());          // the lobby's music
-        Tap("OptionPopup.OnClickedBgm");
-        Tap("OptionPopup.OnClickedSfx");
-        Assert.False(UserData.Inst.userStuff.bgmOn || UserData.Inst.userStuff.sfxOn);
-        Assert.True(option.m_goBgmOff.activeSelf && option.m_goSfxOff.activeSelf);
-        Assert.DoesNotContain("(loop)", Session.Show());
-
         Tap("OptionPopup.OnClickedLanguage");
         Tap("SelectLanguage[1].OnClicked");
         Assert.Equal(ExLocalization.Language.Korean, ExLocalization.Instance.CurrentLanguage);

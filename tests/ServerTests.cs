@@ -49,8 +49,7 @@ public class ServerTests
     /// A start in a new data folder of a device that a member signed in from (a second device of the member).
     static void StartOnDevice(string deviceId)
     {
-        string path = Path.Combine(Path.GetTempPath(), "ballsblocks-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(path);
+        string path = TestGame.NewFolder();
         File.WriteAllText(Path.Combine(path, "device-id.txt"), deviceId);
         TestGame.Start(path);
     }
@@ -171,10 +170,9 @@ public class ServerTests
     {
         // no server: the sign-in stops at a notice whose OK tries again
         TestGame.Start();
-        string url = NetworkManager.Inst.ServerURL;
-        NetworkManager.Inst.ServerURL = "http://127.0.0.1:1/";
+        TestGame.Server.Stop();
         AssertNotice("network error", StageManager.StageType.Login);
-        NetworkManager.Inst.ServerURL = url;
+        TestGame.Server.Start();
         Assert.Null(Session.Tap("Notice.OnClickedOk"));
         ToLobby();
 
@@ -202,6 +200,7 @@ public class ServerTests
 
         // Alice's request is answered with a heart; Bob is asked for one
         Ok(cb => ProtocolManager.Inst.GetFriendHeart(cb));
+        Assert.Equal(new[] { 1 }, UserData.Inst.heartRequest);
         Ok(cb => ProtocolManager.Inst.SendHeart(new List<int> { 1 }, cb));
         Ok(cb => ProtocolManager.Inst.RequestHeart(new List<int> { 2 }, cb));
         Ok(cb => ProtocolManager.Inst.GetFriendHeart(cb));

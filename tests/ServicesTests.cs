@@ -18,8 +18,6 @@ public class ServicesTests
 
     static bool Opened<T>() where T : Popup { return PopupManager.Inst.GetComponentsInChildren<T>().Length > 0; }
 
-    static int Value(CSVSystemValue.Key key) { return (int)Const.Inst.GetSystemValue(key); }
-
     // the lines the game prints while the action runs
     static List<string> Printed(System.Action action)
     {
@@ -37,9 +35,15 @@ public class ServicesTests
     public void APurchaseIsUnpaidUnlessTheTestPaysThenItIsVerifiedConsumedGrantedAndLoggedOnce()
     {
         TestGame.StartLobby();
-        Application.systemLanguage = SystemLanguage.Korean;
-        Assert.Equal(IABManager.CurrencyCode.USD, IABManager.Inst.currencyCode);    // the product query's currency
-        Application.systemLanguage = SystemLanguage.English;
+        try
+        {
+            Application.systemLanguage = SystemLanguage.Korean;
+            Assert.Equal(IABManager.CurrencyCode.USD, IABManager.Inst.currencyCode);    // the product query's currency
+        }
+        finally
+        {
+            Application.systemLanguage = SystemLanguage.English;
+        }
 
         int[] before = Wallet();
         Tap("LobbyStage.SetPage", "Shop");
@@ -83,8 +87,8 @@ public class ServicesTests
         Tap("LobbyStage.SetPage", "Challenge");
         Tap("PageChallenge.OnClickedShowAd");
         Tap("Notice.OnClickedOk");
-        Assert.Equal(coin + Value(CSVSystemValue.Key.RewardCoinCountByAd), UserData.Inst.coin);
-        Assert.InRange(UserData.Inst.GetChargeLeftTime(UserDynamic.ChargeTimeType.CoinAd), 1, Value(CSVSystemValue.Key.TimeCoinAdCharge));
+        Assert.Equal(coin + TestGame.Value(CSVSystemValue.Key.RewardCoinCountByAd), UserData.Inst.coin);
+        Assert.InRange(UserData.Inst.GetChargeLeftTime(UserDynamic.ChargeTimeType.CoinAd), 1, TestGame.Value(CSVSystemValue.Key.TimeCoinAdCharge));
         Assert.True(Opened<Notice>());    // the reward's notice
         Tap("Notice.OnClickedOk");
 
@@ -93,7 +97,7 @@ public class ServicesTests
         TestGame.Run(0.1f);
         Tap("PageShop.OnClickedPurchaseCharFreeShowAd");
         int left = UserData.Inst.GetChargeLeftTime(UserDynamic.ChargeTimeType.CharGachaFree);
-        Assert.InRange(left, 1, Value(CSVSystemValue.Key.TimeCharGachaFreeCharge) - Value(CSVSystemValue.Key.CharGachaFreeShowAdReduceTime));
+        Assert.InRange(left, 1, TestGame.Value(CSVSystemValue.Key.TimeCharGachaFreeCharge) - TestGame.Value(CSVSystemValue.Key.CharGachaFreeShowAdReduceTime));
         Assert.Equal(1, UserData.Inst.dynamic.charGachaFreeShowAdCount);
         NotificationManager.Scheduled note = NotificationManager.scheduled.Single(n => n.id == 2);
         Assert.InRange((int)note.delay.TotalSeconds, left, left + 1);
@@ -140,7 +144,7 @@ public class ServicesTests
         LobbyStage.Inst.Reload();
         int coin = UserData.Inst.coin;
         logs = Printed(() => { for (int i = 0; i < 3; i++) Tap("PageChapterDev.OnClickedShowAd"); });
-        Assert.Equal(coin + Value(CSVSystemValue.Key.RewardCoinCountByAd), UserData.Inst.coin);
+        Assert.Equal(coin + TestGame.Value(CSVSystemValue.Key.RewardCoinCountByAd), UserData.Inst.coin);
         Assert.Single(logs, "[Social] ShowAchievementsUI");
         Assert.Single(logs, "[Social] ShowLeaderboardUI");
         Assert.Empty(TestGame.Errors);

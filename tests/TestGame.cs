@@ -35,6 +35,10 @@ public static class TestGame
     {
         if (dataPath == null || Server == null)
         {
+            // the last fresh start's folders go; the stand-ins' records start empty
+            foreach (string old in s_folders) if (Directory.Exists(old)) Directory.Delete(old, true);
+            s_folders.Clear();
+            Assets.SimpleAndroidNotifications.NotificationManager.scheduled.Clear();
             Server?.Dispose();
             var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             probe.Start();
@@ -43,10 +47,21 @@ public static class TestGame
             Server = new GameServer(Port, null);
             Server.Start();
         }
-        dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "ballsblocks-test-" + Guid.NewGuid().ToString("N"));
+        dataPath = dataPath ?? NewFolder();
         Errors.Clear();
         Session.Start(dataPath, "http://127.0.0.1:" + Port + "/");
         return dataPath;
+    }
+
+    static readonly List<string> s_folders = new List<string>();
+
+    /// A new data folder, deleted at the next fresh start.
+    public static string NewFolder()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "ballsblocks-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(path);
+        s_folders.Add(path);
+        return path;
     }
 
     /// The start, run until the lobby shows its pages with no popup open and no request waiting.
@@ -60,4 +75,13 @@ public static class TestGame
     }
 
     public static void Run(float seconds) { Engine.Run(seconds); }
+
+    /// A tap that the game takes, then a few frames.
+    public static void Tap(string target, params string[] args)
+    {
+        Assert.Null(Session.Tap(target, args));
+        Run(0.1f);
+    }
+
+    public static int Value(CSVSystemValue.Key key) { return (int)Const.Inst.GetSystemValue(key); }
 }

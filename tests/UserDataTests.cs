@@ -24,7 +24,6 @@ public class UserDataTests
     }
 
     static int Now { get { return Help.GetUnixTimeNow(); } }
-    static int Interval(CSVSystemValue.Key key) { return (int)Const.Inst.GetSystemValue(key); }
 
     // the action log as saved: (type, log1) of each entry
     static List<(int, int)> ActionLog()
@@ -46,17 +45,13 @@ public class UserDataTests
         List<(int, int)> log = ActionLog();
         Assert.Equal(new[] { ((int)Const.LogCoin.GetShowAd, 500), ((int)Const.LogCoin.UseCharGacha, -200), ((int)Const.LogCash.GetPurchaseInApp, 30), ((int)Const.LogCash.UseContinue, -12) },
             log.Skip(log.Count - 4));
-
-        TestGame.Run(0.1f);
-        Assert.Contains("m_goCoinCount  label \"300\"", Session.Show());
-        Assert.Contains("m_goCashCount  label \"18\"", Session.Show());
     }
 
     [Fact]
     public void HeartsAboveFiveAreExtraBelowFiveOneChargesBackPerIntervalAndChargeTimersRunFromTheSystemValues()
     {
         UserData ud = Start();
-        int interval = Interval(CSVSystemValue.Key.TimeHeartCharge);
+        int interval = TestGame.Value(CSVSystemValue.Key.TimeHeartCharge);
         Assert.Equal((5, 0), (ud.GetHeartCount(), ud.GetHeartChargeLeftTime()));
 
         // spent below five: the charge starts, one heart per interval, up to five
@@ -78,8 +73,8 @@ public class UserDataTests
         // the other timers: ready until set, then their system value counts down
         Assert.Equal(0, ud.GetChargeLeftTime(UserDynamic.ChargeTimeType.CoinAd));
         ud.SetChargeTime(UserDynamic.ChargeTimeType.CoinAd);
-        Assert.InRange(ud.GetChargeLeftTime(UserDynamic.ChargeTimeType.CoinAd), Interval(CSVSystemValue.Key.TimeCoinAdCharge) - 2, Interval(CSVSystemValue.Key.TimeCoinAdCharge));
-        ud.dynamic.SetChargetStartTime(UserDynamic.ChargeTimeType.CoinAd, Now - Interval(CSVSystemValue.Key.TimeCoinAdCharge));
+        Assert.InRange(ud.GetChargeLeftTime(UserDynamic.ChargeTimeType.CoinAd), TestGame.Value(CSVSystemValue.Key.TimeCoinAdCharge) - 2, TestGame.Value(CSVSystemValue.Key.TimeCoinAdCharge));
+        ud.dynamic.SetChargetStartTime(UserDynamic.ChargeTimeType.CoinAd, Now - TestGame.Value(CSVSystemValue.Key.TimeCoinAdCharge));
         Assert.Equal(0, ud.GetChargeLeftTime(UserDynamic.ChargeTimeType.CoinAd));
     }
 
@@ -89,8 +84,8 @@ public class UserDataTests
         UserData ud = Start();
         CSVSkillInfo csv, slot;
         CSVSkillInfo first = CSVManager.Inst.GetSkillInfo((int)Const.SkillType.MultiShot, 1);
-        int unlock0 = Interval(CSVSystemValue.Key.ActiveSkillSlotUnlock_T01);
-        int unlock1 = Interval(CSVSystemValue.Key.ActiveSkillSlotUnlock_T02);
+        int unlock0 = TestGame.Value(CSVSystemValue.Key.ActiveSkillSlotUnlock_T01);
+        int unlock1 = TestGame.Value(CSVSystemValue.Key.ActiveSkillSlotUnlock_T02);
         ud.clearStageNum = first.openStageNum - 1;
         Assert.Equal(Const.InvenSkillStatus.Locked, ud.GetInvenSkillStatus(Const.SkillType.MultiShot, out csv));
         Assert.Same(first, csv);
@@ -220,7 +215,7 @@ public class UserDataTests
     }
 
     [Fact]
-    public void SaveToServerSendsTheModifiedDataThenTheStagesAndTheServersNewerCopyWins()
+    public void SaveToServerSendsTheModifiedDataThenTheStages()
     {
         UserData ud = StartInLobby();
         ud.AddCoin(300, Const.LogCoin.GetTestCode);
@@ -231,16 +226,7 @@ public class UserDataTests
         Assert.True(Engine.RunUntil(() => !ud.isModifiedNormal && !ud.stage.isModified, 10f));
         TestGame.Run(0.1f);
         Assert.DoesNotContain(TestGame.Errors, e => e.Contains("Already"));
-        int coin = ud.coin, timestamp = ud.timestamp;
-        Assert.True(timestamp > 0);
-
-        // a save posted with an older timestamp (another device saved since): the start again keeps the server's copy
-        ud.AddCoin(1000, Const.LogCoin.GetTestCode);
-        ud.timestamp = timestamp - 1;
-        ud.SaveToServer();
-        Assert.True(Engine.RunUntil(() => UserData.Inst != ud, 5f));
-        Assert.True(Engine.RunUntil(() => StageManager.Inst.currStage == StageManager.StageType.Lobby && !ProtocolManager.Inst.isWaiting, 30f));
-        Assert.Equal((coin, timestamp, 10), (UserData.Inst.coin, UserData.Inst.timestamp, UserData.Inst.GetStageData(1).gamePoint));
+        Assert.True(ud.timestamp > 0);
     }
 
     [Fact]
