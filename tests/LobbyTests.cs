@@ -133,6 +133,7 @@ public class LobbyTests
             Assert.Equal(unlock.ToString(), page.m_goSkillSlotList[i].m_goUnlockLevel.text);
         }
 
+        Assert.NotEmpty(Session.FindActive("TutorialGamePopup"));     // the equip tutorial
         PopupManager.Inst.ClosePopupAll();
         InvenSkill multiShot = cells.First(c => c.csv != null && c.csv.skillType == (int)Const.SkillType.MultiShot);
         multiShot.OnClicked();
@@ -144,6 +145,7 @@ public class LobbyTests
         Assert.Equal(Const.SkillSlotStatus.Equipped, slot.status);
         Assert.Equal(multiShot.csv.spriteNameOn, slot.m_goIcon.spriteName);
         Assert.Equal("1", slot.m_goSkillLevel.m_goLevel.text);
+        Assert.True(UserData.Inst.userStuff.showTutorialSkillEquip);
 
         // a tap on the slot shows its skill, to level up or unequip
         Tap("SkillSlot.OnClicked");
@@ -232,6 +234,16 @@ public class LobbyTests
         Assert.True(Shows(heart.m_goHeartOver));
         Assert.Equal((UserData.Inst.GetHeartCount() - 5).ToString(), heart.m_goHeartOverCount.text);
         Assert.Equal(UserData.Inst.cash.ToString(), top.m_goCashCount.text);
+
+        // the hearts and cash open their shops, the coins the shop page
+        Tap("PageTop.OnClickedHeart");
+        Assert.Equal(PopupManager.PopupType.HeartShop, PopupManager.Inst.GetComponentInChildren<Popup>().type);
+        PopupManager.Inst.ClosePopupAll();
+        Tap("Cash.OnClicked");
+        Assert.Equal(PopupManager.PopupType.CashShop, PopupManager.Inst.GetComponentInChildren<Popup>().type);
+        PopupManager.Inst.ClosePopupAll();
+        Tap("Coin.OnClicked");
+        Assert.Equal(new Vector3(-4320, 0, 0), LobbyStage.Inst.pageList.transform.localPosition);
 
         Tap("Coin.OnClicked");
         Assert.Equal(new Vector3(-4320, 0, 0), LobbyStage.Inst.pageList.transform.localPosition);

@@ -187,16 +187,22 @@ public class PopupTests
     }
 
     [Fact]
-    public void TheItemSalePopupShowsTheSalesAndItsCheckBoxClosesItForAWhile()
+    public void TheLobbyOffersTheItemSaleWhoseCheckBoxHidesItForADay()
     {
-        TestGame.StartLobby();
-        Open(new PopupParam(PopupManager.PopupType.ItemSale));
+        string path = TestGame.StartLobby();
+        UserData.Inst.TestChangeClearStageNum(Value(CSVSystemValue.Key.ItemSalePopupStageNum));
+        TestGame.Start(path);
+        Assert.True(Engine.RunUntil(() => Session.FindActive("ItemSalePopup").Count > 0, 10f));
         string[] labels = Labels(Top<ItemSalePopup>());
         Assert.Contains("50", labels);
         Assert.Contains("2.99", labels);
+        int cash = UserData.Inst.cash;
+        Tap("ItemSalePopup.OnClickedPurchaseSkill");    // billing answers unpaid: the loading closes, nothing is given
+        Assert.Equal(new[] { "ItemSalePopup" }, Opened());
+        Assert.Equal(cash, UserData.Inst.cash);
         Tap("ItemSalePopup.OnClickedCheckBox");
         Assert.True(PopupManager.Inst.isPopupEmpty);
-        Assert.True(Help.GetUnixTimeNow() - UserData.Inst.userStuff.itemSalePopupIgnoreTime < 5);
+        TestGame.StartLobby(path);                      // no sale within the day
     }
 
     [Fact]
@@ -236,6 +242,17 @@ public class PopupTests
         Assert.Equal(new[] { "InGameContinuePopup", "Loading" }, Opened());
         Assert.True(Engine.RunUntil(() => PopupManager.Inst.isPopupEmpty, 5f));
         Assert.Equal(new[] { 0 }, answers);
+
+        // after an ad, the sale price, once per its charge time
+        Open(new InGameContinueParam(PopupManager.PopupType.InGameContinue, 1, answers.Add));
+        UserData.Inst.AddCash(10, Const.LogCash.GetTestCode);
+        int cash = UserData.Inst.cash;
+        Tap("InGameContinuePopup.OnClickedContinueShowAd");
+        Tap("Notice.OnClickedYes");
+        Assert.True(Engine.RunUntil(() => PopupManager.Inst.isPopupEmpty, 5f));
+        Assert.Equal(cash - Value(CSVSystemValue.Key.CashPriceByGameContinueSaleAd), UserData.Inst.cash);
+        Assert.Equal(new[] { 0, 0 }, answers);
+        Assert.True(UserData.Inst.GetChargeLeftTime(UserDynamic.ChargeTimeType.GameContinueSaleAd) > 0);
     }
 
     [Fact]

@@ -33,10 +33,11 @@ public static class TestGame
     /// for a next start or another device of the same members).
     public static string Start(string dataPath = null)
     {
+        List<string> old = new List<string>();
         if (dataPath == null || Server == null)
         {
-            // the last fresh start's folders go; the stand-ins' records start empty
-            foreach (string old in s_folders) if (Directory.Exists(old)) Directory.Delete(old, true);
+            // the last fresh start's folders go once it has quit; the stand-ins' records start empty
+            old.AddRange(s_folders);
             s_folders.Clear();
             Assets.SimpleAndroidNotifications.NotificationManager.scheduled.Clear();
             Server?.Dispose();
@@ -50,6 +51,7 @@ public static class TestGame
         dataPath = dataPath ?? NewFolder();
         Errors.Clear();
         Session.Start(dataPath, "http://127.0.0.1:" + Port + "/");
+        foreach (string folder in old) Directory.Delete(folder, true);
         return dataPath;
     }
 

@@ -396,9 +396,11 @@ namespace UnityStandIn
             PlayerPrefs.Flush();
         }
 
-        /// Destroys every object and clears all engine state, for a new run in the same process.
+        /// Destroys every object and clears all engine state, for a new run in the same process
+        /// (the last run's preferences are written first, as when it quits).
         public static void Reset()
         {
+            PlayerPrefs.Flush();
             foreach (Transform root in s_roots.ToArray()) DestroyGameObject(root.gameObject);
             s_roots.Clear();
             s_behaviours.Clear();
