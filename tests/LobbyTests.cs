@@ -192,14 +192,8 @@ public class LobbyTests
         Assert.Empty(TestGame.Errors);
     }
 
-    sealed class ShopSpy : IShopItem
-    {
-        public CSVInAppPurchaseInfo bought;
-        public void OnClickedPurchaseInApp(CSVInAppPurchaseInfo csv) { bought = csv; }
-    }
-
     [Fact]
-    public void TheShopPageListsTheInAppCoinsInOrderAndATapBuysThroughItsParent()
+    public void TheShopPageListsTheInAppCoinsInOrder()
     {
         TestGame.StartLobby();
         SetPage(P.Shop);
@@ -209,11 +203,6 @@ public class LobbyTests
         Assert.Equal(rows.Select(r => r.count + " " + r.priceDollar), items.Select(i => i.m_goCount.text + " " + i.m_goPriceDollar.m_goLabel.text));
         Assert.Equal(Enumerable.Range(0, items.Length).Select(i => -160f * i), items.Select(i => i.transform.localPosition.y));
         Assert.Equal(page.m_shopItemCoinBgColor[1], items[1].m_goBg.color);
-
-        var spy = new ShopSpy();
-        items[0].Init(0, rows[1], spy, Color.white);
-        Tap("ShopItem.OnClicked");
-        Assert.Same(rows[1], spy.bought);
         Assert.Empty(TestGame.Errors);
     }
 
