@@ -193,7 +193,8 @@ public class GameTests
         Place(3, 4, 60, 0);                               // a coin on the way
         int coin = UserData.Inst.coin;
         Shoot(ShotX, 800f);
-        Assert.True(game.m_goEffectClear.gameObject.activeSelf);
+        TestGame.Run(0.1f);
+        Assert.True(game.m_goEffectClear.GetComponentInChildren<ParticleSystem>().isPlaying && game.m_goEffectClear.GetPlayingTime() > 0);
         Assert.True(LobbyStage.Inst.showStageMove);       // PageChapter shows the move to the next stage
         TestGame.Run(4f);
         Assert.Equal(StageManager.StageType.Lobby, StageManager.Inst.currStage);

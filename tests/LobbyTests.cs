@@ -48,6 +48,7 @@ public class LobbyTests
         Assert.True(PopupManager.Inst.isPopupEmpty);
         Stage(1).OnClicked();
         Assert.Contains("popups: StageInfoPopup", Session.Show());
+        Assert.Single(LobbyStage.Inst.GetComponentsInChildren<PageChapter>());  // the stage's page, no new one
 
         // the next start shows the saved progress and scrolls to the last stage
         StartWithTenStagesCleared();
@@ -90,8 +91,8 @@ public class LobbyTests
         Assert.Equal(reward.ToString(), page.m_showAdCoinCount[0].text);
 
         Tap("PageChapter.OnClickedShowAd");
-        Tap("Notice.OnClickedOk");
-        Assert.Equal(coins + reward, UserData.Inst.coin);
+        Assert.Null(Session.Tap("Notice.OnClickedOk"));
+        Assert.Contains("m_goCoinCount  label \"" + (coins + reward) + "\"", Session.Show());  // the tap's frame shows them
         Assert.True(!Shows(page.m_showAdEnable) && Shows(page.m_showAdDisable) && page.m_showAdLeftTime.text.Length > 0);
         Assert.Empty(TestGame.Errors);
     }

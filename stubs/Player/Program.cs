@@ -3,7 +3,7 @@
 //   wait S                              run S seconds of game time
 //   tap Component[.i].Method [args]     the tap of the button wired to that public method
 //   touch Component down|drag|up x y    NGUI's OnPress/OnDrag to that component
-//   show                                the active labels, sprites, buttons, sounds and popups
+//   show                                the active labels, sprites, buttons, sounds, effects and popups
 //   quit                                end (so does the end of the input)
 using System;
 using System.Globalization;

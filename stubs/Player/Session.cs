@@ -90,13 +90,15 @@ namespace PlayerStandIn
                 .Where(b => b.onClick.Any(d => d.target == mb && d.methodName == methodName)).ToList();
             if (wired.Count > 0 && !wired.Any(b => b.gameObject.activeInHierarchy && b.isEnabled))
                 return "the button of " + methodName + " is hidden or disabled";
-            UIButton button = mb.GetComponent<UIButton>();
+            UIButton button = mb.gameObject.GetComponents<UIButton>().FirstOrDefault();
             if (button != null && !button.isEnabled) return "the button is disabled";
             object[] values;
             try { values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray(); }
             catch (Exception e) { return "bad argument: " + e.Message; }
             try { m.Invoke(mb, values); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            // a touch is taken in a frame: the frame runs on
+            Engine.Step();
             return null;
         }
 
@@ -143,7 +145,7 @@ namespace PlayerStandIn
             return "usage: touch Component down|drag|up x y";
         }
 
-        /// The stage on screen, the active objects' labels, sprites, buttons and sounds, then the open popups.
+        /// The stage on screen, the active objects' labels, sprites, buttons, sounds and effects, then the open popups.
         public static string Show()
         {
             var sb = new StringBuilder();
@@ -173,6 +175,9 @@ namespace PlayerStandIn
                             break;
                         case AudioSource a when a.isPlaying:
                             sb.AppendLine(string.Format("{0}  playing {1}{2}", path, a.clip.name, a.loop ? " (loop)" : string.Empty));
+                            break;
+                        case ParticleSystem p when p.isPlaying:
+                            sb.AppendLine(path + "  playing effect");
                             break;
                         case MonoBehaviour mb when IsPopup(mb.GetType()):
                             popups.Add(mb.GetType().Name);

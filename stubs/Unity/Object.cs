@@ -117,6 +117,12 @@ namespace UnityEngine
         }
         public T GetComponentInParent<T>()
         {
+            // an existing one up the chain first; only then does a placeholder on the way get one
+            for (Transform t = m_transform; t != null; t = t.m_parent)
+            {
+                T[] found = t.m_gameObject.GetComponents<T>();
+                if (found.Length > 0) return found[0];
+            }
             for (Transform t = m_transform; t != null; t = t.m_parent)
             {
                 T c = t.m_gameObject.GetComponent<T>();
