@@ -86,7 +86,7 @@ public class LobbyTests
         TestGame.StartLobby();
         PageChapter page = Page<PageChapter>(P.Chapter);
         int coins = UserData.Inst.coin, reward = Value(CSVSystemValue.Key.RewardCoinCountByAd);
-        Assert.True(Shows(page.m_showAdEnable) && !Shows(page.m_showAdDisable));
+        Assert.True(Shows(page.m_showAdEnable) && !Shows(page.m_showAdDisable) && !Shows(page.m_showAdLeftTime.gameObject));
         Assert.Equal(reward.ToString(), page.m_showAdCoinCount[0].text);
 
         Tap("PageChapter.OnClickedShowAd");
@@ -156,6 +156,13 @@ public class LobbyTests
         Tap("PageSkill.OnClickedUnequip");
         Assert.True(slot.status == Const.SkillSlotStatus.Open && !Shows(slot.m_goIcon.gameObject));
         Assert.Null(UserData.Inst.GetSkillSlot(0));
+
+        // the info hides with its parts; the list shows each skill's icon; the slots only a locked one's level
+        string show = Session.Show();
+        Assert.DoesNotContain("m_goSkillInfo", show);
+        Assert.DoesNotContain("m_goFocusSkillSlot", show);
+        Assert.Single(show.Split('\n'), l => l.Contains("m_goUnlockLevel"));
+        Assert.All(cells.Where(c => c.csv != null), c => Assert.Contains("sprite " + c.csv.spriteNameOff, show));
         Assert.Empty(TestGame.Errors);
     }
 
@@ -173,6 +180,7 @@ public class LobbyTests
         InvenChar equipped = cells.First(c => c.csv != null && c.csv.key == UserData.Inst.charId);
         InvenChar other = cells.First(c => c.csv != null && c.csv.key != UserData.Inst.charId);
         Assert.True(Shows(equipped.m_goEquipped) && Shows(other.m_goNoPurchased));
+        Assert.False(Shows(equipped.m_goPurchaseCoinPrice.gameObject) || Shows(equipped.m_goPurchaseCashPrice.gameObject));
 
         // not owned: selected only; owned (back on the page): equipped
         other.OnClicked();
@@ -203,6 +211,7 @@ public class LobbyTests
         Assert.Equal(rows.Select(r => r.count + " " + r.priceDollar), items.Select(i => i.m_goCount.text + " " + i.m_goPriceDollar.m_goLabel.text));
         Assert.Equal(Enumerable.Range(0, items.Length).Select(i => -160f * i), items.Select(i => i.transform.localPosition.y));
         Assert.Equal(page.m_shopItemCoinBgColor[1], items[1].m_goBg.color);
+        Assert.False(Shows(page.m_goCharGachaFreeShowAdButton.gameObject));     // the free draw is ready
         Assert.Empty(TestGame.Errors);
     }
 
@@ -216,6 +225,7 @@ public class LobbyTests
         Assert.Equal(new[] { hearts, UserData.Inst.coin, UserData.Inst.cash }.Select(n => n.ToString()),
             new[] { top.m_goHeartCount.text, top.m_goCoinCount.text, LobbyStage.Inst.GetComponent<Cash>().m_goCashText.text });
         Assert.Equal(Enumerable.Range(0, 5).Select(i => i < hearts), heart.m_goHearts.Select(Shows));
+        Assert.False(Shows(top.m_goHeartTimeLeftTime.gameObject) || Shows(heart.m_goHeartTimeLeftTime.gameObject) || Shows(heart.m_goHeartOverCount.gameObject));
 
         Panel.OnClickedHeartCharge();
         Panel.OnClickedCashCharge();

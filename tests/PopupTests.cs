@@ -196,6 +196,7 @@ public class PopupTests
         string[] labels = Labels(Top<ItemSalePopup>());
         Assert.Contains("50", labels);
         Assert.Contains("2.99", labels);
+        Assert.DoesNotContain("3300", labels);      // only the market's price
         int cash = UserData.Inst.cash;
         Tap("ItemSalePopup.OnClickedPurchaseSkill");    // billing answers unpaid: the loading closes, nothing is given
         Assert.Equal(new[] { "ItemSalePopup" }, Opened());
@@ -214,6 +215,7 @@ public class PopupTests
         Assert.True(icon.m_goLocked.activeSelf);
         TestGame.Run(0.5f);
         Assert.True(icon.m_goPurchased.activeSelf && !icon.m_goLocked.activeSelf);
+        Assert.Contains("sprite skill_multishot_on", Session.Show());
         Tap("NewInvenSkillPopup.OnClickedOk");
 
         Open(new PopupParam(PopupManager.PopupType.NewSkillSlot));
@@ -277,6 +279,7 @@ public class PopupTests
         Tap("HeartRequestPopup.OnClickedRequest");
         Assert.True(Engine.RunUntil(() => PopupManager.Inst.isPopupEmpty, 5f));
         Assert.True(Help.GetUnixTimeNow() - UserData.Inst.userStuff.heartRequestTime < 5);
+        Assert.NotNull(Session.Tap("PageChapter.OnClickedHeartFriend"));     // not again within its time
 
         // three friends: the rewards for one and for three friends, once each; five are not there yet
         int coin = UserData.Inst.coin;
