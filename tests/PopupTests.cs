@@ -173,17 +173,19 @@ public class PopupTests
     }
 
     [Fact]
-    public void TheOptionsLanguagePopupSwitchesTheLanguage()
+    public void TheOptionsLanguagePopupSwitchesTheLanguageOfTheOpenPages()
     {
         TestGame.StartLobby();
+        Tap("LobbyStage.SetPage", "Char");
         Tap("PageTop.OnClickedOption");
         Tap("OptionPopup.OnClickedLanguage");
         Tap("SelectLanguage[1].OnClicked");
-        Assert.Equal(ExLocalization.Language.Korean, ExLocalization.Instance.CurrentLanguage);
         Assert.Equal(new[] { "OptionPopup" }, Opened());
+        Assert.Contains("금수저", Labels(LobbyStage.Inst));
         Tap("OptionPopup.OnClickedLanguage");
         Tap("SelectLanguage[0].OnClicked");
-        Assert.Equal(ExLocalization.Language.English, ExLocalization.Instance.CurrentLanguage);
+        Assert.Contains("Golden Spoon", Labels(LobbyStage.Inst));
+        Assert.DoesNotContain("금수저", Labels(LobbyStage.Inst));
     }
 
     [Fact]

@@ -87,6 +87,8 @@ public class TableTests
 
         TestGame.Start(path);
         Assert.Equal(ExLocalization.Language.Korean, ExLocalization.Instance.CurrentLanguage);
+        Assert.Equal("코인 30개를 받았습니다!", string.Format(ExLocalization.Instance.GetString("82"), 30));
+        ExLocalization.Instance.CurrentLanguage = ExLocalization.Language.Japanese;
         Assert.Equal("You got 30 coins!", string.Format(ExLocalization.Instance.GetString("82"), 30));   // English when the language has no text
         TestGame.Start();
         Assert.Equal(ExLocalization.Language.English, ExLocalization.Instance.CurrentLanguage);

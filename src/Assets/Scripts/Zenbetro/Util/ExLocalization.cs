@@ -47,7 +47,7 @@ public class ExLocalization
         }
     }
 
-    // kept in PlayerPrefs across starts
+    // kept in PlayerPrefs across starts; a switch shows the labels' keys in the new language
     public Language CurrentLanguage
     {
         get { return (Language)PlayerPrefs.GetInt(PrefsKeyLanguage, (int)Language.English); }
@@ -55,6 +55,7 @@ public class ExLocalization
         {
             PlayerPrefs.SetInt(PrefsKeyLanguage, (int)value);
             PlayerPrefs.Save();
+            ExLocalizationLabel.Refresh();
         }
     }
 

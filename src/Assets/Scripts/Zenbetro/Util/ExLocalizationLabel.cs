@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
 //------------------------------------------------------------------------------
@@ -5,8 +6,14 @@ using System.Runtime.CompilerServices;
 //------------------------------------------------------------------------------
 public static class ExLocalizationLabel
 {
-    // the text key each label shows
-    private static readonly ConditionalWeakTable<UILabel, string> m_keys = new ConditionalWeakTable<UILabel, string>();
+    private class KeyArgs
+    {
+        public string key;
+        public object[] args = new object[0];
+    }
+
+    // the text key each label shows, with the args it was last formatted with
+    private static readonly ConditionalWeakTable<UILabel, KeyArgs> m_keys = new ConditionalWeakTable<UILabel, KeyArgs>();
 
     // shows the text of the key and remembers the key; an empty key leaves the label with no key
     public static void SetKey(this UILabel label, string key)
@@ -17,7 +24,7 @@ public static class ExLocalizationLabel
             label.text = string.Empty;
             return;
         }
-        m_keys.Add(label, key);
+        m_keys.Add(label, new KeyArgs { key = key });
         label.text = ExLocalization.Instance.GetString(key);
     }
 
@@ -25,13 +32,31 @@ public static class ExLocalizationLabel
     public static void SetParam(this UILabel label, params object[] args)
     {
         args = args ?? new object[0];
-        string key;
-        if (m_keys.TryGetValue(label, out key) == false)
+        KeyArgs keyArgs;
+        if (m_keys.TryGetValue(label, out keyArgs) == false)
         {
             label.text = string.Join(" ", args);
             return;
         }
-        string text = ExLocalization.Instance.GetString(key);
-        label.text = args.Length == 0 ? text : string.Format(text, args);
+        keyArgs.args = args;
+        Show(label, keyArgs);
+    }
+
+    // shows each live label's key again in the current language
+    public static void Refresh()
+    {
+        foreach (KeyValuePair<UILabel, KeyArgs> pair in m_keys)
+        {
+            if (pair.Key != null)
+            {
+                Show(pair.Key, pair.Value);
+            }
+        }
+    }
+
+    private static void Show(UILabel label, KeyArgs keyArgs)
+    {
+        string text = ExLocalization.Instance.GetString(keyArgs.key);
+        label.text = keyArgs.args.Length == 0 ? text : string.Format(text, keyArgs.args);
     }
 }
