@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using PlayerStandIn;
 using UnityEngine;
@@ -135,6 +136,20 @@ public class GameTests
     }
 
     [Fact]
+    public void WithEffectSoundsOffInTheOptionPopupATurnsHitsPlayNoSound()
+    {
+        Setup(2, 1, ". . . B9 . . .");
+        Tap("PageTop.OnClickedOption");
+        Tap("OptionPopup.OnClickedSfx");
+        Load(2);
+        Touch("down", ShotX, 800f);
+        Touch("up", ShotX, 800f);
+        Assert.True(Engine.RunUntil(() => Box(3, 1).duration < 9, 5f));
+        Assert.DoesNotContain("AudioHit_", Session.Show());
+        Assert.Empty(TestGame.Errors);
+    }
+
+    [Fact]
     public void TheTurnMovesTheRowsDownBringsTheNextRowAndShootsNextFromTheFirstBallDown()
     {
         GameStage game = Play(2, 2, "B9 . . . . . .", ". . . . . . B8", ". . . . . . .");
@@ -156,6 +171,24 @@ public class GameTests
         Shoot(ShotX, 800f);                               // three boxes: 110 percent each
         Assert.Equal("330", game.m_goPoint.text);
         Assert.Empty(TestGame.Errors);
+    }
+
+    [Fact]
+    public void InAChapterWithTheComboOnATurnShowsTheBoxesItBreaksUntilTheNextTurn()
+    {
+        foreach (int stageNum in new[] { 2, 21 })        // chapter 1: the combo off; chapter 2: on
+        {
+            GameStage game = Play(stageNum, 2, ". . . B1 . . .", ". . . . . . .");
+            Place(3, 4, 10, 1);
+            Touch("down", ShotX, 800f);
+            Touch("up", ShotX, 800f);
+            Assert.True(Engine.RunUntil(() => Box(3, 1) == null, 5f));
+            string[] digits = Regex.Matches(Session.Show(), @"sprite (indi_\S+)").Select(m => m.Groups[1].Value).ToArray();
+            Assert.Equal(stageNum == 21 ? new[] { "indi_block_count_get", "indi_block_count_2" } : new string[0], digits);
+            Assert.True(Engine.RunUntil(() => game.m_goTurn.text == "2", 10f));
+            Assert.DoesNotContain("indi_", Session.Show());
+            Assert.Empty(TestGame.Errors);
+        }
     }
 
     [Fact]

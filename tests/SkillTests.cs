@@ -111,6 +111,19 @@ public class SkillTests
     }
 
     [Fact]
+    public void InARocketsTurnABallsHitTakesItsPercentOfOneRoundedUp()
+    {
+        Play(2, 902);                                     // Rocket2: 250 percent, 3 a hit
+        Place(3, 3, 10, 10);
+        Turn();
+        Assert.Equal(9, Box<BlockBox>(3, 4).duration);
+        Tap(0);
+        Turn();
+        Assert.Equal(6, Box<BlockBox>(3, 5).duration);
+        Assert.Empty(TestGame.Errors);
+    }
+
+    [Fact]
     public void ADrillsIconWarnsTheTurnBeforeItsMissileCutsEachBoxOnItsWayLessEachTime()
     {
         Play(2);

@@ -318,6 +318,12 @@ public class SoundManager : MonoBehaviour
     
     public void PlaySoundBlockHit()
     {
+        // effect sounds off
+        if (!UserData.Inst.userStuff.sfxOn)
+        {
+            return;
+        }
+
         float crntTime = RealTime.time;
         if ((crntTime - m_hitOption.lastPlayTime) <= m_hitOption.checkIgnoreTime)
         {

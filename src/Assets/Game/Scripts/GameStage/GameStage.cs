@@ -55,6 +55,7 @@ public class GameStage : MonoBehaviour
     public GameObject m_prefabUserBall;
     public SkillButton[] m_goSkillButton;   // the skill slots' buttons, each with its SkillUseTween
     public UFO m_goUFO;
+    public UIComboPivotCenter m_goCombo;    // the boxes broken in the turn, in a chapter with the combo on
 
     public bool challengeUseSaveTurn = false;
 
@@ -79,6 +80,7 @@ public class GameStage : MonoBehaviour
     private int m_ballLanded;
     private bool m_isShooting = false;
     private int m_turnBreak;
+    private bool m_isCombo;
     private int m_breakCount;
     private int m_gamePoint;
     private int m_gameCoin;
@@ -119,6 +121,8 @@ public class GameStage : MonoBehaviour
         m_ballCount = m_csvStage.ballCnt + m_csvChar.addCount + m_turn - 1;
         m_ballAdd = m_breakCount = m_gamePoint = m_gameCoin = m_continueCount = 0;
         m_skillUsed = new int[3];
+        CSVChapterInfo chapter;
+        m_isCombo = CSVManager.Inst.chapterInfo.TryGetValue(m_csvStage.chapterNum, out chapter) && chapter.combo == 1;
         m_force.Clear();
         m_goTutorialBar.gameObject.SetActive(false);
         m_goTutorialInput.gameObject.SetActive(false);
@@ -261,6 +265,7 @@ public class GameStage : MonoBehaviour
         m_state = State.Aim;
         m_csvSkillInfo = new CSVSkillInfo();
         m_goBallShotPos.ResetForce();
+        m_goCombo.gameObject.SetActive(false);
         foreach (SkillButton button in m_goSkillButton)
         {
             if (charge && button.csv != null)
@@ -438,6 +443,11 @@ public class GameStage : MonoBehaviour
             default:
                 ++m_turnBreak;
                 ++m_breakCount;
+                if (m_isCombo)
+                {
+                    m_goCombo.gameObject.SetActive(true);
+                    m_goCombo.m_goLabel.text = "+" + m_turnBreak;
+                }
                 break;
         }
     }
@@ -597,7 +607,7 @@ public class GameStage : MonoBehaviour
         return m_state == State.Aim && button.csv != null && !button.isLocked;
     }
 
-    // MultiShot and the rocket act on the aim; the UFO flies in at once
+    // MultiShot and the rocket act on the aim (the rocket on the hits too); the UFO flies in at once
     public void UseSkill(int index, int key)
     {
         m_csvSkillInfo = CSVManager.Inst.skillInfo[key];

@@ -191,7 +191,9 @@ public class BlockList : MonoBehaviour
                 if (dot < 0f)
                 {
                     velocity = velocity - normal * (2f * dot);
-                    Discount(box, 1, true);
+                    // in a Rocket's turn a hit takes its Param01 percent of one
+                    CSVSkillInfo skill = GameStage.Inst.csvSkillInfo;
+                    Discount(box, skill.skillType == (int)Const.SkillType.Rocket ? Mathf.CeilToInt(skill.param[(int)CSVSkillInfo.Param.Param01].Data / 100f) : 1, true);
                     return true;
                 }
             }
