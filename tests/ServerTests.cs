@@ -38,11 +38,14 @@ public class ServerTests
         Assert.True(Engine.RunUntil(() => !UserData.Inst.isModifiedNormal && !UserData.Inst.stage.isModified && !NetworkManager.Inst.WaitingResponse(), 10f));
     }
 
-    /// A save the server refuses: ReloadByServer starts the scene again.
-    static void SaveToServerAndReload()
+    /// A save the server refuses: its notice shows in the lobby, and its OK starts the scene again (ReloadByServer).
+    static void SaveToServerAndReload(string text)
     {
         NetworkManager before = NetworkManager.Inst;
         UserData.Inst.SaveToServer(true);
+        Assert.True(Engine.RunUntil(() => Session.Show().Contains(text), 5f));
+        Assert.Equal(StageManager.StageType.Lobby, StageManager.Inst.currStage);
+        Assert.Null(Session.Tap("Notice.OnClickedOk"));
         Assert.True(Engine.RunUntil(() => NetworkManager.Inst != before, 5f));
     }
 
@@ -134,10 +137,10 @@ public class ServerTests
         StageData stage = login.serverStage.GetStageData(1);
         Assert.Equal((4321, ud.GetStageData(1).starCount), (stage.gamePoint, stage.starCount));
 
-        // the server holds a newer copy than the one posted: -6, and the start reloads the server's copy
+        // the server holds a newer copy than the one posted: -6, whose notice's OK reloads the server's copy
         ud.timestamp -= 1;
         ud.challenge.record = 77;
-        SaveToServerAndReload();
+        SaveToServerAndReload("changed on another device");
         ToLobby();
         Assert.Equal(31, UserData.Inst.challenge.record);
         Assert.Equal(login.serverTimeStamp, UserData.Inst.timestamp);
@@ -157,7 +160,7 @@ public class ServerTests
         // a version number the server no longer takes: the save's -8 reloads, and the login stops
         TestGame.Server.versionNum = 2;
         UserData.Inst.challenge.record = 3;
-        SaveToServerAndReload();
+        SaveToServerAndReload("new version");
         AssertNotice("Please update", StageManager.StageType.Login);
         TestGame.Server.versionNum = 1;
         Assert.Null(Session.Tap("Notice.OnClickedOk"));

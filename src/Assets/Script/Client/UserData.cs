@@ -43,6 +43,8 @@ public class UserData : MonoBehaviour
     private List<int> m_heartReceive = new List<int>();
     private int m_timestamp = 0;
     private bool m_isLoaded = false;
+    // the server refused a save: the scene starts again once its notice is answered
+    private bool m_isReloadByServer = false;
     // a focus change before the local data is loaded (the start's), logged once it is
     private int m_focusBeforeLoad = -1;
 
@@ -456,12 +458,21 @@ public class UserData : MonoBehaviour
     // ============================================================================================================
 
     // The server's copy is newer (another device saved since) or the version changed: the local timestamp is
-    // dropped, so that the sign-in of the new start keeps the server's copy.
+    // dropped, so that the sign-in of the new start keeps the server's copy. The start comes with the OK of the
+    // notice that tells the player (NetworkManager.ResponseFail).
     public void ReloadByServer()
     {
         m_timestamp = 0;
         Save();
-        SceneManager.LoadScene(0);
+        m_isReloadByServer = true;
+    }
+
+    public void OnCallbackReloadByServer(int ret)
+    {
+        if (m_isReloadByServer)
+        {
+            SceneManager.LoadScene(0);
+        }
     }
 
     private bool isSavingToServer

@@ -198,10 +198,10 @@ public class NetworkManager : MonoBehaviour
                 PopupManager.Inst.AddNoticeSimple(Notice.Type.Ok, 190);
                 break;
             case ResponseCode.DiffVersionNum:
-                PopupManager.Inst.AddNoticeSimple(Notice.Type.Ok, 191);
+                PopupManager.Inst.AddNoticeSimple(Notice.Type.Ok, 191, UserData.Inst.OnCallbackReloadByServer);
                 break;
             case ResponseCode.DiffTimestamp:
-                PopupManager.Inst.AddNoticeSimple(Notice.Type.Ok, 192);
+                PopupManager.Inst.AddNoticeSimple(Notice.Type.Ok, 192, UserData.Inst.OnCallbackReloadByServer);
                 break;
             case ResponseCode.InvalidAuthority:
             case ResponseCode.SessionDisconnected:
