@@ -208,7 +208,7 @@ public class UserDataTests
         Assert.Equal((42, "Alice", true), (ud.challenge.record, ud.friend.GetFriend("10000000000000002").name, ud.friendInvite.inviteReward[1].Data));
         Assert.Equal((false, false, 99), (ud.userStuff.bgmOn, ud.IsEnableRatingPopup(), ud.timestamp));
         Assert.True(ud.isModifiedNormal && ud.stage.isModified);
-        Assert.Equal(logCount + 1, ActionLog().Count);      // and the new start's connect log
+        Assert.Equal(logCount + 2, ActionLog().Count);      // and the quit's and the new start's connect logs
         Assert.Equal(1, SecurityPlayerPrefs.GetInt("Log_PurchaseCount", 0));
         ud.AddCoin(1, Const.LogCoin.GetTestCode);
         Assert.Single(Social.reportedAchievements);
@@ -245,6 +245,19 @@ public class UserDataTests
         // within the interval the log waits
         ud.ConnectLog(true);
         Assert.False(ProtocolManager.Inst.isWaiting);
+        Assert.Equal(new[] { (1, 1) }, ActionLog());
+    }
+
+    [Fact]
+    public void TheQuitsFocusOutIsKeptAndThePlayersFocusOutPastTheIntervalUploadsIt()
+    {
+        string path = TestGame.StartLobby();
+        Engine.Quit();
+        TestGame.StartLobby(path);
+        Assert.Equal(new[] { (1, 1), (1, 0), (1, 1) }, ActionLog());    // the first start's, the quit's, this start's
+        Assert.Null(Program.Run(new[] { "focus", "out" }));
+        Assert.True(Engine.RunUntil(() => !ProtocolManager.Inst.isWaiting, 10f));
+        Assert.Null(Program.Run(new[] { "focus", "in" }));
         Assert.Equal(new[] { (1, 1) }, ActionLog());
     }
 }

@@ -4,6 +4,7 @@
 //   tap Component[.i].Method [args]     the tap of the button wired to that public method
 //   touch Component down|drag|up x y    NGUI's OnPress/OnDrag to that component
 //   show                                the active labels, sprites, buttons, sounds and popups
+//   focus out|in                        the player leaves the app or comes back (focus and pause)
 //   quit                                end (so does the end of the input)
 using System;
 using System.Globalization;
@@ -39,7 +40,8 @@ namespace PlayerStandIn
             return 0;
         }
 
-        static string Run(string[] w)
+        /// One command's words, as read from the input (tests run commands so too).
+        public static string Run(string[] w)
         {
             try
             {
@@ -57,6 +59,11 @@ namespace PlayerStandIn
                         return Session.Touch(w[1], w[2], float.Parse(w[3], CultureInfo.InvariantCulture), float.Parse(w[4], CultureInfo.InvariantCulture));
                     case "show":
                         Console.Write(Session.Show());
+                        return null;
+                    case "focus":
+                        if (w.Length != 2 || (w[1] != "out" && w[1] != "in")) return "usage: focus out|in";
+                        Engine.SendApplicationPause(w[1] == "out");
+                        Engine.SendApplicationFocus(w[1] == "in");
                         return null;
                 }
                 return "unknown command: " + w[0];

@@ -203,6 +203,7 @@ namespace UnityStandIn
         }
 
         public static void SendApplicationFocus(bool focus) { Broadcast("OnApplicationFocus", focus); }
+        public static void SendApplicationPause(bool pause) { Broadcast("OnApplicationPause", pause); }
 
         // ------------------------------------------------------------------ coroutines
         internal static void AddCoroutine(Coroutine c) { s_coroutines.Add(c); }
