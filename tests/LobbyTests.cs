@@ -310,9 +310,10 @@ public class LobbyTests
         Assert.DoesNotContain("[Protocol] GetFriendHeart", asked);
 
         // with Facebook: the friends' hearts (whatever other tests left on the shared server) and stage numbers
-        UserData.Inst.LoginFacebook();
-        TestGame.Run(2f);
         int now = Help.GetUnixTimeNow();
+        UserData.Inst.LoginFacebook();      // the sign-in asks for them too
+        TestGame.Run(2f);
+        asked.Clear();
         TestGame.StartLobby(path);
         Application.logMessageReceived -= log;
         Assert.Contains("[Protocol] GetFriendHeart", asked);

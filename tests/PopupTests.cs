@@ -265,9 +265,10 @@ public class PopupTests
         Tap("LobbyStage.SetPage", "Challenge");
         Tap("PageChallenge.OnClickedFriendRanking");
         Assert.Equal(PopupManager.PopupType.FacebookLinkNotice, Top<Popup>().type);
-        Tap("Popup.OnClickedOk");                   // signs in
+        Tap("Popup.OnClickedOk");                   // signs in; Alice asked for a heart
         Assert.True(Engine.RunUntil(() => UserData.Inst.isFacebookId && UserData.Inst.friend.friendList.Values.Count(f => f.IsValidNid()) == 2
-            && PopupManager.Inst.isPopupEmpty, 10f));
+            && Session.FindActive("Notice").Count > 0, 10f));
+        Tap("Notice.OnClickedNo");
 
         Tap("PageChapter.OnClickedHeartFriend");
         string[] names = Labels(Top<HeartRequestPopup>());
@@ -299,7 +300,6 @@ public class PopupTests
         Assert.Contains("1000", Labels(stageRows[1]));
         Tap("StageInfoPopup.OnClickedOk");
 
-        ProtocolManager.Inst.StartCoroutine(ProtocolManager.Inst.GetFriendChallengeRank(null));   // as the challenge page asks
         Assert.True(Engine.RunUntil(() => UserData.Inst.friend.challengeRank.Count > 0, 5f));
         Tap("PageChallenge.OnClickedFriendRanking");
         FriendRanking[] rows = Top<ChallengeRankingPopup>().GetComponentsInChildren<FriendRanking>();

@@ -191,8 +191,8 @@ public class ServerTests
         // the stand-in's Facebook player, friend of the seeded members Alice (nid 1) and Bob (nid 2)
         TestGame.Start();
         ToLobby();
-        UserData.Inst.LoginFacebook();
-        Assert.True(Engine.RunUntil(() => UserData.Inst.friend.GetFriend("10000000000000002")?.nid.Data == 1, 10f));
+        UserData.Inst.LoginFacebook();      // then the friends' ranks and hearts are asked for
+        Assert.True(Engine.RunUntil(() => UserData.Inst.friend.challengeRank.Count > 0 && !ProtocolManager.Inst.isWaiting, 10f));
         int me = UserData.Inst.account.memberNo;
 
         Ok(cb => ProtocolManager.Inst.GetFriendStageRank(1, cb));
@@ -219,11 +219,11 @@ public class ServerTests
 
         StartOnDevice("standin-player-2");
         ToLobby();
-        UserData.Inst.LoginFacebook();
-        Assert.True(Engine.RunUntil(() => UserData.Inst.account.memberNo == me && !ProtocolManager.Inst.isWaiting, 10f));
         int hearts = UserData.Inst.GetHeartCount();
-        Ok(cb => ProtocolManager.Inst.GetFriendHeart(cb));
-        Assert.Equal(new[] { 2 }, UserData.Inst.heartReceive);
+        UserData.Inst.LoginFacebook();
+        Assert.True(Engine.RunUntil(() => UserData.Inst.heartReceive.Count > 0 && !ProtocolManager.Inst.isWaiting, 10f));
+        TestGame.Run(0.1f);
+        Assert.Equal((me, 2), (UserData.Inst.account.memberNo, UserData.Inst.heartReceive.Single()));
         Assert.Equal(hearts + 1, UserData.Inst.GetHeartCount());
         Ok(cb => ProtocolManager.Inst.GetFriendHeart(cb));
         Assert.Empty(UserData.Inst.heartReceive);

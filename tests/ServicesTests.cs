@@ -130,6 +130,24 @@ public class ServicesTests
     }
 
     [Fact]
+    public void AfterTheRankingsFacebookSignInItListsTheFriendsAndShowsTheirPicturesAtTheNextOpening()
+    {
+        TestGame.StartLobby();
+        Tap("LobbyStage.SetPage", "Challenge");
+        Tap("PageChallenge.OnClickedFriendRanking");
+        Tap("Popup.OnClickedOk");
+        TestGame.Run(2f);
+        Tap("PageChallenge.OnClickedFriendRanking");
+        string show = Session.Show();
+        Assert.Contains("m_goUserName  label \"Alice\"", show);
+        Assert.Contains("m_goUserName  label \"Bob\"", show);
+        Assert.DoesNotContain("m_goUserProfile  texture", show);
+        Tap("ChallengeRankingPopup.OnClickedOk");
+        Tap("PageChallenge.OnClickedFriendRanking");
+        Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(Session.Show(), "m_goUserProfile  texture 130x130").Count);
+    }
+
+    [Fact]
     public void AtTheStartThePlatformSignsInPushRegistersAndTapjoyAsksItsCallbacksAndTheDevPageShowsThePlatformScreens()
     {
         int sessions = UnityDependency.sessions;

@@ -82,7 +82,8 @@ public class FacebookManager : MonoBehaviour
         StartCoroutine(SaveToServer());
     }
 
-    // the server learns the Facebook id at the login, then the friends
+    // the server learns the Facebook id at the login, then the friends; then the friends' hearts and challenge
+    // ranks are asked for as at a start with Facebook (the lobby's requests, the challenge page's)
     private IEnumerator SaveToServer()
     {
         yield return StartCoroutine(ProtocolManager.Inst.Login(null));
@@ -93,6 +94,8 @@ public class FacebookManager : MonoBehaviour
         }
         yield return StartCoroutine(ProtocolManager.Inst.SaveUserFriendModified(CallbackSaveFriend));
         UserData.Inst.Save();
+        LobbyStage.Inst.StartCoroutine("RequestLobbyData");
+        StartCoroutine(ProtocolManager.Inst.GetFriendChallengeRank(null));
     }
 
     private static void CallbackSaveFriend(int ret, ProtocolError error, int errorCode)

@@ -29,6 +29,7 @@ public class ChallengeRankingPopup : Popup
 
 			FriendRanking row = NGUITools.AddChild(m_grid.gameObject, m_prefabRanking).GetComponent<FriendRanking>();
 			row.Init(i + 1, new StageRankData(rank.myself, rank.record, rank.name, iconName, UserData.Inst.friend.GetProfileTexture(rank.id)));
+			UserData.Inst.friend.RequestProfileTexture(rank.id);	// a friend's picture not loaded yet shows at the next opening
 		}
 		m_grid.Reposition();
 	}

@@ -68,6 +68,7 @@ public class StageInfoPopup : Popup
 			FriendRanking row = NGUITools.AddChild(m_grid.gameObject, m_prefabRanking).GetComponent<FriendRanking>();
 			row.Init(i + 1, new StageRankData(myself, ranks[i].gamePoint, myself ? account.userName : info.name, account.iconName,
 				myself ? account.profile : UserData.Inst.friend.GetProfileTexture(ranks[i].id)));
+			UserData.Inst.friend.RequestProfileTexture(ranks[i].id);	// a friend's picture not loaded yet shows at the next opening
 		}
 		m_grid.Reposition();
 	}
