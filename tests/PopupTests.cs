@@ -176,12 +176,14 @@ public class PopupTests
     public void TheOptionsLanguagePopupSwitchesTheLanguageOfTheOpenPages()
     {
         TestGame.StartLobby();
-        Tap("LobbyStage.SetPage", "Char");
+        Tap("LobbyStage.SetPage", "Skill");
+        Tap("InvenSkill[0].OnClicked");
         Tap("PageTop.OnClickedOption");
         Tap("OptionPopup.OnClickedLanguage");
         Tap("SelectLanguage[1].OnClicked");
         Assert.Equal(new[] { "OptionPopup" }, Opened());
         Assert.Contains("금수저", Labels(LobbyStage.Inst));
+        Assert.Contains("멀티샷 1", Labels(LobbyStage.Inst));      // the open skill info's name
         Tap("OptionPopup.OnClickedLanguage");
         Tap("SelectLanguage[0].OnClicked");
         Assert.Contains("Golden Spoon", Labels(LobbyStage.Inst));

@@ -243,6 +243,15 @@ public class PageSkill : PageListPage
 	
 	#region EquippedSkill, SkillInfo
 	/// <summary>
+	/// shows the open skill info again in the current language (its name is a key's text given as a param)
+	/// </summary>
+	public void RefreshSkillInfo() {
+		if(m_csvSkillInfo != null) {
+			SelectSkillInfo((Const.SkillType)m_csvSkillInfo.skillType);
+		}
+	}
+	
+	/// <summary>
 	/// 스킬 정보 화면 갱신
 	/// </summary>
 	/// <param name="skillType">스킬 타입</param>

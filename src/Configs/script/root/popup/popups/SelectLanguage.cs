@@ -33,6 +33,7 @@ public class SelectLanguage : MonoBehaviour
 	public void OnClicked()
 	{
 		ExLocalization.Instance.CurrentLanguage = m_language;
+		((PageSkill)LobbyStage.Inst.pageList.pageList[(int)LobbyStage.Page.Skill]).RefreshSkillInfo();
 		m_popup.ClosePopup();
 	}
 }
