@@ -120,6 +120,8 @@ public class SkillTests
         Tap(0);
         Turn();
         Assert.Equal(6, Box<BlockBox>(3, 5).duration);
+        Turn();                                           // the next turn: one a hit again
+        Assert.Equal(5, Box<BlockBox>(3, 6).duration);
         Assert.Empty(TestGame.Errors);
     }
 
