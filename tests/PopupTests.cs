@@ -304,6 +304,10 @@ public class PopupTests
         Assert.Contains("Alice", Labels(stageRows[0]));
         Assert.Contains("1000", Labels(stageRows[1]));
         Tap("StageInfoPopup.OnClickedOk");
+        TestGame.Run(1f);
+        Open(new StageInfoParam(PopupManager.PopupType.StageInfo, 1, 0, 0));     // the rows' pictures, loaded since
+        Assert.Equal(2, Top<StageInfoPopup>().GetComponentsInChildren<FriendRanking>().Count(r => r.m_goUserProfile.gameObject.activeSelf));
+        Tap("StageInfoPopup.OnClickedOk");
 
         Assert.True(Engine.RunUntil(() => UserData.Inst.friend.challengeRank.Count > 0, 5f));
         Tap("PageChallenge.OnClickedFriendRanking");

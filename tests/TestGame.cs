@@ -45,10 +45,10 @@ public static class TestGame
             probe.Start();
             Port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Server = new GameServer(Port, null);
+            dataPath = dataPath ?? NewFolder();
+            Server = new GameServer(Port, Path.Combine(dataPath, "server-store.xml"));   // the store as the Player keeps it
             Server.Start();
         }
-        dataPath = dataPath ?? NewFolder();
         Errors.Clear();
         Session.Start(dataPath, "http://127.0.0.1:" + Port + "/");
         foreach (string folder in old) Directory.Delete(folder, true);

@@ -259,5 +259,9 @@ public class UserDataTests
         Assert.True(Engine.RunUntil(() => !ProtocolManager.Inst.isWaiting, 10f));
         Assert.Null(Program.Run(new[] { "focus", "in" }));
         Assert.Equal(new[] { (1, 1) }, ActionLog());
+        // the server's store holds the uploaded rows: the connect logs' focus, the quit's included
+        var rows = System.Xml.Linq.XElement.Load(System.IO.Path.Combine(path, "server-store.xml")).Elements("member")
+            .Single(m => (int)m.Attribute("nid") == UserData.Inst.account.memberNo).Elements("actionlog");
+        Assert.Equal(new[] { 1, 0, 1, 0 }, rows.Where(r => (int)r.Attribute("T") == 1).Select(r => (int)r.Attribute("L1")));
     }
 }
