@@ -45,6 +45,7 @@ public class LobbyTests
 
         // an open stage shows its info popup (whose Play plays it); a locked one nothing
         Stage(2).OnClicked();
+        Assert.NotNull(Session.Tap("StageInfo[1].OnClicked"));    // its button is disabled
         Assert.True(PopupManager.Inst.isPopupEmpty);
         Stage(1).OnClicked();
         Assert.Contains("popups: StageInfoPopup", Session.Show());
@@ -78,6 +79,7 @@ public class LobbyTests
         UserData.Inst.bonusStage.SetBonusStageRewarded(1, 0);
         TestGame.Run(0.1f);
         Assert.True(Shows(bonus[0].m_goRewarded) && !bonus[0].m_button.isEnabled && !glow.isPlaying);
+        Assert.NotNull(Session.Tap("BonusStage.OnClicked"));
         Assert.Empty(TestGame.Errors);
     }
 
@@ -107,6 +109,7 @@ public class LobbyTests
         Assert.True(Shows(page.m_goBtLocked) && !Shows(page.m_goBtStart));
         Assert.Equal(new[] { "-", "0" }, new[] { page.m_goRanking.text, page.m_goStageRecord.text });
         Assert.Equal(3, page.m_goSkillButton.Length);
+        Assert.False(Shows(page.m_goSkillButton[0].m_goSkillLevel.gameObject) || Shows(page.m_showAdLeftTime.gameObject));  // no skill, the ad ready
 
         for (int i = 0; i < Value(CSVSystemValue.Key.ChallengeEnableStageNum); i += 10) Panel.OnClickedClearStageNumPlus10();
         SetPage(P.Chapter);

@@ -83,6 +83,9 @@ public class PopupTests
         }
         Assert.Equal(new[] { 0, 1, 2, 3, 4, 0, 1, 3, 4 }, answers);
         Assert.True(PopupManager.Inst.isPopupEmpty);
+        PopupManager.Inst.AddNoticeSimpleText(Notice.Type.YesNo, "?", null);
+        Assert.NotNull(Session.Tap("Notice.OnClickedOk"));     // a yes/no notice has no OK button
+        Tap("Notice.OnClickedNo");
 
         Tap("LobbyStage.SetPage", "Shop");
         Tap("PageShop.OnClickedPurchaseChar");      // no coins for the gacha
