@@ -279,6 +279,7 @@ public class PopupTests
             && Session.FindActive("Notice").Count > 0, 10f));
         Tap("Notice.OnClickedNo");
 
+        Tap("LobbyStage.SetPage", "Chapter");
         Tap("PageChapter.OnClickedHeartFriend");
         string[] names = Labels(Top<HeartRequestPopup>());
         Assert.Contains("Alice", names);
@@ -315,6 +316,7 @@ public class PopupTests
         Tap("StageInfoPopup.OnClickedOk");
 
         Assert.True(Engine.RunUntil(() => UserData.Inst.friend.challengeRank.Count > 0, 5f));
+        Tap("LobbyStage.SetPage", "Challenge");
         Tap("PageChallenge.OnClickedFriendRanking");
         FriendRanking[] rows = Top<ChallengeRankingPopup>().GetComponentsInChildren<FriendRanking>();
         Assert.Equal(UserData.Inst.friend.challengeRank.Count, rows.Length);

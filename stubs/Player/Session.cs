@@ -82,6 +82,9 @@ namespace PlayerStandIn
             MonoBehaviour mb = Target(target.Substring(0, dot), out string error);
             if (mb == null) return error;
             string methodName = target.Substring(dot + 1);
+            // the lobby's pages not moved into view are off the screen: no touch reaches them
+            PageListPage page = mb.GetComponentInParent<PageListPage>();
+            if (page != null && page.transform.position.x != 0) return "the page of " + mb.GetType().Name + " is not on the screen";
             MethodInfo m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == args.Length);
             if (m == null) return string.Format("{0} has no public method {1} with {2} argument(s)", mb.GetType().Name, methodName, args.Length);
