@@ -153,17 +153,21 @@ public class LobbyTests
         Tap("PageSkill.OnClickedLevelUp");
         Assert.Equal("2", slot.m_goSkillLevel.m_goLevel.text);
         Assert.Equal(2, UserData.Inst.GetSkillSlot(0).level);
+        Assert.DoesNotMatch("m_goSkillInfo(Purchase|EquipBt)", Session.Show());    // an owned, equipped skill's info
         Tap("SkillSlot.OnClicked");
         Tap("PageSkill.OnClickedUnequip");
         Assert.True(slot.status == Const.SkillSlotStatus.Open && !Shows(slot.m_goIcon.gameObject));
         Assert.Null(UserData.Inst.GetSkillSlot(0));
+        cells.First(c => c.csv != null && c.csv.skillType == (int)Const.SkillType.UFO).OnClicked();     // its price, then the page is left
+        SetPage(P.Chapter);
 
-        // the info hides with its parts; the list shows each skill's icon; the slots only a locked one's level
+        // the info hides with its parts; the list shows each skill's one icon; the slots only a locked one's level; no tap adds a button
         string show = Session.Show();
+        Assert.DoesNotContain("LobbyStage  button", show);
         Assert.DoesNotContain("m_goSkillInfo", show);
         Assert.DoesNotContain("m_goFocusSkillSlot", show);
         Assert.Single(show.Split('\n'), l => l.Contains("m_goUnlockLevel"));
-        Assert.All(cells.Where(c => c.csv != null), c => Assert.Contains("sprite " + c.csv.spriteNameOff, show));
+        Assert.All(cells.Where(c => c.csv != null), c => Assert.Single(show.Split('\n'), l => l.Contains("sprite " + c.csv.spriteName + "_")));
         Assert.Empty(TestGame.Errors);
     }
 
@@ -188,6 +192,8 @@ public class LobbyTests
         Assert.True(Shows(other.m_goSelected) && other.csv.key != UserData.Inst.charId);
         UserData.Inst.inven.AddChar(other.csv.key);
         SetPage(P.Char);
+        int Balls() => Session.Show().Split('\n').Count(l => l.EndsWith("sprite " + other.csv.ballSpriteName));
+        Assert.Equal(1, Balls());
         other.OnClicked();
         Assert.Equal(other.csv.key, UserData.Inst.charId);
         Assert.True(Shows(other.m_goEquipped) && Shows(equipped.m_goPurchased) && Shows(other.m_goSelectedEffect));
@@ -195,6 +201,7 @@ public class LobbyTests
         // its ball bounces in with its TweenController
         TweenScale bounce = (TweenScale)other.m_goBallTween[0].tweenOpenAnim.tweenList.Single();
         Assert.True(bounce.enabled);
+        Assert.Equal(1, Balls());     // the selected ball
         Assert.Equal(0.3f, other.m_goBallTween[0].GetPlayingTimeOpenAnim());
         TestGame.Run(0.4f);
         Assert.True(!bounce.enabled && bounce.transform.localScale == Vector3.one);
