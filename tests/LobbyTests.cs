@@ -44,7 +44,7 @@ public class LobbyTests
         Assert.Equal(-120.0, Page<PageChapter>(P.Chapter).m_goScrollView.transform.localPosition.y, 1);
 
         // an open stage shows its info popup (whose Play plays it); a locked one nothing
-        Stage(2).OnClicked();
+        Assert.NotNull(Session.Tap("StageInfo[1].OnClicked"));     // stage 2's button is disabled
         Assert.True(PopupManager.Inst.isPopupEmpty);
         Stage(1).OnClicked();
         Assert.Contains("popups: StageInfoPopup", Session.Show());
