@@ -293,10 +293,12 @@ public class PopupTests
         // three friends: the rewards for one and for three friends, once each; five are not there yet
         int coin = UserData.Inst.coin;
         Tap("PageChapter.OnClickedInviteFriend");
-        for (int i = 0; i < 3; ++i) Tap("FriendInvitePopup.OnClickedReward", i.ToString());
+        for (int i = 0; i < 3; ++i)
+        {
+            Tap("FriendInvitePopup.OnClickedReward", i.ToString());
+            while (Session.FindActive("Notice").Count > 0) Tap("Notice.OnClickedOk");
+        }
         Assert.Contains("3/3", Labels(Top<FriendInvitePopup>()));
-        Tap("Notice.OnClickedOk");
-        Tap("Notice.OnClickedOk");
         Tap("FriendInvitePopup.OnClickedReward", "0");
         Tap("FriendInvitePopup.OnClickedOk");
         Assert.Equal(coin + 100 + 300, UserData.Inst.coin);

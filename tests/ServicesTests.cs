@@ -137,6 +137,7 @@ public class ServicesTests
         Tap("PageChallenge.OnClickedFriendRanking");
         Tap("Popup.OnClickedOk");
         TestGame.Run(2f);
+        Tap("Notice.OnClickedNo");                  // Alice asked for a heart
         Tap("PageChallenge.OnClickedFriendRanking");
         string show = Session.Show();
         Assert.Contains("m_goUserName  label \"Alice\"", show);
@@ -161,7 +162,7 @@ public class ServicesTests
         Const.Inst.showPageSelectDev = true;
         LobbyStage.Inst.Reload();
         int coin = UserData.Inst.coin;
-        logs = Printed(() => { for (int i = 0; i < 3; i++) Tap("PageChapterDev.OnClickedShowAd"); });
+        logs = Printed(() => { for (int i = 0; i < 3; i++) { Tap("PageChapterDev.OnClickedShowAd"); while (Session.FindActive("Notice").Count > 0) Tap("Notice.OnClickedOk"); } });
         Assert.Equal(coin + TestGame.Value(CSVSystemValue.Key.RewardCoinCountByAd), UserData.Inst.coin);
         Assert.Single(logs, "[Social] ShowAchievementsUI");
         Assert.Single(logs, "[Social] ShowLeaderboardUI");

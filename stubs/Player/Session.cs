@@ -82,9 +82,11 @@ namespace PlayerStandIn
             MonoBehaviour mb = Target(target.Substring(0, dot), out string error);
             if (mb == null) return error;
             string methodName = target.Substring(dot + 1);
-            // the lobby's pages not moved into view are off the screen: no touch reaches them
-            PageListPage page = mb.GetComponentInParent<PageListPage>();
+            // the lobby's pages not moved into view are off the screen, an open popup covers what is under it
+            PageListPage page = Above<PageListPage>(mb);
             if (page != null && page.transform.position.x != 0) return "the page of " + mb.GetType().Name + " is not on the screen";
+            Popup top = Engine.AllSceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Popup>()).LastOrDefault();
+            if (top != null && Above<Popup>(mb) != top) return "the popup " + top.GetType().Name + " covers " + mb.GetType().Name;
             MethodInfo m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == args.Length);
             if (m == null) return string.Format("{0} has no public method {1} with {2} argument(s)", mb.GetType().Name, methodName, args.Length);
@@ -102,6 +104,14 @@ namespace PlayerStandIn
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             // a touch is taken in a frame: the frame runs on
             Engine.Step();
+            return null;
+        }
+
+        // the component of that type on the object or up its parents (a placeholder gets none)
+        static T Above<T>(Component c) where T : Component
+        {
+            for (Transform t = c.transform; t != null; t = t.parent)
+                if (t.gameObject.GetComponents<T>().Length > 0) return t.gameObject.GetComponents<T>()[0];
             return null;
         }
 
