@@ -137,7 +137,7 @@ namespace PlayerStandIn
                 case "down":
                     UICamera.currentTouch = new UICamera.MouseOrTouch { pos = pos, lastPos = pos, current = go, pressed = go };
                     UICamera.Notify(go, "OnPress", true);
-                    return null;
+                    break;
                 case "drag":
                     if (UICamera.currentTouch == null) return "no touch is down";
                     UICamera.MouseOrTouch t = UICamera.currentTouch;
@@ -147,15 +147,19 @@ namespace PlayerStandIn
                     t.pos = pos;
                     t.dragged = go;
                     UICamera.Notify(go, "OnDrag", t.delta);
-                    return null;
+                    break;
                 case "up":
                     if (UICamera.currentTouch == null) return "no touch is down";
                     UICamera.currentTouch.pos = pos;
                     UICamera.Notify(go, "OnPress", false);
                     UICamera.currentTouch = null;
-                    return null;
+                    break;
+                default:
+                    return "usage: touch Component down|drag|up x y";
             }
-            return "usage: touch Component down|drag|up x y";
+            // each phase of a touch is taken in a frame
+            Engine.Step();
+            return null;
         }
 
         /// The stage on screen, the active objects' labels, sprites, buttons, sounds and effects, then the open popups.
