@@ -252,8 +252,10 @@ public class UserDataTests
     public void TheQuitsFocusOutIsKeptAndThePlayersFocusOutPastTheIntervalUploadsIt()
     {
         string path = TestGame.StartLobby();
+        UserData.Inst.SetSkillSlot(0, CSVManager.Inst.skillInfo[101]);   // a page's change, saved by the quit
         Engine.Quit();
         TestGame.StartLobby(path);
+        Assert.Equal(101, UserData.Inst.GetSkillSlot(0).key);
         Assert.Equal(new[] { (1, 1), (1, 0), (1, 1) }, ActionLog());    // the first start's, the quit's, this start's
         Assert.Null(Program.Run(new[] { "focus", "out" }));
         Assert.True(Engine.RunUntil(() => !ProtocolManager.Inst.isWaiting, 10f));

@@ -521,8 +521,8 @@ public class UserData : MonoBehaviour
         StartCoroutine(ProtocolManager.Inst.SavePurchaseLog(null));
     }
 
-    // the focus comes or goes: a connect log, saved with the log (the quit's is the last); the logs go to the
-    // server once their interval has passed
+    // the focus comes or goes: a connect log, saved with all the data (what a page keeps modified stays when the
+    // player leaves; the quit's log is the last); the logs go to the server once their interval has passed
     public void ConnectLog(bool hasFocus)
     {
         if (!m_isLoaded)
@@ -532,7 +532,7 @@ public class UserData : MonoBehaviour
         }
         int now = Help.GetUnixTimeNow();
         m_log.AddActionLog(now, LogConnect, hasFocus ? 1 : 0);
-        m_log.Save();
+        Save();
 
         if (ProtocolManager.Inst.isLogin && ProtocolManager.Inst.state[(int)Protocol.SaveActionLog] == ProtocolState.None
             && now - m_userStuff.actionLogTime >= (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.TimeActionLogSend))
