@@ -136,7 +136,8 @@ public class InvenSkill : MonoBehaviour
 
     public void OnClicked()
     {
-        if (m_csv == null)
+        // the new skill popup's icon has no page
+        if (m_csv == null || m_parent == null)
         {
             return;
         }
