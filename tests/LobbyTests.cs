@@ -198,6 +198,7 @@ public class LobbyTests
         Assert.Equal(1, Balls());
         other.OnClicked();
         Assert.Equal(other.csv.key, UserData.Inst.charId);
+        Assert.Single(Session.Show().Split('\n'), l => l.EndsWith("m_goEquipped  sprite lobby_char_equipped"));
         Assert.True(Shows(other.m_goEquipped) && Shows(equipped.m_goPurchased) && Shows(other.m_goSelectedEffect));
 
         // its ball bounces in with its TweenController

@@ -158,6 +158,10 @@ public class PopupTests
         int key = UserData.Inst.inven.charData.Last().charId;
         Assert.Contains(ExLocalization.Instance.GetString(CSVManager.Inst.charInfo[key].nameKey.ToString()), Labels(Top<CharGachaPopup>()));
         Tap("CharGachaPopup.OnClickedOk");
+        TestGame.Run(1f);
+        string shown = Session.Show();
+        Assert.Contains("m_goGachaPointGauge  sprite shop_gacha_gauge fill 0.1", shown);
+        Assert.Contains("m_goNewChar  sprite lobby_new", shown);
 
         Tap("PageShop.OnClickedPurchaseCharFree");
         Assert.Equal(chars + 2, UserData.Inst.inven.charData.Count);
@@ -167,6 +171,7 @@ public class PopupTests
 
         dynamic.gachaPoint = 100;
         TestGame.Run(2f);      // the gauge fills, the legend button is enabled
+        Assert.Contains("m_goGachaPointFull  sprite shop_gacha_full", Session.Show());
         Tap("PageShop.OnClickedPurchaseCharLegend");
         Assert.Equal(0, dynamic.gachaPoint);
         Assert.Equal(chars + 3, UserData.Inst.inven.charData.Count);
@@ -232,6 +237,7 @@ public class PopupTests
         Assert.True(slot.m_goLocked.activeSelf);
         TestGame.Run(0.5f);
         Assert.True(slot.m_goOpen.activeSelf && !slot.m_goLocked.activeSelf);
+        Assert.Contains("m_goSkillSlot/m_goOpen  sprite lobby_skill_slot_open", Session.Show());
     }
 
     [Fact]
