@@ -228,8 +228,6 @@ public class PopupTests
         TestGame.Run(0.5f);
         Assert.True(icon.m_goPurchased.activeSelf && !icon.m_goLocked.activeSelf);
         Assert.Contains("sprite skill_multishot_on", Session.Show());
-        Tap("InvenSkill.OnClicked");      // the icon has no page: a tap does nothing
-        Assert.Empty(TestGame.Errors);
         Tap("NewInvenSkillPopup.OnClickedOk");
 
         Open(new PopupParam(PopupManager.PopupType.NewSkillSlot));

@@ -136,8 +136,7 @@ public class InvenSkill : MonoBehaviour
 
     public void OnClicked()
     {
-        // the new skill popup's icon has no page
-        if (m_csv == null || m_parent == null)
+        if (m_csv == null)
         {
             return;
         }
