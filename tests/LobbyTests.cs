@@ -68,6 +68,9 @@ public class LobbyTests
     public void TheBonusStageOfAChapterOpensAfterItsTenthStageAndShowsItsReward()
     {
         StartWithTenStagesCleared();
+        Panel.OnClickedReload();        // the map built again: its backgrounds shown, one coming page
+        TestGame.Run(0.5f);
+        Assert.Single(Page<PageChapter>(P.Chapter).GetComponentsInChildren<ChapterComing>(true));
         Chapter chapter = Page<PageChapter>(P.Chapter).GetComponentsInChildren<Chapter>()[0];
         BonusStage[] bonus = chapter.m_goStageBonus.ToArray();
         GameObject road = chapter.m_parent.GetComponentInChildren<ChapterBg>().goRoads[0];

@@ -499,6 +499,11 @@ public class PageChapter : PageListPage
         }
         m_chapterList.Clear();
         m_chapterPosY.Clear();
+        m_showChapterIdx.Clear();
+        if (m_chapterComing != null)
+        {
+            NGUITools.DestroyImmediate(m_chapterComing.gameObject);
+        }
 
         int childX = 0;
         int childY = 0;
