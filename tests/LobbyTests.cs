@@ -40,7 +40,8 @@ public class LobbyTests
         Assert.All(chapters, c => Assert.Equal(20, c.stageList.Count));
         Assert.Equal(Enumerable.Range(1, 20).Select(n => n.ToString()), chapters[0].stageList.Select(s => s.m_goStageNum.text));
         Assert.True(Shows(Stage(1).m_goOpen) && Shows(Stage(2).m_goLocked) && !Stage(2).m_button.isEnabled);
-        Assert.Contains("m_goStageNum  label \"1\"", Session.Show());
+        string screen = Session.Show();     // each status shows its sprite, the player's icon at the last stage
+        Assert.True(screen.Contains("m_goStageNum  label \"1\"") && screen.Contains("m_goOpen  sprite") && screen.Contains("m_goUserInfo/m_goDefault  sprite"), screen);
         Assert.Equal(-120.0, Page<PageChapter>(P.Chapter).m_goScrollView.transform.localPosition.y, 1);
 
         // an open stage shows its info popup (whose Play plays it); a locked one nothing
@@ -58,6 +59,7 @@ public class LobbyTests
             Assert.Equal(n <= 10 ? Const.StageInfoStatus.Cleared : n == 11 ? Const.StageInfoStatus.Open : Const.StageInfoStatus.Locked, status);
             Assert.True(Shows(new[] { Stage(n).m_goLocked, Stage(n).m_goOpen, Stage(n).m_goCleared }[(int)status]));
         }
+        Assert.Contains("m_goCleared  sprite", Session.Show());
         int stars = UserData.Inst.GetStageData(10).starCount;
         Assert.Equal(Enumerable.Range(0, 3).Select(i => i < stars), Stage(10).m_goStar.Select(s => Shows(s.m_iconStar[0])));
         Assert.Equal(-1000.0, Page<PageChapter>(P.Chapter).m_goScrollView.transform.localPosition.y, 1);
@@ -81,6 +83,7 @@ public class LobbyTests
         UserData.Inst.bonusStage.SetBonusStageRewarded(1, 0);
         TestGame.Run(0.1f);
         Assert.True(Shows(bonus[0].m_goRewarded) && !bonus[0].m_button.isEnabled && !glow.isPlaying);
+        Assert.Contains("m_goRewarded  sprite", Session.Show());
         Assert.NotNull(Session.Tap("BonusStage.OnClicked"));
         Assert.Empty(TestGame.Errors);
     }
