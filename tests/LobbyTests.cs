@@ -40,8 +40,9 @@ public class LobbyTests
         Assert.All(chapters, c => Assert.Equal(20, c.stageList.Count));
         Assert.Equal(Enumerable.Range(1, 20).Select(n => n.ToString()), chapters[0].stageList.Select(s => s.m_goStageNum.text));
         Assert.True(Shows(Stage(1).m_goOpen) && Shows(Stage(2).m_goLocked) && !Stage(2).m_button.isEnabled);
-        string screen = Session.Show();     // each status shows its sprite, the player's icon at the last stage
-        Assert.True(screen.Contains("m_goStageNum  label \"1\"") && screen.Contains("m_goOpen  sprite") && screen.Contains("m_goUserInfo/m_goDefault  sprite"), screen);
+        string screen = Session.Show();     // each status shows its sprite, the player's icon at the last stage, the coming page
+        Assert.True(screen.Contains("m_goStageNum  label \"1\"") && screen.Contains("m_goOpen  sprite") && screen.Contains("m_goUserInfo/m_goDefault  sprite")
+            && screen.Contains("m_goBgSprite  sprite"), screen);
         Assert.Equal(-120.0, Page<PageChapter>(P.Chapter).m_goScrollView.transform.localPosition.y, 1);
 
         // an open stage shows its info popup (whose Play plays it); a locked one nothing
