@@ -282,12 +282,14 @@ public class GameTests
         Assert.Equal("char_ani_00_03", game.m_goCharacter.GetComponentInChildren<CharAni>().m_goSprite.spriteName);
         Assert.True(game.m_goTutorialBar.gameObject.activeSelf);
         Assert.Equal(TutorialGameInput.Step.TouchDown, game.m_goTutorialInput.currStep);
+        Assert.Matches("bar_off\n.*touch_down\n", Session.Show());  // what the tutorial shows
         Touch("down", ShotX, 800f);
         Assert.Equal(TutorialGameInput.Step.DragRight, game.m_goTutorialInput.currStep);
         Touch("drag", ShotX + 800f / (float)System.Math.Tan(System.Math.PI / 3), 800f);
         TestGame.Run(0.1f);
         Assert.Equal(TutorialGameInput.Step.TouchOut, game.m_goTutorialInput.currStep);
         Assert.True(game.m_goTutorialBar.isEnable);
+        Assert.Matches("bar_on\n.*touch_out\n", Session.Show());
         Touch("up", ShotX, 800f);
         Assert.False(game.m_goTutorialBar.gameObject.activeSelf);
         Assert.Empty(TestGame.Errors);
