@@ -138,6 +138,7 @@ public class SkillTests
         Assert.True(icon.m_showIcon.activeSelf && !icon.m_hideIcon.activeSelf);
         Turn();
         Assert.True(!icon.m_showIcon.activeSelf && icon.m_hideIcon.activeSelf);
+        Assert.Contains("m_hideIcon  sprite ingame_box_icon_warning", Session.Show());
         Assert.True(icon.m_effectParent.transform.GetChild(2).gameObject.activeSelf);
         Turn();
         Assert.True(!icon.m_showIcon.activeSelf && !icon.m_hideIcon.activeSelf);
@@ -192,6 +193,7 @@ public class SkillTests
         BlockBoxIce ice = Box<BlockBoxIce>(3, 4);
         Assert.Equal(8, ice.duration);
         Assert.True(ice.m_goIce.IsFrozen());
+        Assert.Contains("m_goIce/m_goTweenStep[1]  sprite ingame_ice_full", Session.Show());
         Turn();
         Assert.Equal(8, ice.duration);
         Assert.False(ice.m_goIce.IsFrozen());
