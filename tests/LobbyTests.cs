@@ -114,6 +114,7 @@ public class LobbyTests
         SetPage(P.Chapter);
         SetPage(P.Challenge);
         Assert.True(Shows(page.m_goBtStart) && !Shows(page.m_goBtLocked));
+        Assert.Matches(@"\[1\]/m_goNoEquip  sprite \S+\n(.|\n)*\[2\]/m_goLocked  sprite", Session.Show());   // the skill slots open at 10, locked
         Assert.Empty(TestGame.Errors);
     }
 
