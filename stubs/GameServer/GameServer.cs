@@ -103,8 +103,13 @@ namespace GameServerStandIn
                     answer = Encoding.UTF8.GetBytes(xml);
                     ctx.Response.ContentType = "text/xml; charset=utf-8";
                 }
-                ctx.Response.OutputStream.Write(answer, 0, answer.Length);
-                ctx.Response.Close();
+                try
+                {
+                    ctx.Response.OutputStream.Write(answer, 0, answer.Length);
+                    ctx.Response.Close();
+                }
+                // the caller went away (its scene started again) or the server stopped
+                catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is IOException) { }
             }
         }
 
