@@ -168,8 +168,9 @@ public class LobbyTests
         Tap("PageSkill.OnClickedUnequip");
         Assert.True(slot.status == Const.SkillSlotStatus.Open && !Shows(slot.m_goIcon.gameObject));
         Assert.Null(UserData.Inst.GetSkillSlot(0));
-        cells.First(c => c.csv != null && c.csv.skillType == (int)Const.SkillType.UFO).OnClicked();     // its price, then the page is left
+        cells.First(c => c.csv != null && c.csv.skillType == (int)Const.SkillType.UFO).OnClicked();     // its price, then the page is left and shown again
         SetPage(P.Chapter);
+        SetPage(P.Skill);
 
         // the info hides with its parts; the list shows each skill's one icon; the slots only a locked one's level; no tap adds a button
         string show = Session.Show();

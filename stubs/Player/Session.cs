@@ -82,9 +82,8 @@ namespace PlayerStandIn
             MonoBehaviour mb = Target(target.Substring(0, dot), out string error);
             if (mb == null) return error;
             string methodName = target.Substring(dot + 1);
-            // the lobby's pages not moved into view are off the screen, an open popup covers what is under it
-            PageListPage page = Above<PageListPage>(mb);
-            if (page != null && page.transform.position.x != 0) return "the page of " + mb.GetType().Name + " is not on the screen";
+            // a lobby page not moved into view is off the screen, an open popup covers what is under it
+            if (OffScreen(mb)) return "the page of " + mb.GetType().Name + " is not on the screen";
             Popup top = Engine.AllSceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Popup>()).LastOrDefault();
             if (top != null && Above<Popup>(mb) != top) return "the popup " + top.GetType().Name + " covers " + mb.GetType().Name;
             MethodInfo m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
@@ -105,6 +104,13 @@ namespace PlayerStandIn
             // a touch is taken in a frame: the frame runs on
             Engine.Step();
             return null;
+        }
+
+        // under a lobby page that is not moved into view
+        static bool OffScreen(Component c)
+        {
+            PageListPage page = Above<PageListPage>(c);
+            return page != null && page.transform.position.x != 0;
         }
 
         // the component of that type on the object or up its parents (a placeholder gets none)
@@ -162,7 +168,7 @@ namespace PlayerStandIn
             return null;
         }
 
-        /// The stage on screen, the active objects' labels, sprites, buttons, sounds and effects, then the open popups.
+        /// The stage on screen, the active objects' labels, sprites, buttons, sounds and effects (a lobby page's while it is in view), then the open popups.
         public static string Show()
         {
             var sb = new StringBuilder();
@@ -172,7 +178,7 @@ namespace PlayerStandIn
             var popups = new List<string>();
             foreach (GameObject go in Engine.AllSceneObjects())
             {
-                if (!go.activeInHierarchy) continue;
+                if (!go.activeInHierarchy || OffScreen(go.transform)) continue;
                 string path = Path(go.transform);
                 foreach (Component c in go.GetComponents<Component>())
                 {
