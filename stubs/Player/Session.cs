@@ -83,9 +83,8 @@ namespace PlayerStandIn
             if (mb == null) return error;
             string methodName = target.Substring(dot + 1);
             // a lobby page not moved into view is off the screen, an open popup covers what is under it
-            if (OffScreen(mb)) return "the page of " + mb.GetType().Name + " is not on the screen";
-            Popup top = Engine.AllSceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Popup>()).LastOrDefault();
-            if (top != null && Above<Popup>(mb) != top) return "the popup " + top.GetType().Name + " covers " + mb.GetType().Name;
+            error = Covered(mb);
+            if (error != null) return error;
             MethodInfo m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == args.Length);
             if (m == null) return string.Format("{0} has no public method {1} with {2} argument(s)", mb.GetType().Name, methodName, args.Length);
@@ -106,6 +105,14 @@ namespace PlayerStandIn
             return null;
         }
 
+        // a lobby page not moved into view is off the screen, an open popup covers what is under it
+        static string Covered(MonoBehaviour mb)
+        {
+            if (OffScreen(mb)) return "the page of " + mb.GetType().Name + " is not on the screen";
+            Popup top = Engine.AllSceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Popup>()).LastOrDefault();
+            return top != null && Above<Popup>(mb) != top ? "the popup " + top.GetType().Name + " covers " + mb.GetType().Name : null;
+        }
+
         // under a lobby page that is not moved into view
         static bool OffScreen(Component c)
         {
@@ -117,7 +124,10 @@ namespace PlayerStandIn
         static T Above<T>(Component c) where T : Component
         {
             for (Transform t = c.transform; t != null; t = t.parent)
-                if (t.gameObject.GetComponents<T>().Length > 0) return t.gameObject.GetComponents<T>()[0];
+            {
+                T[] found = t.gameObject.GetComponents<T>();
+                if (found.Length > 0) return found[0];
+            }
             return null;
         }
 
@@ -136,6 +146,7 @@ namespace PlayerStandIn
         {
             MonoBehaviour mb = Target(target, out string error);
             if (mb == null) return error;
+            if (phase == "down" && (error = Covered(mb)) != null) return error;
             GameObject go = mb.gameObject;
             var pos = new Vector2(x, y);
             switch (phase)
