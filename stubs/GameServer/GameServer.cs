@@ -80,8 +80,8 @@ namespace GameServerStandIn
             {
                 HttpListenerContext ctx;
                 try { ctx = m_listener.GetContext(); }
-                catch (HttpListenerException) { return; }
-                catch (ObjectDisposedException) { return; }
+                // the server stopped, while waiting or just before
+                catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException) { return; }
                 string page = ctx.Request.Url.AbsolutePath.TrimStart('/');
                 byte[] answer;
                 if (page.StartsWith("profile/") && page.EndsWith(".png"))
@@ -92,7 +92,8 @@ namespace GameServerStandIn
                 else
                 {
                     string body;
-                    using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
+                    try { using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd(); }
+                    catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is IOException) { continue; }
                     string xml;
                     try { lock (m_data) xml = Answer(page, Form(body)); }
                     catch (Exception e)
