@@ -61,6 +61,7 @@ public class SkillTests
         Place(3, 3, 10, 10);
         Place(5, 4, 10, 20);
         Place(6, 2, 10, 10);
+        Place(1, 3, 10, 1);                               // broken by the beam: a box of the turn
         Tap(0);
         Tap(1);                                           // an empty slot does nothing
         TestGame.Run(9f);
@@ -72,6 +73,7 @@ public class SkillTests
         Assert.Equal(new Vector3(15f, 0f, 0f), ufo.GetComponent<SkillUseTween>().m_goTweenPosition.to);
 
         Turn();                                           // a stage's skill charges no more: once a game
+        Assert.Equal("100", game.m_goPoint.text);
         Assert.Equal(ufo.csv.challengeStep, ufo.skillStep);
         Assert.Equal((int)Const.SkillType.None, game.csvSkillInfo.skillType);
         Assert.Empty(TestGame.Errors);

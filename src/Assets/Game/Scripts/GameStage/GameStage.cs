@@ -263,6 +263,7 @@ public class GameStage : MonoBehaviour
     {
         bool charge = isChallenge && m_state != State.Load;
         m_state = State.Aim;
+        m_turnBreak = 0;
         m_csvSkillInfo = new CSVSkillInfo();
         m_goBallShotPos.ResetForce();
         m_goCombo.gameObject.SetActive(false);
@@ -393,7 +394,7 @@ public class GameStage : MonoBehaviour
         {
             button.SetWaiting(true);
         }
-        m_turnBreak = m_ballShot = m_ballLanded = 0;
+        m_ballShot = m_ballLanded = 0;
         m_goBallShotPos.ShotBall();
         StartCoroutine(ShootBalls(m_goBallShotPos.ballNextPos, new List<Vector2>(m_force)));
         m_force.Clear();
