@@ -115,7 +115,7 @@ public class LobbyTests
         Assert.True(Shows(page.m_goBtLocked) && !Shows(page.m_goBtStart));
         Assert.Equal(new[] { "-", "0" }, new[] { page.m_goRanking.text, page.m_goStageRecord.text });
         Assert.Equal(3, page.m_goSkillButton.Length);
-        Assert.False(Shows(page.m_goSkillButton[0].m_goSkillLevel.gameObject) || Shows(page.m_showAdLeftTime.gameObject));  // no skill, the ad ready
+        Assert.False(Shows(page.m_goSkillButton[0].m_goSkillLevel.gameObject) || Shows(page.m_goSkillButton[0].m_goIconSprite.gameObject) || Shows(page.m_showAdLeftTime.gameObject));  // no skill, the ad ready
 
         for (int i = 0; i < Value(CSVSystemValue.Key.ChallengeEnableStageNum); i += 10) Panel.OnClickedClearStageNumPlus10();
         SetPage(P.Chapter);
