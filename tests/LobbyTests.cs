@@ -178,6 +178,8 @@ public class LobbyTests
         Assert.DoesNotContain("m_goSkillInfo", show);
         Assert.DoesNotContain("m_goFocusSkillSlot", show);
         Assert.Single(show.Split('\n'), l => l.Contains("m_goUnlockLevel"));
+        PopupManager.Inst.ClosePopupAll();
+        Assert.Contains("hidden", Session.Tap("PageSkill.OnClickedHelp"));     // its help shows with the info
         Assert.All(cells.Where(c => c.csv != null), c => Assert.Single(show.Split('\n'), l => l.Contains("sprite " + c.csv.spriteName + "_")));
         Assert.Empty(TestGame.Errors);
     }
