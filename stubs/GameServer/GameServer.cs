@@ -82,36 +82,37 @@ namespace GameServerStandIn
                 try { ctx = m_listener.GetContext(); }
                 // the server stopped, while waiting or just before
                 catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException) { return; }
-                string page = ctx.Request.Url.AbsolutePath.TrimStart('/');
-                byte[] answer;
-                if (page.StartsWith("profile/") && page.EndsWith(".png"))
-                {
-                    answer = s_profile;
-                    ctx.Response.ContentType = "image/png";
-                }
-                else
-                {
-                    string body;
-                    try { using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd(); }
-                    catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is IOException) { continue; }
-                    string xml;
-                    try { lock (m_data) xml = Answer(page, Form(body)); }
-                    catch (Exception e)
-                    {
-                        Console.WriteLine("[GameServer] " + page + " : " + e);
-                        xml = "<response><code>-1</code></response>";
-                    }
-                    answer = Encoding.UTF8.GetBytes(xml);
-                    ctx.Response.ContentType = "text/xml; charset=utf-8";
-                }
-                try
-                {
-                    ctx.Response.OutputStream.Write(answer, 0, answer.Length);
-                    ctx.Response.Close();
-                }
+                try { Reply(ctx); }
                 // the caller went away (its scene started again) or the server stopped
                 catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is IOException) { }
             }
+        }
+
+        void Reply(HttpListenerContext ctx)
+        {
+            string page = ctx.Request.Url.AbsolutePath.TrimStart('/');
+            byte[] answer;
+            if (page.StartsWith("profile/") && page.EndsWith(".png"))
+            {
+                answer = s_profile;
+                ctx.Response.ContentType = "image/png";
+            }
+            else
+            {
+                string body;
+                using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
+                string xml;
+                try { lock (m_data) xml = Answer(page, Form(body)); }
+                catch (Exception e)
+                {
+                    Console.WriteLine("[GameServer] " + page + " : " + e);
+                    xml = "<response><code>-1</code></response>";
+                }
+                answer = Encoding.UTF8.GetBytes(xml);
+                ctx.Response.ContentType = "text/xml; charset=utf-8";
+            }
+            ctx.Response.OutputStream.Write(answer, 0, answer.Length);
+            ctx.Response.Close();
         }
 
         static Dictionary<string, string> Form(string body)
