@@ -157,6 +157,7 @@ public class LobbyTests
         Assert.Equal(multiShot.csv.spriteNameOn, slot.m_goIcon.spriteName);
         Assert.Equal("1", slot.m_goSkillLevel.m_goLevel.text);
         Assert.True(UserData.Inst.userStuff.showTutorialSkillEquip);
+        Assert.Single(Session.Show().Split('\n'), l => l.EndsWith("m_goEquipped  sprite lobby_skill_equipped"));   // the list marks it
 
         // a tap on the slot shows its skill, to level up or unequip
         Tap("SkillSlot.OnClicked");
