@@ -305,6 +305,7 @@ public class PopupTests
             while (Session.FindActive("Notice").Count > 0) Tap("Notice.OnClickedOk");
         }
         Assert.Contains("3/3", Labels(Top<FriendInvitePopup>()));
+        Assert.Equal(2, Session.Show().Split('\n').Count(l => l.Contains("m_goRewarded")));    // the taken ones marked
         Tap("FriendInvitePopup.OnClickedReward", "0");
         Tap("FriendInvitePopup.OnClickedOk");
         Assert.Equal(coin + 100 + 300, UserData.Inst.coin);
