@@ -165,8 +165,8 @@ public class LobbyTests
         Assert.Equal("2", slot.m_goSkillLevel.m_goLevel.text);
         Assert.Equal(2, UserData.Inst.GetSkillSlot(0).level);
         Assert.DoesNotMatch("m_goSkillInfo(Purchase|EquipBt)", Session.Show());    // an owned, equipped skill's info
-        Tap("PageSkill.OnClickedLevelUp");      // its last level: the slot and the info show the max mark
-        Assert.Equal(2, Session.Show().Split('\n').Count(l => l.Contains("m_goSkillLevel/m_goLevelMax  sprite")));
+        Tap("PageSkill.OnClickedLevelUp");      // its last level: the slot, the info and the list show the max mark
+        Assert.Equal(3, Session.Show().Split('\n').Count(l => l.Contains("m_goLevelMax  ")));
         Tap("SkillSlot.OnClicked");
         Tap("PageSkill.OnClickedUnequip");
         Assert.True(slot.status == Const.SkillSlotStatus.Open && !Shows(slot.m_goIcon.gameObject));
