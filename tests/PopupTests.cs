@@ -193,6 +193,7 @@ public class PopupTests
         Assert.Contains("금수저", Labels(LobbyStage.Inst));
         Assert.Contains("멀티샷 1", Labels(LobbyStage.Inst));      // the open skill info's name
         Tap("OptionPopup.OnClickedLanguage");
+        Assert.Single(Session.Show().Split('\n'), l => l.Contains("m_goSelected  sprite option_language_selected"));     // one marked
         Tap("SelectLanguage[0].OnClicked");
         Assert.Contains("Golden Spoon", Labels(LobbyStage.Inst));
         Assert.DoesNotContain("금수저", Labels(LobbyStage.Inst));
