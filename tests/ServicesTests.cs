@@ -91,6 +91,7 @@ public class ServicesTests
         Assert.InRange(UserData.Inst.GetChargeLeftTime(UserDynamic.ChargeTimeType.CoinAd), 1, TestGame.Value(CSVSystemValue.Key.TimeCoinAdCharge));
         Assert.True(Opened<Notice>());    // the reward's notice
         Tap("Notice.OnClickedOk");
+        Assert.Matches(@"^\d+:\d\d$", ((PageChallenge)Session.FindActive("PageChallenge").Single()).m_showAdLeftTime.text);
 
         Tap("LobbyStage.SetPage", "Shop");
         UserData.Inst.SetChargeTime(UserDynamic.ChargeTimeType.CharGachaFree);

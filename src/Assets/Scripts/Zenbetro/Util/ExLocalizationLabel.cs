@@ -9,6 +9,7 @@ public static class ExLocalizationLabel
     private class KeyArgs
     {
         public string key;
+        public string format;
         public object[] args = new object[0];
     }
 
@@ -28,15 +29,21 @@ public static class ExLocalizationLabel
         label.text = ExLocalization.Instance.GetString(key);
     }
 
-    // formats the key's text with the args; a label with no key shows its args
+    // formats the key's text with the args; a label with no key formats the text its prefab gave it
+    // ("{0}:{1:00}"), or else shows its args
     public static void SetParam(this UILabel label, params object[] args)
     {
         args = args ?? new object[0];
         KeyArgs keyArgs;
         if (m_keys.TryGetValue(label, out keyArgs) == false)
         {
-            label.text = string.Join(" ", args);
-            return;
+            if (label.text.Contains("{0") == false)
+            {
+                label.text = string.Join(" ", args);
+                return;
+            }
+            keyArgs = new KeyArgs { format = label.text };
+            m_keys.Add(label, keyArgs);
         }
         keyArgs.args = args;
         Show(label, keyArgs);
@@ -56,7 +63,7 @@ public static class ExLocalizationLabel
 
     private static void Show(UILabel label, KeyArgs keyArgs)
     {
-        string text = ExLocalization.Instance.GetString(keyArgs.key);
+        string text = keyArgs.key == null ? keyArgs.format : ExLocalization.Instance.GetString(keyArgs.key);
         label.text = keyArgs.args.Length == 0 ? text : string.Format(text, keyArgs.args);
     }
 }
