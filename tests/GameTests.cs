@@ -273,6 +273,24 @@ public class GameTests
     }
 
     [Fact]
+    public void AfterAChallengeGameThatRaisesTheRecordThePageShowsThePlayersPlaceAmongTheFriends()
+    {
+        TestGame.StartLobby();
+        UserData.Inst.clearStageNum = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.ChallengeEnableStageNum);
+        UserData.Inst.LoginFacebook();      // Alice's record is 42, Bob's 17
+        Assert.True(Engine.RunUntil(() => Session.FindActive("Notice").Count > 0, 10f));
+        Tap("Notice.OnClickedNo");          // Alice asked for a heart
+        Tap("LobbyStage.SetPage", "Challenge");
+        Tap("PageChallenge.OnClickedPlay");
+        Place(0, 7, 10, 99);
+        Shoot(ShotX, 1300f);
+        Tap("InGameContinuePopup.OnClickedEmptySpace");
+        TestGame.Run(3f);
+        Assert.Equal(1, UserData.Inst.challenge.record);
+        Assert.Equal("3", ((PageChallenge)Session.FindActive("PageChallenge").Single()).m_goRanking.text);
+    }
+
+    [Fact]
     public void ATutorialTurnShowsItsBarAndTheStepsFromTouchDownToReleaseAndTheCharacterPlaysItsAnimation()
     {
         Setup(2, 1, ". . . . . . .", ". . . . . . .");

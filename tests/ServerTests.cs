@@ -208,6 +208,10 @@ public class ServerTests
         Ok(cb => ProtocolManager.Inst.RequestHeart(new List<int> { 2 }, cb));
         Ok(cb => ProtocolManager.Inst.GetFriendHeart(cb));
         Assert.DoesNotContain(1, UserData.Inst.heartRequest);
+        UserData.Inst.AddCoin(400, Const.LogCoin.GetShowAd);
+        UserData.Inst.UpdateGamePoint(1, 1000);
+        SaveToServer();
+        int[] account = { UserData.Inst.coin, UserData.Inst.clearStageNum, UserData.Inst.GetHeartCount() };
 
         // Bob's device sees the request and sends a heart, which the player receives once
         StartOnDevice("standin-bob");
@@ -217,15 +221,19 @@ public class ServerTests
         Assert.Contains(me, UserData.Inst.heartRequest);
         Ok(cb => ProtocolManager.Inst.SendHeart(new List<int> { me }, cb));
 
+        // a new guest on a second phone, whose own copy is newer, links the player's account: the account's copy is taken
         StartOnDevice("standin-player-2");
         ToLobby();
-        int hearts = UserData.Inst.GetHeartCount();
         UserData.Inst.LoginFacebook();
+        AssertNotice("changed on another device", StageManager.StageType.Lobby);
+        Assert.Null(Session.Tap("Notice.OnClickedOk"));
         Assert.True(Engine.RunUntil(() => UserData.Inst.heartReceive.Count > 0 && !ProtocolManager.Inst.isWaiting, 10f));
         TestGame.Run(0.1f);
         Assert.Equal((me, 2), (UserData.Inst.account.memberNo, UserData.Inst.heartReceive.Single()));
-        Assert.Equal(hearts + 1, UserData.Inst.GetHeartCount());
+        Assert.Equal(new[] { account[0], account[1], account[2] + 1 }, new[] { UserData.Inst.coin, UserData.Inst.clearStageNum, UserData.Inst.GetHeartCount() });
         Ok(cb => ProtocolManager.Inst.GetFriendHeart(cb));
         Assert.Empty(UserData.Inst.heartReceive);
+        Ok(cb => ProtocolManager.Inst.GetUserDataAll(cb));
+        Assert.Equal(account[0], LoginStage.Inst.serverdynamic.coin);
     }
 }

@@ -83,9 +83,11 @@ public class FacebookManager : MonoBehaviour
     }
 
     // the server learns the Facebook id at the login, then the friends; then the friends' hearts and challenge
-    // ranks are asked for as at a start with Facebook (the lobby's requests, the challenge page's)
+    // ranks are asked for as at a start with Facebook (the lobby's requests, the challenge page's).
+    // An account that another device linked is not the device's member: its copy is taken as after a -6
     private IEnumerator SaveToServer()
     {
+        int memberNo = UserData.Inst.account.memberNo;
         yield return StartCoroutine(ProtocolManager.Inst.Login(null));
         if (!ProtocolManager.Inst.isLogin)
         {
@@ -93,6 +95,12 @@ public class FacebookManager : MonoBehaviour
             yield break;
         }
         yield return StartCoroutine(ProtocolManager.Inst.SaveUserFriendModified(CallbackSaveFriend));
+        if (UserData.Inst.account.memberNo != memberNo)
+        {
+            UserData.Inst.ReloadByServer();
+            NetworkManager.Inst.ResponseFail(ResponseCode.DiffTimestamp);
+            yield break;
+        }
         UserData.Inst.Save();
         LobbyStage.Inst.StartCoroutine("RequestLobbyData");
         StartCoroutine(ProtocolManager.Inst.GetFriendChallengeRank(null));

@@ -575,6 +575,7 @@ public class GameStage : MonoBehaviour
                 userData.challenge.SetSkill(i, skillKeys[i]);
             }
             userData.achievement.CheckAndUpdate(Const.AchievementType.ChallengeTurn, m_turn);
+            userData.friend.InitChallengeRanking();
         }
         else if (clear)
         {
