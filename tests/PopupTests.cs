@@ -207,7 +207,7 @@ public class PopupTests
         TestGame.Start(path);
         Assert.True(Engine.RunUntil(() => Session.FindActive("ItemSalePopup").Count > 0, 10f));
         string[] labels = Labels(Top<ItemSalePopup>());
-        Assert.Contains("50", labels);
+        Assert.Contains("-50%", labels);
         Assert.Contains("2.99", labels);
         Assert.DoesNotContain("3300", labels);      // only the market's price
         int cash = UserData.Inst.cash;
