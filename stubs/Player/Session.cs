@@ -82,7 +82,6 @@ namespace PlayerStandIn
             MonoBehaviour mb = Target(target.Substring(0, dot), out string error);
             if (mb == null) return error;
             string methodName = target.Substring(dot + 1);
-            // a lobby page not moved into view is off the screen, an open popup covers what is under it
             error = Covered(mb);
             if (error != null) return error;
             MethodInfo m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
