@@ -301,6 +301,17 @@ public class LobbyTests
         Tap("StageButton[1].OnClicked");
         Assert.True(ReachesTheGame());
         Assert.Empty(TestGame.Errors);
+
+        // with no count per page, the one page lists every stage but the challenge
+        TestGame.StartLobby();
+        CSVManager.Inst.systemValue[(int)CSVSystemValue.Key.LobbyStageButtonCnt].value = 0;
+        Const.Inst.showPageSelectDev = true;
+        LobbyStage.Inst.Reload();
+        TestGame.Run(0.2f);
+        dev = LobbyStage.Inst.pageList.pageChapterDev;
+        Assert.Equal(CSVManager.Inst.stageTable.Count - 1, dev.GetComponentsInChildren<StageButton>().Length);
+        Assert.False(Shows(dev.m_goNextPage));
+        Assert.Empty(TestGame.Errors);
     }
 
     [Fact]
@@ -402,6 +413,12 @@ public class LobbyTests
         Assert.Equal(new[] { "indi_block_count_1", "indi_block_count_2", "indi_block_count_get" }, chars.Select(c => c.m_goSprite.spriteName));
         Assert.Equal(new[] { -96f, -32f, 32f }, chars.Select(c => c.transform.localPosition.x));
         Assert.Equal(-(100 + 192 + 100) / 2f, combo.m_goFront.transform.localPosition.x);
+        combo.m_spacingEnd = 10;                      // a wider end: the digits move half the difference to the front
+        TestGame.Run(0.05f);
+        Assert.Equal(-5f, combo.m_goLabel.transform.localPosition.x);
+        Assert.Equal(0, chars[0].GetWidth(' '));      // a character with no sprite takes no room
+        Assert.Equal(new[] { "[UIImageFont] Invalid char :  " }, TestGame.Errors);
+        TestGame.Errors.Clear();
 
         // labels side by side, centred together
         GameObject row = new GameObject("Row");

@@ -169,11 +169,11 @@ public class PopupTests
         Assert.Contains(Assets.SimpleAndroidNotifications.NotificationManager.scheduled, s => s.id == 2);
         Tap("CharGachaPopup.OnClickedOk");
 
-        dynamic.gachaPoint = 100;
-        TestGame.Run(2f);      // the gauge fills, the legend button is enabled
+        dynamic.gachaPoint = 120;
+        TestGame.Run(2f);      // the gauge fills, the legend button is enabled (also above the price)
         Assert.Contains("m_goGachaPointFull  sprite shop_gacha_full", Session.Show());
         Tap("PageShop.OnClickedPurchaseCharLegend");
-        Assert.Equal(0, dynamic.gachaPoint);
+        Assert.Equal(20, dynamic.gachaPoint);
         Assert.Equal(chars + 3, UserData.Inst.inven.charData.Count);
         Assert.Contains(UserData.Inst.inven.charData.Last().charId, new[] { 12, 13, 20 });
         Assert.Equal(coin - 500, UserData.Inst.coin);

@@ -127,6 +127,12 @@ public class ServicesTests
         TestGame.Run(2.5f);
         Assert.True(picture.m_goProfile.activeSelf && !picture.m_goDefault.activeSelf);
         Assert.Equal(130, picture.m_goTexture.mainTexture.width);
+
+        // a friend who is no member keeps no picture, and may be asked for it again
+        FacebookFriendInfo carol = friends.Values.Single(f => f.name == "Carol");
+        UserData.Inst.friend.RequestProfileTexture(carol.id);
+        TestGame.Run(2.5f);
+        Assert.True(carol.profileTexture == null && !carol.isRequestProfile);
         Assert.Empty(TestGame.Errors);
     }
 

@@ -77,6 +77,9 @@ public class SkillTests
         Assert.Equal(ufo.csv.challengeStep, ufo.skillStep);
         Assert.Equal((int)Const.SkillType.None, game.csvSkillInfo.skillType);
         Assert.Empty(TestGame.Errors);
+        game.m_goUFO.Init(Vector3.zero, new System.Collections.Generic.List<int> { 0, 2, 4, 6 }, 50);    // more columns than its beams' rows
+        Assert.False(game.m_goUFO.isPlaying);
+        Assert.Equal(new[] { "[UFO] attackLineX Count Error : 4" }, TestGame.Errors);
     }
 
     [Fact]

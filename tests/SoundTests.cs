@@ -108,13 +108,12 @@ public class SoundTests
         sm.SetPause(true);
         Assert.False(bgm.isPlaying || sfx.isPlaying);
         sm.SetPause(false);
-        Assert.True(bgm.isPlaying);
+        Assert.True(bgm.isPlaying && sfx.isPlaying);
         sm.SetMute(true);
         Assert.True(bgm.mute && sfx.mute);
         sm.SetMute(false);
 
         // sfx off: the playing ones stop, no new one plays, nor the logo, which reads the saved setting
-        sfx = Sfx(sm.PlaySfx(Const.SoundType.SkillUfo));
         Assert.Null(Session.Tap("OptionPopup.OnClickedSfx"));
         Assert.False(sfx.isPlaying);
         Assert.Equal(-1, sm.PlaySfx(Const.SoundType.SkillUfo));

@@ -59,6 +59,17 @@ public class TableTests
         // every key the code reads has its system value
         Assert.All(System.Enum.GetValues(typeof(CSVSystemValue.Key)).Cast<int>(), k => Assert.True(csv.systemValue.ContainsKey(k), "SystemValue " + k));
         Assert.Equal(10, (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)(400 + 1)));
+
+        // on a device whose locale writes a decimal comma, the decimals read as written
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        System.Globalization.CultureInfo.CurrentCulture = comma;
+        try { Const.Inst.reloadCSV = true; }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(new[] { 0.8f, 0.99f }, new[] { csv.soundInfo[1].volumn, csv.inAppPurchaseInfo[1].priceDollar });
+        Assert.Empty(TestGame.Errors);
     }
 
     [Fact]

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 
 
 public class CSVManager
@@ -215,7 +217,7 @@ public class CSVManager
 			// Load
 			csvFileData.key   = int.Parse( line[idx] );				++idx;
 			csvFileData.name  = line[idx];							++idx;
-			csvFileData.value = float.Parse( line[idx] );			++idx;
+			csvFileData.value = float.Parse( line[idx], CultureInfo.InvariantCulture );			++idx;
 
 			// Local CSV Table Add
 			m_systemValue.Add( csvFileData.key, csvFileData );
@@ -265,8 +267,8 @@ public class CSVManager
 			// Load
 			csvFileData.stageNum = int.Parse( line[idx] );	++idx;
 			csvFileData.gameTurn = int.Parse( line[idx] );	++idx;
-			csvFileData.length   = float.Parse( line[idx] );++idx;
-			csvFileData.angle    = float.Parse( line[idx] );++idx;
+			csvFileData.length   = float.Parse( line[idx], CultureInfo.InvariantCulture );++idx;
+			csvFileData.angle    = float.Parse( line[idx], CultureInfo.InvariantCulture );++idx;
 			
 			// Local CSV Table Add
 			m_stageTutorialInfo.Add( csvFileData );
@@ -471,7 +473,7 @@ public class CSVManager
 			// Load
 			csvFileData.key				= int.Parse( line[idx] );		++idx;
 			csvFileData.name			= line[idx];					++idx;
-			csvFileData.volumn			= float.Parse( line[idx] );		++idx;
+			csvFileData.volumn			= float.Parse( line[idx], CultureInfo.InvariantCulture );		++idx;
 			csvFileData.loop			= (int.Parse( line[idx] )==1)?true:false; ++idx;
 			csvFileData.maxCount		= int.Parse( line[idx] );		++idx;
 			string resPath				= line[idx];					++idx;
@@ -582,14 +584,14 @@ public class CSVManager
 			csvFileData.name					= line[idx];				++idx;
 			csvFileData.type					= int.Parse( line[idx] );	++idx;
 			csvFileData.shopOrder				= int.Parse( line[idx] );	++idx;
-			csvFileData.iconPosX				= float.Parse( line[idx] );	++idx;
-			csvFileData.iconPosY				= float.Parse( line[idx] );	++idx;
-			csvFileData.pageCharScale			= float.Parse( line[idx] );	++idx;
+			csvFileData.iconPosX				= float.Parse( line[idx], CultureInfo.InvariantCulture );	++idx;
+			csvFileData.iconPosY				= float.Parse( line[idx], CultureInfo.InvariantCulture );	++idx;
+			csvFileData.pageCharScale			= float.Parse( line[idx], CultureInfo.InvariantCulture );	++idx;
 			csvFileData.nameKey					= int.Parse( line[idx] );	++idx;
 			csvFileData.grade					= int.Parse( line[idx] );	++idx;
 			csvFileData.purchaseItemCategory	= int.Parse( line[idx] );	++idx;
 			csvFileData.purchasePrice			= int.Parse( line[idx] );	++idx;
-			csvFileData.speed					= float.Parse( line[idx] );	++idx;
+			csvFileData.speed					= float.Parse( line[idx], CultureInfo.InvariantCulture );	++idx;
 			csvFileData.size					= int.Parse( line[idx] );	++idx;
 			csvFileData.rotation				= int.Parse( line[idx] );	++idx;
 			csvFileData.addCount				= int.Parse( line[idx] );	++idx;
@@ -637,8 +639,8 @@ public class CSVManager
 			csvFileData.priceWon			= int.Parse( line[idx] );			++idx;
 			csvFileData.originPriceWon		= int.Parse( line[idx] );			++idx;
 			csvFileData.salePriceWonPercent	= int.Parse( line[idx] );			++idx;
-			csvFileData.priceDollar			= float.Parse( line[idx] );			++idx;
-			csvFileData.originPriceDollar	= float.Parse( line[idx] );			++idx;
+			csvFileData.priceDollar			= float.Parse( line[idx], CultureInfo.InvariantCulture );			++idx;
+			csvFileData.originPriceDollar	= float.Parse( line[idx], CultureInfo.InvariantCulture );			++idx;
 			csvFileData.salePriceDollarPercent= int.Parse( line[idx] );			++idx;
 			csvFileData.spriteName			= line[idx];						++idx;
 			csvFileData.nameKey				= int.Parse( line[idx] );			++idx;
@@ -1122,7 +1124,7 @@ public class CSVManager
 				continue;
 			}
 
-			if( m_gachaProb[0].ContainsKey( charInfo.key ) == false )
+			if( m_gachaProb[0].Values.Any( gacha => gacha.itemKey == charInfo.key ) == false )
 			{
 				Debug.LogError( string.Format("[CharInfo] Cannot find GachaProb Data in CSVCharInfo key({0})", charInfo.key) );
 				continue;

@@ -341,6 +341,7 @@ namespace UnityEngine
         }
         public void Stop() { m_playing = false; m_pausedAt = -1f; }
         public void Pause() { if (isPlaying) m_pausedAt = Time.unscaledTime; }
+        public void UnPause() { if (m_pausedAt >= 0f) Play(); }
     }
 
     // ---------------------------------------------------------------------- rendering and physics

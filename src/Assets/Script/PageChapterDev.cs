@@ -40,6 +40,11 @@ public class PageChapterDev : PageListPage
     void InitStageButtonList()
     {
         int maxCount = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.LobbyStageButtonCnt);
+        if (maxCount <= 0)
+        {
+            maxCount = CSVManager.Inst.stageTable.Count;
+        }
+
         for (int i = 0; i < maxCount; ++i)
         {
             GameObject goStageButton = NGUITools.AddChild(m_parentStageButton, m_prefabStageButton);

@@ -15,7 +15,7 @@ public class GCMManager : MonoBehaviour {
         m_curActivity = jClass.GetStatic<AndroidJavaObject>("currentActivity");
     }
 	
-	void OnDestory() {
+	void OnDestroy() {
         if (Instance == this) {
             Instance = null;
         }

@@ -69,6 +69,6 @@ public class SkillData
 
     public override string ToString()
     {
-        return string.Format("skillType : {0}, level : {1}, csv.key : {2}", m_skillType, m_level, m_csv.key);
+        return string.Format("skillType : {0}, level : {1}, csv.key : {2}", m_skillType, m_level, m_csv == null ? 0 : m_csv.key);
     }
 }

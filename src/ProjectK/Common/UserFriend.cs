@@ -529,19 +529,20 @@ public class UserFriend
         }
         if (data.nid.Data == 0)
         {
+            data.isRequestProfile = false;
             return;
         }
 
         if (www.error == null)
         {
-            Texture2D texture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
-            if (www.texture != null && www.texture.width == 130 && www.texture.height == 130)
+            Texture2D texture = www.texture;
+            if (texture != null && texture.width == 130 && texture.height == 130)
             {
                 NGUITools.Save(data.profilePath, www.bytes);
                 data.profileSaveTime = Help.GetUnixTimeNow();
                 UserData.Inst.friend.Save();
             }
-            data.profileTexture = www.texture;
+            data.profileTexture = texture;
         }
         data.isRequestProfile = false;
     }

@@ -83,7 +83,7 @@ public class UIComboPivotCenter : MonoBehaviour {
             labelPosX = totalRight - endWVal;
             break;
         case UIImageLabel.Pivot.Center:
-            labelPosX = 0f;
+            labelPosX = (frontWVal - endWVal) / 2f;
             break;
         }
 

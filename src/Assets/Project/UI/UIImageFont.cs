@@ -67,6 +67,6 @@ public class UIImageFont
             return spriteName;
 
         Debug.LogError("[UIImageFont] Invalid char : " + value);
-        return spriteName;
+        return string.Empty;
     }
 }

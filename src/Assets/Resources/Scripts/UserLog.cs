@@ -42,7 +42,7 @@ public class UserLog {
 		
 		int gameCount = Mathf.Min(m_gameLog.Count, 200);
 		SecurityPlayerPrefs.SetInt("Log_GameCount", gameCount);
-		for(int i=0; i<m_gameLog.Count; i++) {
+		for(int i=0; i<gameCount; i++) {
 			SecurityPlayerPrefs.SetInt(string.Format("Log_Game{0}_Time", i), m_gameLog[i].time);
 			SecurityPlayerPrefs.SetInt(string.Format("Log_Game{0}_Type", i), m_gameLog[i].type);
 			SecurityPlayerPrefs.SetInt(string.Format("Log_Game{0}_Stage", i), m_gameLog[i].stageIdx);

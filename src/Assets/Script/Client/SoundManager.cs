@@ -279,9 +279,9 @@ public class SoundManager : MonoBehaviour
             {
                 for (int i = 0; i < m_audioSfx.Count; ++i)
                 {
-                    if (m_audioSfx[i].isPlaying)
+                    if (!m_audioSfx[i].isPlaying)
                     {
-                        m_audioSfx[i].Play();
+                        m_audioSfx[i].UnPause();
                     }
                 }
             }

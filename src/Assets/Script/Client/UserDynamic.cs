@@ -15,7 +15,8 @@ public class UserDynamic
         Count,
     }
 
-    // the values by index; their names are the local keys (Dynamic_<name>) and the server's attributes (d_<name>)
+    // the values by index; their names are the local keys (Dynamic_<name>), the fields sent to the server (d_<name>)
+    // and the attributes it answers (<name>), as UserChallenge's c_<name> and <name>
     private enum Value
     {
         coin = 0,

@@ -54,7 +54,7 @@ public class PageShop : PageListPage, IShopItem
 
     void UpdateGachaPointGauge(float percent)
     {
-        if (percent == 1.0f)
+        if (percent >= 1.0f)
         {
             m_goCharLegendGacha.isEnabled = true;
             m_goGachaPointFull.SetActive(true);

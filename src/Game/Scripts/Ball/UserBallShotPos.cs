@@ -69,6 +69,7 @@ public class UserBallShotPos : MonoBehaviour
 		if(CSVManager.Inst.charInfo.TryGetValue(charId,out csvCharInfo) == false)
 		{
 			Debug.LogError("[Ball] Init Invalid CharInfoKey : "+charId);
+			return;
 		}
 		m_goBallSprite.spriteName = csvCharInfo.ballSpriteName;
 		m_goBallSprite.SetDimensions(csvCharInfo.size,csvCharInfo.size);

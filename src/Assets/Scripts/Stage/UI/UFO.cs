@@ -30,7 +30,7 @@ public class UFO : MonoBehaviour
 	public void Init( Vector3 to, List<int> attackLineX, int percent )
 	{
 		// invalid
-		if( attackLineX.Count == 0 || attackLineX.Count > 5 ) {
+		if( attackLineX.Count == 0 || attackLineX.Count > UFOBeamAttackMax ) {
 			Debug.LogError( "[UFO] attackLineX Count Error : " + attackLineX.Count );
 			return;
 		}

@@ -170,6 +170,11 @@ public class UserChallenge
 					SetModifiedFalse();
 				}
 			}
+			else
+			{
+				NetworkManager.Inst.ResponseFail(code);
+				return false;
+			}
 		}
 
 		return true;

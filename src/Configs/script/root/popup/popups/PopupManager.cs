@@ -86,7 +86,7 @@ public class PopupManager : MonoBehaviour
 		GameObject go = NGUITools.AddChild(gameObject, m_prefabPopups[(int)param.type].gameObject);
 		Popup popup = go.GetComponent<Popup>();
 		m_popups.Add(popup);
-		popup.Init(m_depthBase + m_depthStep * m_popups.Count, param);
+		popup.Init(m_depthBase + m_depthStep * (m_popups.Count - 1), param);
 
 		if (playOpenTween)
 		{
