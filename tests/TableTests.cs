@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -61,13 +62,13 @@ public class TableTests
         Assert.Equal(10, (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)(400 + 1)));
 
         // on a device whose locale writes a decimal comma, the decimals read as written
-        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-        var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
         comma.NumberFormat.NumberDecimalSeparator = ",";
         comma.NumberFormat.NumberGroupSeparator = ".";
-        System.Globalization.CultureInfo.CurrentCulture = comma;
+        CultureInfo.CurrentCulture = comma;
         try { Const.Inst.reloadCSV = true; }
-        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        finally { CultureInfo.CurrentCulture = culture; }
         Assert.Equal(new[] { 0.8f, 0.99f }, new[] { csv.soundInfo[1].volumn, csv.inAppPurchaseInfo[1].priceDollar });
         Assert.Empty(TestGame.Errors);
     }
