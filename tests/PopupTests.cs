@@ -324,6 +324,9 @@ public class PopupTests
         Open(new StageInfoParam(PopupManager.PopupType.StageInfo, 1, 0, 0));     // the rows' pictures, loaded since
         Assert.Equal(2, Top<StageInfoPopup>().GetComponentsInChildren<FriendRanking>().Count(r => r.m_goUserProfile.gameObject.activeSelf));
         Tap("StageInfoPopup.OnClickedOk");
+        Open(new StageInfoParam(PopupManager.PopupType.StageInfo, 1, 1100, 2));  // the player's own best ranks among them
+        Assert.Contains("1100", Labels(Top<StageInfoPopup>().GetComponentsInChildren<FriendRanking>()[1]));
+        Tap("StageInfoPopup.OnClickedOk");
 
         Assert.True(Engine.RunUntil(() => UserData.Inst.friend.challengeRank.Count > 0, 5f));
         Tap("LobbyStage.SetPage", "Challenge");

@@ -211,7 +211,7 @@ namespace GameServerStandIn
                     {
                         int num = I(f, Row("stagenum", i));
                         data.Add(new XElement("stagenum", new XAttribute("stagenum", num)));
-                        data.Add(Friends(m).Append(m)
+                        data.Add(Friends(m)
                             .Select(x => new XElement("stagepoint", new XAttribute("stagenum", num), new XAttribute("nid", A(x, "nid")),
                                 new XAttribute("point", A(x.Elements("stage").FirstOrDefault(s => A(s, "num") == num), "point"))))
                             .Where(p => A(p, "point") > 0).OrderByDescending(p => A(p, "point")).Skip(I(f, "offset")).Take(I(f, "count")).ToList());

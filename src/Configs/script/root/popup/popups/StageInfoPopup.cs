@@ -17,6 +17,7 @@ public class StageInfoPopup : Popup
 	public GameObject m_prefabRanking;		// FriendRanking
 
 	private int m_stageNum;
+	private int m_point;
 
 	///////////////////////////////////
 	// Init
@@ -27,6 +28,7 @@ public class StageInfoPopup : Popup
 
 		StageInfoParam _param = (StageInfoParam)param;
 		m_stageNum = _param.stageNum;
+		m_point = _param.point;
 		m_goStageNum.SetParam(_param.stageNum);
 		m_goPoint.SetParam(_param.point);
 		for (int i = 0; i < m_goStar.Length; ++i)
@@ -55,10 +57,11 @@ public class StageInfoPopup : Popup
 		}
 	}
 
-	// the best first; the player's own point comes with no friend's id
+	// the best first; the server holds the friends' points, the player's own best joins them with no friend's id
 	private void ShowRanking()
 	{
 		List<FriendStageRank> ranks = new List<FriendStageRank>(UserData.Inst.friend.GetStageRank(m_stageNum));
+		if (m_point > 0) ranks.Add(new FriendStageRank(string.Empty, m_point));
 		ranks.Sort(FriendStageRank.SortDescByGamePoint);
 		UserAccount account = UserData.Inst.account;
 		for (int i = 0; i < ranks.Count; ++i)
