@@ -197,7 +197,7 @@ public class ServerTests
 
         Ok(cb => ProtocolManager.Inst.GetFriendStageRank(1, cb));
         List<FriendStageRank> rank = UserData.Inst.friend.GetStageRank(1);
-        Assert.Equal(new[] { 1200, 1000 }, rank.Where(r => r.id != string.Empty).Select(r => r.gamePoint));
+        Assert.Equal(new[] { 1200, 1000 }, rank.Select(r => r.gamePoint));
         Ok(cb => ProtocolManager.Inst.GetFriendChallengeRank(cb));
         Assert.Equal(new[] { 42, 17 }, UserData.Inst.friend.challengeRank.Where(r => r.id != UserData.Inst.facebookUniqueID).Select(r => r.record));
 
