@@ -6,8 +6,6 @@ using Xunit;
 
 public class SoundTests
 {
-    const float Frame = 1f / 60f;
-
     // the start, run until the sign-in has loaded the tables and the user's settings and shows the lobby
     static SoundManager Start()
     {
@@ -48,7 +46,7 @@ public class SoundTests
         Assert.Equal(played.Length, played.Distinct().Count());
         Assert.Equal(-1, sm.PlaySfx(type));
         Assert.NotEqual(-1, sm.PlaySfx((Const.SoundType)CSVManager.Inst.soundInfo.Values.First(c => c != limited && !c.loop).key));
-        TestGame.Run(limited.clip.length + Frame);
+        TestGame.Run(limited.clip.length + Engine.FrameTime);
         Assert.NotEqual(-1, sm.PlaySfx(type));
 
         // every source busy: -1, and one error while it lasts
@@ -71,7 +69,7 @@ public class SoundTests
         var volumes = new float[option.checkHitPlayingCount * (int)((1f - option.checkVolumnMin) * 100f / option.checkVolumnPercent + 1f)];
         for (int i = 0; i < volumes.Length; i++)
         {
-            TestGame.Run(option.checkIgnoreTime + Frame);
+            TestGame.Run(option.checkIgnoreTime + Engine.FrameTime);
             sm.PlaySoundBlockHit();
             volumes[i] = option.volumn;
             Assert.Equal(option.volumn, Source(string.Format("AudioHit_{0:00}", i + 1)).volume);
@@ -83,7 +81,7 @@ public class SoundTests
         Assert.Equal(option.checkVolumnMin, volumes.Last());
 
         // each hit's WaitAndCallback gives its count and volume back when its clip ends
-        TestGame.Run(sm.m_blockHit[(int)option.checkType].length + Frame);
+        TestGame.Run(sm.m_blockHit[(int)option.checkType].length + Engine.FrameTime);
         Assert.Equal(0, option.playingCount);
         Assert.Equal(0f, option.volumnSum, 3);
         sm.PlaySoundBlockHit();

@@ -7,7 +7,7 @@ using Xunit;
 public class TableTests
 {
     [Fact]
-    public void TheShippedTablesLoadWithoutErrorsAndHoldWhatTheJobsReadFromThem()
+    public void TheShippedTablesLoadWithoutErrorsAndHoldWhatTheCodeReadsFromThem()
     {
         TestGame.Start();
         TestGame.Errors.Clear();
@@ -20,7 +20,7 @@ public class TableTests
         Assert.Equal(2, csv.chapterInfo.Count);
         Assert.All(csv.chapterInfo.Keys, c => Assert.Equal(20, csv.stageTableGroup[c].Count));
         Assert.Equal(40, csv.stageNumMax);
-        Assert.Equal((int)Const.StageType.STAGE_TYPE_CHALLENGE, csv.stageTable[9999].type);
+        Assert.Equal((int)Const.StageType.STAGE_TYPE_CHALLENGE, csv.stageTable[GameStage.ChallengeStageNum].type);
         Assert.NotEmpty(csv.stageChallengeTable);
 
         // every skill type the code names, levels 1..levelMax
@@ -59,7 +59,7 @@ public class TableTests
 
         // every key the code reads has its system value
         Assert.All(System.Enum.GetValues(typeof(CSVSystemValue.Key)).Cast<int>(), k => Assert.True(csv.systemValue.ContainsKey(k), "SystemValue " + k));
-        Assert.Equal(10, (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)(400 + 1)));
+        Assert.Equal(10, (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.ActiveSkillSlotUnlock_T02));
 
         // on a device whose locale writes a decimal comma, the decimals read as written
         CultureInfo culture = CultureInfo.CurrentCulture;

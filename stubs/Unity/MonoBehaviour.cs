@@ -52,7 +52,7 @@ namespace UnityEngine
             m_yieldFrame = Time.frameCount;
             if (m_waitFor is WaitForSeconds w) m_waitUntilTime = Time.time + w.m_seconds;
             else if (m_waitFor is IEnumerator nested)
-                m_waitFor = m_owner.StartCoroutine(nested) ?? (object)null;
+                m_waitFor = m_owner.StartCoroutine(nested);
         }
     }
 

@@ -25,8 +25,8 @@ public class FriendInvitePopup : Popup
 	// the friends counted for the reward (up to its need), the need and the coins
 	private int GetFriendCount(int index, out int reqInvite, out int coin)
 	{
-		reqInvite = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)(600 + index * 2));
-		coin = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)(601 + index * 2));
+		reqInvite = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.InviteFriendCount_01 + index * 2);
+		coin = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.InviteRewardCoin_01 + index * 2);
 		return UserData.Inst.isFacebookId ? Mathf.Min(UserData.Inst.friend.friendList.Count, reqInvite) : 0;
 	}
 
